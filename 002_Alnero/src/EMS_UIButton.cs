@@ -1,0 +1,21 @@
+using System;
+
+public class EMS_UIButton : UIEZButton
+{
+	/// <summary>
+	/// Static, so one handler hears taps from every button of this type, raised before base
+	/// handling.
+	/// </summary>
+	public static event Action InterruptInputDetection;
+	public override void OnInput( ref POINTER_INFO ptr )
+	{
+		if ( ptr.evt == POINTER_INFO.INPUT_EVENT.TAP )
+		{
+			if( InterruptInputDetection != null )
+			{
+				InterruptInputDetection();
+			}
+		}
+		base.OnInput (ref ptr);
+	}
+}
