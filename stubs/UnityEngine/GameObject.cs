@@ -1,0 +1,175 @@
+// Stand-in for Unity's GameObject: components, hierarchy, active state, Find, SendMessage by reflection.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> m_comps = new List<Component>();
+		internal Transform m_tr;
+		internal bool m_activeSelf = true, m_keep, m_asset, m_held;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			m_name = name;
+			m_tr = new Transform();
+			m_tr.m_go = this;
+			m_comps.Add(m_tr);
+			Engine.Register(this);
+			foreach (Type t in components)
+				AddComponent(t);
+		}
+
+		public GameObject gameObject { get { return this; } }
+		public Transform transform { get { return m_tr; } }
+		public int layer { get; set; }
+		public string tag { get; set; } = "Untagged";
+		public bool activeSelf { get { return m_activeSelf; } }
+		public bool activeInHierarchy { get { return m_activeSelf && (m_tr.m_parent == null || m_tr.m_parent.m_go.activeInHierarchy); } }
+
+		public void SetActive(bool value)
+		{
+			if (m_activeSelf == value)
+				return;
+			m_activeSelf = value;
+			Engine.Refresh(this);
+		}
+
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (GetComponent(r.m_Type0) == null)
+					AddComponent(r.m_Type0);
+			Component c = (Component)Activator.CreateInstance(type, true);
+			Engine.Attach(this, c);
+			Engine.Sync(c);
+			return c;
+		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_comps)
+				if (type.IsInstanceOfType(c) && !c.m_dead)
+					return c;
+			return null;
+		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_comps)
+				if (c.GetType().Name == type && !c.m_dead)
+					return c;
+			return null;
+		}
+		public Component[] GetComponents(Type type)
+		{
+			List<Component> l = new List<Component>();
+			foreach (Component c in m_comps)
+				if (type.IsInstanceOfType(c) && !c.m_dead)
+					l.Add(c);
+			return l.ToArray();
+		}
+		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
+
+		public Component GetComponentInChildren(Type type)
+		{
+			Component[] all = GetComponentsInChildren(type, false);
+			return all.Length > 0 ? all[0] : null;
+		}
+		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			List<Component> l = new List<Component>();
+			foreach (GameObject go in Engine.Subtree(this))
+				if (includeInactive || go.activeInHierarchy)
+					l.AddRange(go.GetComponents(type));
+			return l.ToArray();
+		}
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
+
+		public Component GetComponentInParent(Type type)
+		{
+			for (Transform t = m_tr; t != null; t = t.m_parent)
+			{
+				Component c = t.m_go.GetComponent(type);
+				if (c != null && t.m_go.activeInHierarchy)
+					return c;
+			}
+			return null;
+		}
+		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+
+		// Find by name or by path ("a/b/c", "/root/child"), active objects only.
+		public static GameObject Find(string name)
+		{
+			if (name.IndexOf('/') >= 0)
+			{
+				bool rooted = name.StartsWith("/");
+				string[] parts = name.TrimStart('/').Split('/');
+				foreach (GameObject go in Engine.SceneObjects())
+				{
+					if (go.name != parts[0] || !go.activeInHierarchy || (rooted && go.m_tr.m_parent != null))
+						continue;
+					Transform t = go.m_tr.Find(string.Join("/", parts, 1, parts.Length - 1));
+					if (t != null && t.gameObject.activeInHierarchy)
+						return t.gameObject;
+				}
+				return null;
+			}
+			foreach (GameObject go in Engine.SceneObjects())
+				if (go.name == name && go.activeInHierarchy)
+					return go;
+			return null;
+		}
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (GameObject go in Engine.SceneObjects())
+				if (go.tag == tag && go.activeInHierarchy)
+					return go;
+			return null;
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!Engine.Message(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			bool any = false;
+			foreach (GameObject go in Engine.Subtree(this))
+				any |= Engine.Message(go, methodName, parameter);
+			if (!any && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+		{
+			bool any = false;
+			for (Transform t = m_tr; t != null; t = t.m_parent)
+				any |= Engine.Message(t.m_go, methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+		}
+	}
+}
