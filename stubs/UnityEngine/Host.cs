@@ -110,11 +110,14 @@ namespace UnityEngine
 			Input.Set(TouchPhase.Ended, new Vector2(x2, y2), new Vector2(0f, 0f));
 			Frame();
 		}
-		public static void Key(KeyCode key)
+		// Keys pressed together (e.g. LeftAlt and R), held for one frame.
+		public static void Key(params KeyCode[] keys)
 		{
-			Input.SetKey(key, true);
+			foreach (KeyCode key in keys)
+				Input.SetKey(key, true);
 			Frame();
-			Input.SetKey(key, false);
+			foreach (KeyCode key in keys)
+				Input.SetKey(key, false);
 			Frame();
 		}
 		public static void Type(string nameOrPath, string text)

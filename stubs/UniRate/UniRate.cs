@@ -1,0 +1,29 @@
+// Stand-in for UniRate (the rating prompt): made on first use; the rate page is the app's store page,
+// opened through Application.OpenURL (which prints the address).
+using UnityEngine;
+
+public class UniRate : MonoBehaviour
+{
+	static UniRate instance;
+	/// <summary>UniRate's store setting: the app's package name (a placeholder, as the game's own links use).</summary>
+	public string marketPackageName = "example.game";
+
+	public static UniRate Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				GameObject go = new GameObject("UniRate");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<UniRate>();
+			}
+			return instance;
+		}
+	}
+
+	public void OpenRatePage()
+	{
+		Application.OpenURL("market://details?id=" + marketPackageName);
+	}
+}
