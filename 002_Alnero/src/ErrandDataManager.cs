@@ -8,6 +8,13 @@ using System.Collections.Generic;
 /// </summary>
 public class ErrandDataManager 
 {    
+	// The errand ids the level 11, 14 and 17 errand resets name (ErrandManager).
+	public enum eErrandIds
+	{
+		ERND_0193, ERND_0194, ERND_0195, ERND_0196,
+		ERND_0253, ERND_0254, ERND_0255, ERND_0256,
+		ERND_0313, ERND_0314, ERND_0315, ERND_0316
+	}
 	
 	#region ATTRIBUTES
 	private static List<ErrandData> errandList = new List<ErrandData>(64); 

@@ -14,7 +14,7 @@ public class GuiSkipIntro : MonoBehaviour
 	
 	/// <summary>
 	/// Hides the play button; the skip button hides with hideAll or once the stage reaches
-	/// OUTRO_ENIGMA.
+	/// VISITED_DORM_4 (past the intro).
 	/// </summary>
 	public void OnHideGuiEvent( bool hideAll = false )
 	{
@@ -24,7 +24,7 @@ public class GuiSkipIntro : MonoBehaviour
 		{
 			btnSkipIntro.Hide(true);
 		}
-		else if( PlayerManager.CurrentGameStage >= eGameStage.OUTRO_ENIGMA )
+		else if( PlayerManager.CurrentGameStage >= eGameStageWelcome.VISITED_DORM_4 )
 		{
 			btnSkipIntro.Hide(true);
 		}

@@ -26,11 +26,11 @@ public class Inventory {
 		// Old-format entry, keyed by item name.
 		Item i = new Item(jSON, true);
 		// Only positive quantities are kept, and a template already held is not added again, so
-		// the first entry wins. Unknown templates and availability None are dropped.
+		// the first entry wins. Unknown templates and availability NULL are dropped.
 		if (i.Quantity > 0)
 		{
 			Item itemFound = findItemByTemplate(i.Template);
-			if (itemFound == null && i.Template != null && i.Template.InitialAvailablilty != ItemTemplate.InitialAvailability.None)
+			if (itemFound == null && i.Template != null && i.Template.InitialAvailablilty != eItemState.NULL)
 				m_items.Add(i);
 		}
 	}
@@ -138,13 +138,13 @@ public class Inventory {
 	
 	internal Item addItem(string name, int quantity){
 		Item i = findItemByName(name);
-		// A new entry needs a known template whose availability isn't None, otherwise null is
+		// A new entry needs a known template whose availability isn't NULL, otherwise null is
 		// returned. An existing entry just gains the quantity.
 		if (i == null){
 			// get template & clone it
 			ItemTemplate newItem = ItemTemplateManager.getTemplateFromName(name);
 			if ( newItem != null){
-				if ( newItem.InitialAvailablilty != ItemTemplate.InitialAvailability.None)
+				if ( newItem.InitialAvailablilty != eItemState.NULL)
 				{
 					i = new Item(newItem, quantity);
 					m_items.Add(i);

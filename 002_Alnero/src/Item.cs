@@ -34,9 +34,9 @@ public class Item {
 			if (debug) Utils.DebugLog("item quantity: " + m_quantity);
 		}
 		
-		// Templates with availability None load with quantity 0, which the inventory loaders then
+		// Templates with availability NULL load with quantity 0, which the inventory loaders then
 		// drop.
-		if (m_Template != null && m_Template.InitialAvailablilty == ItemTemplate.InitialAvailability.None)
+		if (m_Template != null && m_Template.InitialAvailablilty == eItemState.NULL)
 		{
 			m_quantity = 0;
 		}

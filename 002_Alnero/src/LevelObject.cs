@@ -966,6 +966,12 @@ public class LevelObject
 		SelectionOnly,		// Object can be selected, but won't interact with the UI
 		Locked,				// Object cannot be selected at all
 	};
+
+	public enum SELECTABLETILE	// Per-tile values of GetTileCollisionStatus; 0 is a free tile
+	{
+		SELECTABLE_INVALID = 1,	// Blocked: drawn with an X
+		SELECTABLE_RAMP,		// Drawn as a valid (ramp) tile
+	};
 }
 
 [System.Serializable]

@@ -395,7 +395,7 @@ public class ObjectSelectionGridRender : MonoBehaviour
 								
 								//Render a grid representation below the selected object to get a better feel for it's size
 						
-								if(renObj.GetSelectionType() == LevelObject.SELECTIONTYPE.TILE)
+								if(renObj.GetSelectionType() == LevelObject.eObjectSelectionType.Full)
 								{
 										Vector3 vScreenPos = renObj.GetRenderPosition (false);
 										vScreenPos = m_RenderCamera.WorldToScreenPoint (vScreenPos);

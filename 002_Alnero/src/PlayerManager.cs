@@ -2104,7 +2104,7 @@ public class PlayerManager
 						// inventory. Wallpaper and flooring count as one each, because only one of
 						// each can be on show at a time.
 						if( newItem.Template != null &&
-						newItem.Template.InitialAvailablilty != ItemTemplate.eAvailability.NONE )
+						newItem.Template.InitialAvailablilty != eItemState.NULL )
 						{
 							int qtyToAdd = newItem.QuantityPlaced;
 							if(newItem.Template.ItemCategory == Category.DecorationFlooring ||
@@ -2124,7 +2124,7 @@ public class PlayerManager
 				JSON[] _pilJSON = jsonObj.ToArray<JSON>("playerInventoryItemList");
 				for( int i = 0; i < _pilJSON.Length; i++ ) 
 				{
-					m_inventory.loadItem( _pilJSON[i] );
+					m_inventory.loadItem( _pilJSON[i], true );
 				}
 				
 				JSON[] _psJSON = jsonObj.ToArray<JSON>("playerSkillList");

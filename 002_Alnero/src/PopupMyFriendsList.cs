@@ -234,8 +234,15 @@ public class PopupMyFriendsList : MonoBehaviour
         }
     }
     
+    /// <summary>
+    /// Fills the list with each friend's server entry. It stays subscribed (see Show) until a
+    /// failure or OnDisable.
+    /// </summary>
     void OnDownloadFriendListSuccessEvent(List<UIFriendSummary> foundFriends)
     {
+        PopupMyClub.instance.SetLoadingIconState(false, Vector3.zero);
+        friendsList = foundFriends.ConvertAll<object>(f => f.Json);
+        BuildScrollList();
     }
     
     /// <summary>

@@ -38,6 +38,8 @@ public class PopupMyMessages : MonoBehaviour
 		if (null != ServerManager.instance)
 		{
 			PopupMyClub.instance.SetLoadingIconState(true, new Vector3(395f, 99f, 0f));
+			ServerManager.DownloadFriendListSuccessEvent += OnDownloadFriendListSuccessEvent;
+			ServerManager.DownloadFriendListFailEvent += OnDownloadFriendListFailEvent;
 			ServerManager.instance.FetchFriendsList();
 		}
 		else
@@ -115,7 +117,8 @@ public class PopupMyMessages : MonoBehaviour
 	
 	private void OnDisable()
 	{
-		
+		ServerManager.DownloadFriendListSuccessEvent -= OnDownloadFriendListSuccessEvent;
+		ServerManager.DownloadFriendListFailEvent -= OnDownloadFriendListFailEvent;
 	}
 	#endregion
 	/////////////////////////////////////////////////////////////////// 
@@ -125,16 +128,15 @@ public class PopupMyMessages : MonoBehaviour
 		Utils.DebugLog("OnViewFriendEvent");
 	}
 	
-    private void OnDownloadFriendListSuccessEvent(List<object> foundFriends)
+    private void OnDownloadFriendListSuccessEvent(List<UIFriendSummary> foundFriends)
 	{
 		PopupMyClub.instance.SetLoadingIconState(false, Vector3.zero);
 		
 		Utils.DebugLog("OnDownloadFriendListSuccessEvent");
 		if (null != friendsList)
 			friendsList.Clear();
-		// Keeps the list object handed over by the caller. Clearing the old list first also
-		// empties any list that shares it.
-		friendsList = foundFriends;
+		// Keeps each friend's server entry, which DoesFriendExist reads.
+		friendsList = foundFriends.ConvertAll<object>(f => f.Json);
 		BuildScrollList();
 		scrollList.controlIsEnabled = true;
 	}

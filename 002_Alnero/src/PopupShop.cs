@@ -26,6 +26,16 @@ public class PopupShop : MonoBehaviour
     }
 
     /// <summary>
+    /// Tab numbers for Show and ShowTab: 0 hearts, 1 sapphires, 2 the style pack list.
+    /// </summary>
+    public enum eShopTabs
+    {
+        HEARTS,
+        SAPPHIRES,
+        STYLEPACKS
+    }
+
+    /// <summary>
     /// Set in Awake; the most recently awakened popup replaces any earlier one.
     /// </summary>
     public static PopupShop instance = null;
@@ -486,10 +496,10 @@ public class PopupShop : MonoBehaviour
                                     idPrev = packsAvailable[i].Id;
                                 }
 
-                                // A row is created only when both ids have pack type TYPE_PACK;
+                                // A row is created only when both ids have pack type COSMETIC;
                                 // otherwise both entries of the pair are left out.
-                                if (StylePacksManager.GetPackType(idPrev) == StylePacksManager.TYPE_PACK
-                                    && StylePacksManager.GetPackType(idCurrent) == StylePacksManager.TYPE_PACK)
+                                if (StylePacksManager.GetPackType(idPrev) == ePackType.COSMETIC
+                                    && StylePacksManager.GetPackType(idCurrent) == ePackType.COSMETIC)
                                 {
                                     uiItem = (UIListItemContainer)scrollListStylePacks.CreateItem(pfbStylePackGroup);
                                     packGroup = uiItem.transform.GetComponent<PopupStylePackGroup>();
@@ -535,7 +545,7 @@ public class PopupShop : MonoBehaviour
                 
                 // Owned packs show only the owned button and an empty cost, so the buy handler
                 // cannot be reached from this view.
-                if (PlayerManager.GetStylePackState(currentIdSPack) == StylePacksManager.STATE_OWNED)
+                if (PlayerManager.GetStylePackState(currentIdSPack) == eItemState.OWNED)
                 {
                     btnBuyAvatar.gameObject.SetActive(false);
                     btnNoThanksAvatar.gameObject.SetActive(false);
@@ -688,7 +698,7 @@ public class PopupShop : MonoBehaviour
                 txtDescription.Text = StylePacksManager.GetPackName(currentIdSPack);
                 txtDescSPackDorm.Text = StylePacksManager.GetPackDescription(currentIdSPack);
 
-                if (PlayerManager.GetStylePackState(currentIdSPack) == StylePacksManager.STATE_OWNED)
+                if (PlayerManager.GetStylePackState(currentIdSPack) == eItemState.OWNED)
                 {
                     btnBuyDorm.gameObject.SetActive(false);
                     btnNoThanksDorm.gameObject.SetActive(false);

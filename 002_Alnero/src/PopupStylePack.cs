@@ -25,8 +25,8 @@ public class PopupStylePack : MonoBehaviour
 		sprIconPack.SetTexture(StylePacksManager.GetPackIcon(id));
 		txtTitle.Text = StylePacksManager.GetPackName(id);
 		
-		// Only the ACQUIRED state shows the tick; every other state shows the cost.
-		if (ePackState.ACQUIRED == PlayerManager.GetStylePackState(id)) // acquired
+		// Only the OWNED state shows the tick; every other state shows the cost.
+		if (eItemState.OWNED == PlayerManager.GetStylePackState(id)) // acquired
 		{
 			sprIconTick.gameObject.SetActive(true);
 			sprIconCurrencyInGame.gameObject.SetActive(false);

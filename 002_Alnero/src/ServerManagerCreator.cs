@@ -5,9 +5,12 @@ public class ServerManagerCreator : MonoBehaviour
     public GameObject pfbServerManager = null;
 
     /// <summary>
-    /// Awake is empty, so this component creates nothing at startup.
+    /// Creates the ServerManager from its prefab unless one exists already; it then outlives
+    /// scene loads.
     /// </summary>
     void Awake( )
     {
+        if (ServerManager.instance == null)
+            Instantiate(pfbServerManager);
     }
 }

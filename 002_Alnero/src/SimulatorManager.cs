@@ -321,7 +321,7 @@ public class SimulatorManager : MonoBehaviour
 			if (m_bSharePopupComplete && UI_SimulatorGUIController.instance != null)
 			{
 				// On selection
-				if (UI_SimulatorGUIController.instance.GetPopupAction() == UI_SimulatorGUIController.ePopupAction.QUIT)
+				if (UI_SimulatorGUIController.instance.GetPopupAction() == UI_SimulatorGUIController.eSimPanelAction.QUIT)
 				{
 					// Quit
                     TransitionManager.instance.StartTransition(TransitionManager.eTransitionType.TT_FADEOUT, 0.5f);

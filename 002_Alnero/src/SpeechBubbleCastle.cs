@@ -26,7 +26,7 @@ public class SpeechBubbleCastle : MonoBehaviour
 
     public float TimeRemaining { get { return m_TimeRemaining; } }
 
-    public void SetText(string Text, float Duration)
+    public void SetText(string Text, float Duration = 0.0f)
     {
         m_bubbleText.text = Text;
 

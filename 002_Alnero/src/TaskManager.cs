@@ -81,7 +81,7 @@ public class TaskManager
 	{
 		foreach( Task task in taskList )
 		{
-			if( taskId == task.TaskId && task.State == Task.eState.PROCESSING )
+			if( taskId == task.TaskId && task.State == Task.eState.IN_PROGRESS )
 			{
 				// This can be negative when the time has passed but Update has not yet marked the
 				// task ready. It returns 0 for an unknown or non-processing task.
@@ -96,7 +96,7 @@ public class TaskManager
 	{
 		foreach( Task task in taskList )
 		{
-			if( taskId == task.TaskId && task.State == Task.eState.PROCESSING  )
+			if( taskId == task.TaskId && task.State == Task.eState.IN_PROGRESS  )
 			{
 				return true;
 			}
@@ -226,7 +226,7 @@ public class TaskManager
           
 			// A task becomes ready only once the time is strictly past its stamp. Handlers of
 			// TaskCompletedEvent run inside this loop and must not add or remove tasks.
-			if( task.State == Task.eState.PROCESSING && timeNow > task.TimeStamp )
+			if( task.State == Task.eState.IN_PROGRESS && timeNow > task.TimeStamp )
 			{	
 				task.State = Task.eState.READY_TO_COLLECT;
 					

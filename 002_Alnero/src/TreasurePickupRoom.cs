@@ -41,7 +41,7 @@ public class TreasurePickupRoom : MonoBehaviour
         // The shrink always starts from 1, whatever the parent's scale was.
         m_CurScale = 1.0f;
 
-        CutSceneManager.instance.ActionCreateObject("LikeRoomFX", transform.position.x, transform.position.y, transform.position.z, 0.0f, "pfbGameTreasurePickkUpFX", false, "", "", false, out m_FXObject);
+        CutSceneManager.instance.ActionCreateObject("LikeRoomFX", transform.position.x, transform.position.y, transform.position.z, 0.0f, "pfbGameTreasurePickkUpFX", false, "", "", false, ref m_FXObject);
         CutSceneManager.instance.ActionSetFXText("LikeRoomFX", "TREASURE_COLLECTED");
     }
 } 

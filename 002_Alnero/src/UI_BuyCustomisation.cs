@@ -67,9 +67,9 @@ public class UI_BuyCustomisation : MonoBehaviour
 		IconTemplate.IconTextureType typeForCategory = IconTemplate.GetTypeForCategory(m_baseItem.ItemCategory);
 		m_iconTexture.mainTexture = baseItem.IconTemplate.GetTexture(typeForCategory, m_baseItem.ItemCategory);
 		m_iconTexture.MarkAsChanged();
-		// CUSTOM items have no price; the buy button is shown as already purchased and BuyItem
+		// AVAILABLE (free) items have no price; the buy button is shown as already purchased and BuyItem
 		// wears the item instead.
-		if (baseItem.InitialAvailablilty == ItemTemplate.Availability.CUSTOM)
+		if (baseItem.InitialAvailablilty == eItemState.AVAILABLE)
 		{
 			m_lblCost.enabled = false;
 			m_btnBuy.enabled = true;
@@ -205,7 +205,7 @@ public class UI_BuyCustomisation : MonoBehaviour
 
 	public void BuyItem()
 	{
-		if (m_baseItem.InitialAvailablilty == ItemTemplate.Availability.CUSTOM)
+		if (m_baseItem.InitialAvailablilty == eItemState.AVAILABLE)
 		{
 			m_customiseRoot.WearItem(m_baseItem, Slot.NA);
 		}

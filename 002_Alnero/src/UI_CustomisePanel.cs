@@ -458,7 +458,7 @@ public class UI_CustomisePanel : MonoBehaviour, IHudManagedPanel, IMenuTabPage
 			// A bag entry is listed while some copies are still unplaced, or always when the
 			// template is fully available. Example: with 3 owned and 3 placed, it is hidden; with
 			// 3 owned and 2 placed, it is shown.
-			if(itemData  == null || itemData.QuantityPlaced < currentItem.Quantity || currentItem.Template.InitialAvailablilty == ItemTemplate.ItemAvailabilityStatus.Full)
+			if(itemData  == null || itemData.QuantityPlaced < currentItem.Quantity || currentItem.Template.InitialAvailablilty == eItemState.AVAILABLE)
 			{
 				UI_CustomisationItem playerItem = GetEntryForStringID(currentItem, availableForRemove, true);
 				playerItem.PositionForIndex(newPlacedCount, m_startLocation == StartPosition.Left);
@@ -515,7 +515,7 @@ public class UI_CustomisePanel : MonoBehaviour, IHudManagedPanel, IMenuTabPage
 		{
 			customFilters = new Category[1]{m_currentCategory};
 		}
-		List<ItemTemplate> allPotentialShopItems = ItemTemplateManager.getFilteredShopItemTemplateList(customFilters);
+		List<ItemTemplate> allPotentialShopItems = ItemTemplateManager.getFilteredShopItemTemplateList(customFilters, true);
 		
 		List<UI_BuyCustomisation> availableForRemove = new List<UI_BuyCustomisation>(m_buyItems);
 		m_buyItems.Clear();
@@ -721,7 +721,7 @@ public class UI_CustomisePanel : MonoBehaviour, IHudManagedPanel, IMenuTabPage
 				m_lastWornItem = null;
 				m_testingItem = null;
 				PlayerManager.UseInGameCurrency(cost);
-				Item playerItem = PlayerManager.PlayerInventory.addItem(itemTemp.Name);
+				Item playerItem = PlayerManager.PlayerInventory.addItem(itemTemp.Name, 1);
 				m_needsRefresh = true;
 				
 				if(m_customiseCategory == ShopType.Dorm)
@@ -778,7 +778,7 @@ public class UI_CustomisePanel : MonoBehaviour, IHudManagedPanel, IMenuTabPage
 					availableAmount = playerItem.Quantity-placedData.QuantityPlaced;
 				}
 				
-				if((playerItem != null && availableAmount > 0) || itemToTry.InitialAvailablilty == ItemTemplate.ItemAvailabilityStatus.Full)
+				if((playerItem != null && availableAmount > 0) || itemToTry.InitialAvailablilty == eItemState.AVAILABLE)
 				{
 					RoomEditor.instance.CreateLevelItem(itemToTry);
 					SetOpenState(UI_Menu.MenuState.Closing);
@@ -807,7 +807,7 @@ public class UI_CustomisePanel : MonoBehaviour, IHudManagedPanel, IMenuTabPage
 			if(playerItem == null)
 			{//no item, but the initial availability is full so we need to create an item on the fly
 				//this way we can set up item for preview and for once items
-				if(itemToTry.InitialAvailablilty == ItemTemplate.ItemAvailabilityStatus.Full)
+				if(itemToTry.InitialAvailablilty == eItemState.AVAILABLE)
 				{
 					playerItem = new Item(itemToTry, 1);
 				}
@@ -844,7 +844,7 @@ public class UI_CustomisePanel : MonoBehaviour, IHudManagedPanel, IMenuTabPage
 				{
 					// The current item is remembered for restoring only if the player owns it or
 					// it is fully available. A previewed but unowned item is never put back.
-					if(PlayerManager.PlayerInventory.findItemByTemplate(previewWornItem.Template) != null || previewWornItem.Template.InitialAvailablilty == ItemTemplate.ItemAvailabilityStatus.Full)
+					if(PlayerManager.PlayerInventory.findItemByTemplate(previewWornItem.Template) != null || previewWornItem.Template.InitialAvailablilty == eItemState.AVAILABLE)
 					{//check for colony owned item etc.
 						m_lastWornItem = previewWornItem;
 					}

@@ -12,6 +12,7 @@ public class UIFriendSummary
 	/// </summary>
 	public UIFriendSummary(JSON friend)
 	{
+		Json = friend;
 		m_nik = friend.ToString("nik");
 		m_uid = friend.ToString("uid");
 		
@@ -43,6 +44,11 @@ public class UIFriendSummary
 		m_fairyLevel = fairylevel;
 	}
 
+	/// <summary>
+	/// The server's entry this summary was read from (null for one made from values); the EZ GUI
+	/// friend lists keep these.
+	/// </summary>
+	public readonly JSON Json;
 	public string Nik { get { return m_nik; } }
 	public string Uid { get { return m_uid; } }
 	public int Badge { get { return m_badge; } }

@@ -305,9 +305,9 @@ public class gizmomoverotate : gizmoinstance
 
 				bool bObjectIsSelectable = true;
 				
-				// Only Normal objects can be dragged. Pressing a selected object of any other type
+				// Only Full objects can be dragged. Pressing a selected object of any other type
 				// pans the view instead.
-				if (theObject.GetSelectionType() != LevelObject.eObjectSelectionType.Normal)
+				if (theObject.GetSelectionType() != LevelObject.eObjectSelectionType.Full)
 				{
 					bObjectIsSelectable = false;
 				}
