@@ -168,7 +168,7 @@ namespace UnityEngine
 		// ---- what is shown ----
 		public static string Show()
 		{
-			StringBuilder sb = new StringBuilder();
+			StringBuilder sb = new StringBuilder("scene: " + Application.loadedLevelName + "\n");
 			foreach (GameObject go in Engine.SceneObjects())
 				if (go.m_tr.m_parent == null)
 					ShowTree(go, sb);

@@ -1,0 +1,34 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the start (player) as a person would: its own process and data folder, one command a
+// line on standard input; gives what it printed.
+public static class PlayerRun
+{
+	public static string Run(string dataDir, string server, params string[] commands)
+	{
+		string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --data \"" + dataDir + "\"";
+		if (server != null)
+			args += " --server " + server;
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet", args)
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		using (Process p = Process.Start(psi))
+		{
+			foreach (string c in commands)
+				p.StandardInput.WriteLine(c);
+			p.StandardInput.Close();
+			string err = null;
+			p.ErrorDataReceived += (s, e) => err += e.Data;
+			p.BeginErrorReadLine();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output + err;
+		}
+	}
+}
