@@ -6,11 +6,13 @@ using System.IO;
 // line on standard input; gives what it printed.
 public static class PlayerRun
 {
-	public static string Run(string dataDir, string server, params string[] commands)
+	public static string Run(string dataDir, string server, string scene, params string[] commands)
 	{
 		string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --data \"" + dataDir + "\"";
 		if (server != null)
 			args += " --server " + server;
+		if (scene != null)
+			args += " --scene " + scene;
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet", args)
 		{
 			RedirectStandardInput = true,

@@ -9,7 +9,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void StartRunsIntroThenLoadingScreenThenTheCastle()
 	{
-		string log = PlayerRun.Run(DataDir, null, "show", "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 0.7", "show", "wait 8", "show");
+		string log = PlayerRun.Run(DataDir, null, null, "show", "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 0.7", "show", "wait 8", "show");
 		string[] shows = log.Split("scene: ");
 		Assert.StartsWith("Intro", shows[1]);
 		Assert.StartsWith("LoadingScreen", shows[2]);
