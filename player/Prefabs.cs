@@ -153,6 +153,32 @@ public static class Prefabs
 			c.m_btnTry = Btn(c.gameObject, "btnTryItem", c, "WearItem");
 			return c.gameObject;
 		});
+		// The old GUI's boutique: a category radio button for each SlidingMenuAvatar field, and an
+		// entry of the item strip (the tap goes to its "Manager").
+		foreach (System.Reflection.FieldInfo f in typeof(SlidingMenuAvatar).GetFields())
+			if (f.Name.StartsWith("pfbRBtnCategory"))
+			{
+				string name = "rbtn" + f.Name.Substring(15);
+				set("Scenes/" + f.Name, () =>
+				{
+					EMS_UIRadioBtn r = Add<EMS_UIRadioBtn>(name, null);
+					r.group = 12;
+					return r.gameObject;
+				});
+			}
+		set("Scenes/pfbBtnAvatarItem", () =>
+		{
+			EMS_UIButton b = Add<EMS_UIButton>("btnAvatarItem", null);
+			b.gameObject.AddComponent<UIListItemContainer>();
+			b.scriptWithMethodToInvoke = Add<ScrollListAvatarItem>("Manager", b.gameObject);
+			b.methodToInvoke = "OnSelectedEvent";
+			Add<SimpleSprite>("sprBackground", b.gameObject);
+			foreach (string s in new string[] { "sprFgTick", "sprFgPadlock", "sprCurrencyIcon", "sprNewIcon" })
+				Add<PackedSprite>(s, b.gameObject).curAnim = 0;
+			Add<SpriteText>("txtCurrencyInGame", b.gameObject);
+			Add<SpriteText>("txtLockedFairyLevel", b.gameObject);
+			return b.gameObject;
+		});
 		set("UI/ScenePrefabs/UIShop", Shop);
 		set("UI/PremiumShop/objShopEntry", () =>
 		{
@@ -202,7 +228,16 @@ public static class Prefabs
 		// Prefabs the scenes refer to.
 		set("Scenes/pfbServerManager", () => Add<ServerManager>("ServerManager", null).gameObject);
 		set("Scenes/pfbFigure", () => Figure("Figure"));
-		set("Scenes/pfbAICharacter", () => Go("AICharacter"));
+		// A character walking in a room: it follows the paths it is sent on, and shows where it is.
+		set("Scenes/pfbAICharacter", () => Mesh("AICharacter").AddComponent<PathFollowingObject>().gameObject);
+		// The dorm's furniture, a mesh in the item's own material, and the room's shell, whose wall and
+		// floor materials (found by these names) take the wallpaper and the flooring.
+		foreach (string item in new string[] { "Bed01", "Chair01", "Desk01", "Wardrobe01", "Rug01", "Rug02", "Shelf01", "Stereo01", "Lamp01" })
+		{
+			string name = item;
+			set("Dorm/DynamicItems/" + name, () => Mesh(name, name));
+		}
+		set("Dorm/DynamicItems/DormRoom", () => Mesh("DormRoom", "DormWall", "PlayersDormFloor"));
 		set("Scenes/pfbAvatarResources", () => Add<ResourcesAvatar>("AvatarResources", null).gameObject);
 		set("Scenes/pfbIAPManager", () =>
 		{
@@ -239,7 +274,7 @@ public static class Prefabs
 			s.m_bubbleText = Label(s.gameObject, "lblBubble");
 			return s.gameObject;
 		});
-		// The prefabs rooms' cutscenes create (speech bubble, tool tip, award, tap triggers, like button, wings, portal).
+		// The prefabs rooms' cutscenes create (speech bubble, tool tip, award, tap triggers, like button and its burst, wings, portal).
 		set("Scenes/pfbSpeechBubble", () =>
 		{
 			SpeechBubble s = Add<SpeechBubble>("pfbSpeechBubble", null);
@@ -251,6 +286,15 @@ public static class Prefabs
 		});
 		set("Scenes/pfbToolTip", () => Add<ToolTip>("pfbToolTip", null).gameObject);
 		set("Scenes/pfbRisingAwardFX", () => Add<RisingAwardFX>("pfbRisingAwardFX", null).gameObject);
+		// The burst a liked room gives, with its rising text; it fades away when done.
+		set("Scenes/pfbSpellStartFX", () =>
+		{
+			ParticleFader f = Add<ParticleFader>("pfbSpellStartFX", null);
+			f.m_ParticleSystems = new ParticleSystem[0];
+			f.m_ObjMaterials = new GameObject[0];
+			Add<SpriteText>("txtRising", f.gameObject).gameObject.AddComponent<TextRisingFX>();
+			return f.gameObject;
+		});
 		set("Scenes/pfbCraftTrigger", () => Add<BoxCollider>("pfbCraftTrigger", null).gameObject.AddComponent<AITrigger>().gameObject);
 		set("Scenes/pfbLikeButton", () =>
 		{
@@ -348,6 +392,14 @@ public static class Prefabs
 		GameObject go = Go(name);
 		go.AddComponent<Animation>();
 		return go;
+	}
+
+	static GameObject Mesh(string name, params string[] materials)
+	{
+		MeshRenderer r = Add<MeshRenderer>(name, null);
+		if (materials.Length > 0)
+			r.sharedMaterials = Array.ConvertAll(materials, m => Resources.Load<Material>("Dorm/Materials/" + m));
+		return r.gameObject;
 	}
 
 	static GameObject Character(string name)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 // The start: does the host's part. Boots the engine stand-in with the scene and prefab tables,
 // loads scene Intro (or the one named) and reads one command a line from standard input:
-//   tap NAME | touch X Y | drag X1 Y1 X2 Y2 | key KEYCODE [KEYCODE...] | type NAME TEXT
+//   tap NAME | touch X Y | drag X1 Y1 X2 Y2 | pinch X Y D1 D2 | key KEYCODE [KEYCODE...] | type NAME TEXT
 //   wait SECONDS | show | net on|off | quit
 public static class Program
 {
@@ -53,6 +53,7 @@ public static class Program
 			case "tap": Host.Tap(Rest(line, 1)); break;
 			case "touch": Host.Touch(F(w[1]), F(w[2])); break;
 			case "drag": Host.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
+			case "pinch": Host.Pinch(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
 			case "key": Host.Key(Array.ConvertAll(w[1..], k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true))); break;
 			case "type": Host.Type(w[1], Rest(line, 2)); break;
 			case "wait": Host.Run(F(w[1])); break;

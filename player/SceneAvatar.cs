@@ -1,5 +1,6 @@
 // The start's scene table: AvatarCreator, the boutique (the player's fairy, its camera and input,
-// the appearance and clothes panels), and the customise panel the dorm uses too.
+// the appearance and clothes panels, the old GUI's sliding panel), the customise panel the dorm uses
+// too, and the old GUI's buy popup.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +21,9 @@ public static partial class Scenes
 		Add<InputManagerAvatar>("InputManager", null);
 		Add<ResourcesAvatar>("ResourcesAvatar", null);
 		Add<GuiSpeechBubbles>("GuiSpeechBubbles", null).pfbSpeechBubble = Asset("Scenes/pfbSpeechBubbleCastle").transform;
+		// Stella, whose head the chat bubbles come from.
+		NewCharacter stella = Add<NewCharacter>("Stella", null);
+		stella.head = Go("head", stella.gameObject).transform;
 
 		// AvatarManager is internal to the game's assembly: set up by its field names.
 		Component am = Go("AvatarManager").AddComponent(typeof(FairyAvatar).Assembly.GetType("AvatarManager"));
@@ -31,6 +35,48 @@ public static partial class Scenes
 		UI_Hud hud = Hud(root);
 		CustomisePanel(root, "pnlAppearance", "Appearance", hud, UI_CustomisePanel.ShopType.Appearance, UI_CustomisePanel.StartPosition.Left, main);
 		am.GetType().GetField("m_outfitsPanel").SetValue(am, CustomisePanel(root, "pnlClothes", "Customisation", hud, UI_CustomisePanel.ShopType.Clothes, UI_CustomisePanel.StartPosition.Right, main));
+
+		// The old GUI's boutique: the sliding panel (category list and item strip) on the holder it
+		// moves, the background and camera-turn buttons, and the buy popup.
+		GameObject holder = Go("SlidingMenu");
+		holder.layer = LayerMask.NameToLayer("GUI");
+		SlidingMenuAvatar menu = Add<SlidingMenuAvatar>("SlidingMenuAvatar", holder);
+		menu.categoryPicker = Add<EMS_UIScrollList>("CategoryList", holder);
+		menu.itemPicker = Add<EMS_UIScrollList>("ItemList", holder);
+		menu.btnBgMainScreen = EzBtn(holder, "btnBgMainScreen", menu, "DelayedOpenCloseMenu");
+		EzBtn(holder, "btnRotateLeft", menu, "OnRotateLeftEvent");
+		EzBtn(holder, "btnRotateRight", menu, "OnRotateRightEvent");
+		menu.sprHighlightLevelUp = Go("sprHighlightLevelUp", holder);
+		foreach (System.Reflection.FieldInfo f in typeof(SlidingMenuAvatar).GetFields())
+			if (f.Name.StartsWith("pfbRBtnCategory"))
+				f.SetValue(menu, Asset("Scenes/" + f.Name));
+		menu.pfbBtnAvatarItem = Asset("Scenes/pfbBtnAvatarItem");
+		BuyItemPopup();
+		BoutiqueMenus();
+	}
+
+	// The old GUI's popup to buy an item or show a locked pack's level: its three containers with
+	// the children it finds by name; buy, no and the tap outside.
+	internal static PopupBuyItem BuyItemPopup()
+	{
+		PopupBuyItem p = Add<PopupBuyItem>("PopupBuyItem", null);
+		p.gameObject.layer = LayerMask.NameToLayer("GUI");
+		GameObject buy = Go("ContainerBuyItem", p.gameObject);
+		EzBtn(buy, "btnBgBuyItem", p, "OnTapOutsidePanelEvent");
+		Add<SimpleSprite>("sprBgItemIcon", buy);
+		Add<SpriteText>("txtCurrencyInGame", buy);
+		p.txtMessage = Add<SpriteText>("txtMessage", buy);
+		p.btnBuy = EzBtn(buy, "btnBuy", p, "OnInGamePurchaseEvent").gameObject;
+		p.btnNo = EzBtn(buy, "btnNo", p, "OnTapOutsidePanelEvent").gameObject;
+		GameObject avatar = Go("ContainerAvatarPack", p.gameObject);
+		Add<SimpleSprite>("sprAvatar", avatar);
+		Add<SpriteText>("txtMessage02", avatar);
+		Add<SpriteText>("txtFairyLevel", avatar);
+		GameObject dorm = Go("ContainerDormPack", p.gameObject);
+		Add<SimpleSprite>("sprDorm", dorm);
+		Add<SpriteText>("txtMessage01", dorm);
+		Add<SpriteText>("txtFairyLevel", dorm);
+		return p;
 	}
 
 	// A customise panel: category tabs and item list on a sliding page, the open/close/shop-or-bag

@@ -90,7 +90,7 @@ public static partial class Scenes
 		Btn(entry.gameObject, "btnGoBack", entry, "GoBack");
 		Registration(root);
 
-		// EZ GUI side: location markers, letterbox, speech bubbles, popup manager.
+		// EZ GUI side: location markers, letterbox, speech bubbles, popup manager, the diary.
 		GuiCastle gui = Add<GuiCastle>("GuiCastle", null);
 		gui.pfbLocationGui = Asset("Scenes/pfbLocationGui").transform;
 		gui.nguiPanel = treasure;
@@ -98,6 +98,8 @@ public static partial class Scenes
 		GuiSpeechBubbles bubbles = Add<GuiSpeechBubbles>("GuiSpeechBubbles", null);
 		bubbles.pfbSpeechBubble = Asset("Scenes/pfbSpeechBubbleCastle").transform;
 		bubbles.guiCamera = menus;
+		Diary();
+		CastleMenus();
 	}
 
 	// The registration popup: page 1 lists earlier fairies to reclaim, page 2 takes a name and a power.

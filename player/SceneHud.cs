@@ -22,6 +22,12 @@ public static partial class Scenes
 		hud.m_imgMenuUnderlay.gameObject.SetActive(false);
 		hud.m_questCompletePopup = Add<UI_QuestComplete>("pnlQuestComplete", h);
 		Btn(hud.m_questCompletePopup.gameObject, "btnCollect", hud, "CloseCompletePopup");
+		// A narrative errand's closing story shows in its own part of the popup.
+		UI_QuestComplete done = hud.m_questCompletePopup;
+		done.m_NarrativeRoot = Add<UIWidget>("NarrativeRoot", done.gameObject);
+		done.m_lblNarrativeTitle = Label(done.m_NarrativeRoot.gameObject, "lblNarrativeTitle");
+		done.m_narrativePanel = Scroll(done.m_NarrativeRoot.gameObject, "pnlNarrative");
+		done.m_lblNarrativeText = Label(done.m_narrativePanel.gameObject, "lblNarrativeText");
 		hud.m_roomInfo = Add<UI_RoomInfoStrip>("RoomInfoStrip", h);
 
 		// The menu and its tabs (one group; a tab turned on opens its page).

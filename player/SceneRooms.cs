@@ -40,9 +40,11 @@ public static partial class Scenes
 		info.m_ObjectCatalogueSource = source;
 		info.m_InventoryItemType = itemType;
 		info.m_AlfeaLocation = location;
+		// The view starts on the middle of the 16-tile room and pans a little way round it (playarea's units).
+		info.m_ScrollBounds = new RoomScrollBounds { m_MinX = -250f, m_MaxX = 250f, m_MinY = -750f, m_MaxY = -200f, m_DefaultX = 0f, m_DefaultY = -466f };
 		// The prefabs the room's cutscene script creates, found by their names.
 		LevelObjectTypes store = Add<LevelObjectTypes>("ObjectTypesStore", null);
-		string[] cutscenePrefabs = { "pfbSpeechBubble", "pfbToolTip", "pfbRisingAwardFX", "pfbCraftTrigger", "pfbLikeButton", "pfbDormWings", "pfbSimPortal" };
+		string[] cutscenePrefabs = { "pfbSpeechBubble", "pfbToolTip", "pfbRisingAwardFX", "pfbCraftTrigger", "pfbLikeButton", "pfbSpellStartFX", "pfbDormWings", "pfbSimPortal" };
 		store.m_CutScenePrefabs = new LevelObjectCutScenePrefab[cutscenePrefabs.Length];
 		for (int i = 0; i < cutscenePrefabs.Length; i++)
 			store.m_CutScenePrefabs[i] = new LevelObjectCutScenePrefab { Prefab = Asset("Scenes/" + cutscenePrefabs[i]) };
@@ -57,6 +59,7 @@ public static partial class Scenes
 		Pos(render.gameObject, 0f, 1.2f, 0f).transform.eulerAngles = new Vector3(30f, 315f, 0f);
 		Camera gui = Cam("GUICamera", "GuiCamera");
 		gui.orthographic = true;
+		gui.orthographicSize = Screen.height / 2f;	// one unit a pixel, as the room editor's touch code reckons
 		gui.cullingMask = (1 << LayerMask.NameToLayer("GUI")) | (1 << LayerMask.NameToLayer("GUIItemSelection"));
 
 		RoomEditor re = Add<RoomEditor>("RoomEditor", null);
@@ -83,6 +86,7 @@ public static partial class Scenes
 		for (int i = 0; i < ai.m_CharacterModelList.Length; i++)
 			ai.m_CharacterModelList[i] = Asset("Scenes/pfbFigure");
 		Add<AstarPath>("A*", null);
+		RoomMenus(re);
 
 		GameObject root = UiRoot();
 		UI_Hud hud = Hud(root);
@@ -129,6 +133,29 @@ public static partial class Scenes
 		infoPanel.m_requirement3 = Requirement(page, 3);
 		infoPanel.m_reward1 = Add<UI_RewardItem>("Reward1", page);
 		infoPanel.m_reward2 = Add<UI_RewardItem>("Reward2", page);
+
+		// The old GUI's path: a button per catalogue entry (by index), the popup asking to start it
+		// (buy, craft or learn, cancel) and the one paying sapphires for it, on the popup layer.
+		bool learn = list.m_location == eAlfeaLocation.HERBOLOGY || list.m_location == eAlfeaLocation.PALLADIUM_LAB || list.m_location == eAlfeaLocation.MAGIC_ARCHIVE || list.m_location == eAlfeaLocation.HISTORY_OF_MAGIC;
+		for (int i = 0; i < 2; i++)
+			EzBtn(GameObject.Find("RoomButtons"), "btnCatalogue" + i, re, learn ? "OnSkillItemButtonPressed" : "OnInventoryItemButtonPressed", i);
+		PopupGeneralManager g = Add<PopupGeneralManager>("PopupGeneral", null);
+		g.gameObject.layer = LayerMask.NameToLayer("GUIPopup");
+		g.m_Panel = Go("pnlGeneral", g.gameObject);
+		g.txtMessage = Add<SpriteText>("txtMessage", g.m_Panel);
+		g.txtRequired = Add<SpriteText>("txtRequired", g.m_Panel);
+		g.sprIcon = Add<SimpleSprite>("sprIcon", g.m_Panel);
+		g.btnBuy = EzBtn(g.m_Panel, "btnGeneralBuy", g, "OnBuyEvent").gameObject;
+		g.btnCraft = EzBtn(g.m_Panel, "btnGeneralCraft", g, "OnCraftEvent").gameObject;
+		EzBtn(g.m_Panel, "btnGeneralCancel", g, "OnCancelEvent");
+		PopupManagerCraftBuyItem b = Add<PopupManagerCraftBuyItem>("PopupCraftBuyItem", null);
+		b.gameObject.layer = g.gameObject.layer;
+		b.m_Panel = Go("pnlCraftBuy", b.gameObject);
+		b.txtItemName = Add<SpriteText>("txtItemName", b.m_Panel);
+		b.txtPrice = Add<SpriteText>("txtPrice", b.m_Panel);
+		b.sprIcon = Add<SimpleSprite>("sprIcon", b.m_Panel);
+		b.btnConfirm = EzBtn(b.m_Panel, "btnCraftBuyConfirm", b, "OnConfirmEvent").gameObject;
+		EzBtn(b.m_Panel, "btnCraftBuyCancel", b, "OnCancelEvent");
 	}
 
 	// ---- the level-up ceremonies: Faragonda, the guests and the house fairies, the player's fairy,
@@ -178,7 +205,7 @@ public static partial class Scenes
 		Btn(popup.objPage1, "btnPage1", popup, "OnPage1ButtonPressed");
 		Btn(popup.objPage2, "btnPage2", popup, "OnPage2ButtonPressed");
 		Btn(popup.objPage3, "btnPage3", popup, "OnPage3ButtonPressed");
-		MyClub();
+		MyClub("GUI");
 		UiRoot();
 	}
 
@@ -190,20 +217,28 @@ public static partial class Scenes
 		return go;
 	}
 
-	// The old GUI's club popup, kept for its social sharing panel (share the new look or the graduation).
-	static void MyClub()
+	// The old GUI's club popup on its layer: the player's profile, closed by a tap outside, and its
+	// social sharing panel (share the new look or the graduation).
+	internal static GameObject MyClub(string layer)
 	{
 		PopupMyClub club = Add<PopupMyClub>("PopupMyClub", null);
 		GameObject c = club.gameObject;
+		c.layer = LayerMask.NameToLayer(layer);
 		club.thisCamera = Cam("CameraMyClub", null, c).gameObject;
 		club.thisCamera.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("MyClub");
+		club.thisCamera.SetActive(false);
 		club.containerMyClub = Go("containerMyClub", c);
-		club.guiMyProfile = Add<PopupMyProfile>("guiMyProfile", c).gameObject;
+		club.btnBlockInputRear = EzBtn(c, "btnCloseMyClub", club, "OnTapOutsidePanelEvent").gameObject;
+		club.btnBlockInputRear.SetActive(false);
+		PopupMyProfile profile = Add<PopupMyProfile>("guiMyProfile", c);
+		club.guiMyProfile = profile.gameObject;
+		profile.pfbAvatarRenderer = Asset("Scenes/pfbAvatarRenderer");
 		PopupSocialSharing sharing = Add<PopupSocialSharing>("containerSocialSharing", c);
 		club.containerSocialSharing = sharing.gameObject;
 		EzBtn(sharing.gameObject, "btnShareFacebook", sharing, "OnFacebookEvent");
 		EzBtn(sharing.gameObject, "btnShareTwitter", sharing, "OnTwitterEvent");
 		EzBtn(sharing.gameObject, "btnShareClose", sharing, "OnTapOutsidePanelEvent");
+		return c;
 	}
 
 	// ---- the simulator room: orbs to hit, the player's fairy, the spell panel, score and share panels ----

@@ -136,7 +136,9 @@ public static partial class Scenes
 	// ---- Intro: splash, letter, then LoadingScreen ----
 	static void Intro()
 	{
-		Add<Intro>("Intro", null);
+		Intro intro = Add<Intro>("Intro", null);
+		intro.m_EMScreen = Splash("EMScreen", true);
+		intro.m_IntroLetter = Splash("IntroLetter", false);
 		Cam("Main Camera", "MainCamera");
 		Managers();
 		// The music player, kept through scene loads.
@@ -145,6 +147,14 @@ public static partial class Scenes
 		music.Tracks = new AudioClip[(int)MusicLibrary.eTrack.NUM_TRACKS];
 		for (int i = 0; i < music.Tracks.Length; i++)
 			music.Tracks[i] = Resources.Load<AudioClip>("Music/" + (MusicLibrary.eTrack)i);
+	}
+
+	// A full-screen picture of the splash sequence (blank art named after it).
+	static GameObject Splash(string name, bool active)
+	{
+		SimpleSprite s = Add<SimpleSprite>(name, null, active);
+		s.texture = Resources.Load<Texture2D>("Intro/" + name);
+		return s.gameObject;
 	}
 
 	// ---- LoadingScreen: background, indicator, then the scene named in GameInfo_LoadingScene ----

@@ -166,6 +166,8 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 	private void Start()
 	{
 		fairyContainer = GameObject.Find("Characters");
+		// The assistant whose head the chat bubbles come from.
+		stellaScript02 = GameObject.Find("Stella").GetComponent<NewCharacter>();
 		bool flag = false;
 		// On the first visit the tutorial panel is shown and the state is left at its default
 		// instead of ENTERING_SCENE, so the fade-in completion won't move it to NORMAL.

@@ -129,7 +129,10 @@ public enum Slot
 	Glasses,
 	Wrist,
 	LeftWrist,
-	RightWrist
+	RightWrist,
+	Top,
+	Hair,
+	Face
 }
 
 /// <summary>

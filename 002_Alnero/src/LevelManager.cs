@@ -531,12 +531,20 @@ public class LevelManager
 			Obj.m_GameObject.SetActive(!m_HiddenTypes.Contains(Obj.GetTemplateType()));
 	}
 
+	/// <summary>
+	/// The room shells take the wallpaper and flooring in place of the materials they are made
+	/// with, found by name, so each is made again first to take a later choice.
+	/// </summary>
 	private void ApplyDecoration()
 	{
 		foreach (LevelObject Obj in m_Objects)
 		{
-			if (Obj.m_GameObject != null)
+			if (Obj.m_GameObject != null && Obj.GetTemplateType() == LevelObjectType.RenderOnly)
+			{
+				Obj.CreateObject();
+				ShowObject(Obj);
 				Obj.SetDynamicMaterials(m_Wallpaper, m_Flooring);
+			}
 		}
 	}
 

@@ -2038,6 +2038,14 @@ public class PlayerManager
 				StoryManager.LoadStoryKeysFromIDs(saveDataStoryKeys);
 			}
 			
+			if(jsonObj.ContainsJSON("pail"))
+			{
+				foreach (JSON j in jsonObj.ToArray<JSON>("pail"))
+				{
+					PlayerManager.avatarItemList.Add((PlayerAvatarItemData)j);
+				}
+			}
+			
 			if(jsonObj.ContainsJSON("psl"))
 			{
 				JSON[] _pslJSON = jsonObj.ToArray<JSON>("psl");
@@ -2580,6 +2588,14 @@ public class PlayerManager
 			}
 		}
 		jsonObj["psl"] = skillList;
+		
+		// The avatar items bought in the old boutique (SlidingMenuAvatar); inventory items are in "inv".
+		List<JSON> avatarItems = new List<JSON>();
+		foreach(PlayerAvatarItemData vItem in PlayerManager.avatarItemList)
+		{
+			avatarItems.Add(vItem);
+		}
+		jsonObj["pail"] = avatarItems;
 		
 		List<JSON> packList = new List<JSON>();
 		foreach(PlayerManager.PlayerStylePackData vPack in PlayerManager.stylePackList)

@@ -11,7 +11,7 @@ public class PopupGeneralManager : MonoBehaviour
 
 	public GameObject m_Panel;
 	public SpriteText txtMessage;
-	public SpriteText txtLevelRequired;
+	public SpriteText txtRequired;
 	public SimpleSprite sprIcon;
 	public GameObject btnBuy;
 	public GameObject btnCraft;
@@ -29,13 +29,22 @@ public class PopupGeneralManager : MonoBehaviour
 	public void SetupInventoryItem(CraftTemplate Item, bool bNotEnoughUps, int LevelRequired)
 	{
 		sprIcon.SetTexture(Item.Item.IconTemplate.GetTexture(IconTemplate.IconTextureType.CRAFTING_ITEM_POPUP, Category.NA));
-		SetupButtons(bNotEnoughUps, LevelRequired);
+		bool bHasItems = true;
+		for (int i = 0; i < Item.ItemRequired.Length; i++)
+		{
+			if (Item.ItemRequired[i] != null && PlayerManager.GetNumItems(eErrandGoalCategory.INVENTORY_ITEM, Item.ItemRequired[i].Name) < Item.NumberRequired[i])
+			{
+				bHasItems = false;
+			}
+		}
+		SetupButtons(bNotEnoughUps, bHasItems, LevelRequired, "POPUP_CRAFTING_NEED_ITEMS");
 	}
 
 	public void SetupSkillItem(SkillTemplate Item, bool bNotEnoughUps, int LevelRequired)
 	{
 		sprIcon.SetTexture(Item.Icon.GetTexture(IconTemplate.IconTextureType.LEARNING_ITEM_POPUP, Category.NA));
-		SetupButtons(bNotEnoughUps, LevelRequired);
+		bool bHasItems = Item.ItemRequired == null || PlayerManager.GetNumItems(eErrandGoalCategory.INVENTORY_ITEM, Item.ItemRequired.Name) >= Item.NumberItemsRequired;
+		SetupButtons(bNotEnoughUps, bHasItems, LevelRequired, "POPUP_LEARNING_NEED_ITEMS");
 	}
 
 	public bool WasButtonPressed()
@@ -48,12 +57,13 @@ public class PopupGeneralManager : MonoBehaviour
 		return m_ButtonPressed;
 	}
 
-	// Below the fairy level needed only cancel is offered, with the level shown.
-	private void SetupButtons(bool bNotEnoughUps, int LevelRequired)
+	// Below the fairy level needed only cancel is offered, with the level shown. Without the items
+	// needed, craft or learn is not offered: buy (the items with the task, in sapphires) or cancel.
+	private void SetupButtons(bool bNotEnoughUps, bool bHasItems, int LevelRequired, string NeedItemsKey)
 	{
 		btnBuy.SetActive(!bNotEnoughUps);
-		btnCraft.SetActive(!bNotEnoughUps);
-		txtLevelRequired.Text = bNotEnoughUps ? TextManager.GetText("POPUP_LEVEL") + " " + LevelRequired : string.Empty;
+		btnCraft.SetActive(!bNotEnoughUps && bHasItems);
+		txtRequired.Text = bNotEnoughUps ? TextManager.GetText("POPUP_LEVEL") + " " + LevelRequired : bHasItems ? string.Empty : TextManager.GetText(NeedItemsKey);
 	}
 
 	private void ButtonPressed(int Button)

@@ -18,6 +18,8 @@ public class PopupManager : MonoBehaviour
     public PopupMessagePanel popupMsgOkPanel;
     public PopupMessagePanel popupMsgCancelOkPanel;
 	public UI_Registration m_popupRegistration;
+	public PopupAlfeaIntro popupAlfeaIntro;
+	public PopupBoutiqueIntro popupBoutiqueIntro;
 	
 	public static PopupManager instance;
 
@@ -256,12 +258,14 @@ public class PopupManager : MonoBehaviour
 	{
 		currentGuiState = eGuiState.NORMAL;
 		isPopupPanelActive = true;
+		popupAlfeaIntro.OnShowPanelEvent(target);
 	}
 	
 	public void ShowBoutiqueIntroPanel(IPopupPanel target)
 	{
 		currentGuiState = eGuiState.NORMAL;
 		isPopupPanelActive = true;
+		popupBoutiqueIntro.OnShowPanelEvent(target);
 	}
 
 	//-------------------------------------------------------

@@ -27,13 +27,13 @@ public class PopupManagerCraftBuyItem : MonoBehaviour
 	public int SetupInventoryItem(CraftTemplate Item)
 	{
 		sprIcon.SetTexture(Item.Item.IconTemplate.GetTexture(IconTemplate.IconTextureType.CRAFTING_ITEM_POPUP, Category.NA));
-		return SetupPrice(Item.Name, CraftTemplate.GetItemCraftCost(Item));
+		return SetupPrice(TextManager.GetText(Item.Item.NameLocalisationKey), CraftTemplate.GetItemCraftCost(Item));
 	}
 
 	public int SetupSkillItem(SkillTemplate Item)
 	{
 		sprIcon.SetTexture(Item.Icon.GetTexture(IconTemplate.IconTextureType.LEARNING_ITEM_POPUP, Category.NA));
-		return SetupPrice(Item.Name, SkillTemplate.GetSkillLearnCost(Item));
+		return SetupPrice(TextManager.GetText(Item.NameKey), SkillTemplate.GetSkillLearnCost(Item));
 	}
 
 	public bool WasButtonPressed()

@@ -1019,6 +1019,7 @@ public class RoomEditor : MonoBehaviour
                 m_bItemsPanelActive = true;
                 m_ItemsPanelPosition = ePanelPosition.PP_CATEGORIES_AND_ITEMS;
                 PlayerPrefs.SetInt("OpenSceneWithPack", 0);
+                OpenItemList();
             }
         }
         if (m_RoomInfo.m_ObjectCatalogueSource == LevelObjectCatalogueSource.None)
@@ -1657,10 +1658,54 @@ public class RoomEditor : MonoBehaviour
 
 	public void OnOpenMyClubEvent(int tabIndex)
 	{
+		if (m_CurMyClubPopup != null)
+		{
+			return;
+		}
+        gizmomoverotate.instance.Reset();
+        // remap the ui mask
+        SetUIMask(7);
+
+		m_RoomEditorState = eRoomEditorState.RES_MYCLUBPOPUP;
+		m_PopupType = ePopupType.PT_MYCLUB;
+
+		m_CurMyClubPopup = Instantiate(m_pfbMyClubPopup, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+		PopupMyClub MyClubPopup = m_CurMyClubPopup.GetComponent(typeof(PopupMyClub)) as PopupMyClub;
+		// OnMyClubBlockInputEvent takes these off again when the club closes; the dorm ones are put
+		// on once only (setupEvents may still hold them).
+		PopupMyClub.BlockInputEvent += new Action<bool>(OnMyClubBlockInputEvent);
+		PopupMyClub.GoToFriendsDormEvent -= new Action(OnGoToFriendsDormEvent);
+		PopupMyClub.GoToFriendsDormEvent += new Action(OnGoToFriendsDormEvent);
+		PopupMyClub.GoToBloomsDormEvent -= new Action(OnGoToBloomsDormEvent);
+		PopupMyClub.GoToBloomsDormEvent += new Action(OnGoToBloomsDormEvent);
+		if (MyClubPopup != null)
+		{
+			MyClubPopup.Show();
+			if (tabIndex == 1)
+			{
+				MyClubPopup.OnShowMessagesListPanel();
+			}
+			else if (tabIndex == 2)
+			{
+				MyClubPopup.OnShowFriendsListPanel();
+			}
+		}
 	}
 
     public void OnOpenDiaryEvent()
     {
+        if (null != PopupDiary.instance)
+        {
+            gizmomoverotate.instance.Reset();
+            // remap the ui mask
+            SetUIMask(4);
+
+            m_RoomEditorState = eRoomEditorState.RES_DIARYPOPUP;
+            m_PopupType = ePopupType.PT_DIARY;
+
+            PopupDiary.BlockInputEvent += new Action<bool>(OnDiaryBlockInputEvent);
+            PopupDiary.instance.Show();
+        }
     }
 
     private void OnWatchGraduationCeremony()
@@ -1741,6 +1786,19 @@ public class RoomEditor : MonoBehaviour
 
 	public void OnDiaryBlockInputEvent(bool bBlockInput)
 	{
+		if (bBlockInput)
+		{
+			// restore UI mask
+            SetUIMask(4);
+		}
+		else
+		{
+			PopupDiary.BlockInputEvent -= new Action<bool>(OnDiaryBlockInputEvent);
+
+			m_RoomEditorState = eRoomEditorState.RES_EDITING;
+
+            SetUIMask(0);
+        }
 	}
 
 	public void OnStylePackPurchasedEvent(string PackID, bool isAvatarPack)
@@ -1756,12 +1814,23 @@ public class RoomEditor : MonoBehaviour
 			m_bItemsPanelActive = true;
 			m_ItemsPanelPosition = ePanelPosition.PP_CATEGORIES_AND_ITEMS;
 			PlayerPrefs.SetInt("OpenSceneWithPack", 0);
+			OpenItemList();
 		}
 		else
 		{
 			OnGoToDiaryLocationEvent(eAlfeaLocation.DORMITORY);
 		}
 	}
+
+    // The items panel is the room's customise panel (the dorm has one): it opens on the items.
+    private void OpenItemList()
+    {
+        UI_CustomisePanel ItemList = FindObjectOfType(typeof(UI_CustomisePanel)) as UI_CustomisePanel;
+        if (ItemList != null)
+        {
+            ItemList.OpenBoutique();
+        }
+    }
 
     public void OnOpenRoomInfoEvent()
     {

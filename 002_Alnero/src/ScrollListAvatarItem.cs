@@ -170,8 +170,8 @@ public class ScrollListAvatarItem : MonoBehaviour
         }
 
 
-        // UNDEFINED is applied directly, with no purchase step.
-        if (state == eItemState.UNDEFINED)
+        // UNDEFINED and OWNED items are applied directly, with no purchase step.
+        if (state == eItemState.UNDEFINED || state == eItemState.OWNED)
         {
             SlidingMenuAvatar.instance.OnChangeItemEvent(item.type, this.itemMaterial,string.Empty,itemIndex);
         }
@@ -186,7 +186,6 @@ public class ScrollListAvatarItem : MonoBehaviour
         }
         else
         {
-            // Both LOCKED and OWNED reach this branch.
             SlidingMenuAvatar.instance.OnChangeItemLockedEvent(item.fairyLevelRequired);
         }
     }

@@ -57,9 +57,10 @@ public class UI_BuyPopup : MonoBehaviour, IHudManagedPanel
 		Utils.DebugLog("UI_BuyPopup::SetUpObject m_taskID:" + m_taskID);
 		if (m_taskID == string.Empty)
 		{
-			// The value here is computed but never used; the price comes from the duration alone.
+			// skillBonusMod is not used: the price comes from the time less the skill bonus, as the
+			// purchase charges it.
 			float skillBonusMod = Mathf.Clamp( 100f - PlayerManager.GetSkillBonus(refObject.Item.ItemCategory) / 100f,0,1);
-			float currentCost = refObject.Duration;
+			float currentCost = CraftTemplate.GetInventoryItemCraftTime(refObject);
 			int priceOfSkillUp = Helpers.GetCraftSkillPrice(currentCost);
 			m_lblPrice.text = priceOfSkillUp.ToString();
 		}

@@ -84,7 +84,7 @@ public class UI_QuestComplete : UnityEngine.MonoBehaviour
                 // current state. When no ServerManager exists, nothing is saved and the flag is
                 // left unchanged.
                 ErrandManager.IsDataDirty = false;
-                ServerManager.instance.SavePlayerData("errandManager", ErrandManager.GetJSON());
+                ServerManager.instance.SavePlayerData("errandManager16", ErrandManager.GetJSON());
             }
         }
         

@@ -28,8 +28,10 @@ public class SimpleSprite : SpriteRoot
 	{
 		if (hidden)
 			return null;
-		if (texture != null)
-			return "texture " + texture.name;
+		// The texture set, else the material's.
+		Texture t = texture != null ? texture : material != null ? material.mainTexture : null;
+		if (t != null)
+			return "texture " + t.name;
 		return material != null ? "material " + material.name : null;
 	}
 }

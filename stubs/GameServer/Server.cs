@@ -62,6 +62,8 @@ namespace GameServer
 		/// <summary>Resource lists by type; "pack" holds {code, head, text, price, category}.</summary>
 		public Dictionary<string, List<JsonNode>> Resources = new Dictionary<string, List<JsonNode>> { { "pack", new List<JsonNode>() } };
 		public Dictionary<string, Player> Players = new Dictionary<string, Player>();
+		/// <summary>Words a new nickname may not contain (refused as FORBIDDEN).</summary>
+		public List<string> ForbiddenWords = new List<string> { "fuck", "shit", "bitch", "cunt", "bastard", "dick", "piss", "slut", "whore", "wank" };
 	}
 
 	/// <summary>
@@ -175,6 +177,8 @@ namespace GameServer
 			case "register":
 			{
 				string nik = Nick(body);
+				if (state.ForbiddenWords.Any(w => nik.ToLowerInvariant().Contains(w)))
+					throw new Fail(403, "FORBIDDEN");
 				if (Find(nik) != null)
 					throw new Fail(409, "UNAVAILABLE");
 				string uid = NewId();

@@ -53,9 +53,10 @@ namespace UnityEngine
 		}
 
 		// ---- input gestures (screen pixels, origin bottom left as in Unity) ----
+		// NAME#N taps the Nth (from 1) active object of that name or path, for list entries that share a name.
 		public static void Tap(string nameOrPath)
 		{
-			GameObject go = GameObject.Find(nameOrPath);
+			GameObject go = Nth(nameOrPath) ?? GameObject.Find(nameOrPath);
 			if (go != null)
 				Tap(go);
 			else if (lastGui.Contains("button: " + nameOrPath))
@@ -65,6 +66,15 @@ namespace UnityEngine
 			}
 			else
 				Console.WriteLine("tap: no active object or button named " + nameOrPath);
+		}
+		static GameObject Nth(string nameOrPath)
+		{
+			int hash = nameOrPath.LastIndexOf('#'), n;
+			if (hash < 0 || !int.TryParse(nameOrPath.Substring(hash + 1), out n))
+				return null;
+			string name = nameOrPath.Substring(0, hash);
+			List<GameObject> all = Engine.SceneObjects().FindAll(g => g.activeInHierarchy && (g.name == name || Engine.PathOf(g).EndsWith("/" + name)));
+			return n >= 1 && n <= all.Count ? all[n - 1] : null;
 		}
 		public static void Tap(GameObject go)
 		{
@@ -109,6 +119,19 @@ namespace UnityEngine
 			}
 			Input.Set(TouchPhase.Ended, new Vector2(x2, y2), new Vector2(0f, 0f));
 			Frame();
+		}
+		// Two fingers centred on (x, y), d1 pixels apart moving to d2 apart (a spread or a pinch).
+		public static void Pinch(float x, float y, float d1, float d2)
+		{
+			const int steps = 10;
+			for (int i = 0; i <= steps + 1; i++)
+			{
+				float h = (d1 + (d2 - d1) * Math.Min(i, steps) / steps) / 2f, dh = i == 0 || i > steps ? 0f : (d2 - d1) / steps / 2f;
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved;
+				Input.Set(phase, new Vector2(x - h, y), new Vector2(-dh, 0f));
+				Input.AddTouch(phase, new Vector2(x + h, y), new Vector2(dh, 0f));
+				Frame();
+			}
 		}
 		// Keys pressed together (e.g. LeftAlt and R), held for one frame.
 		public static void Key(params KeyCode[] keys)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: mouse, one touch and keys, set by the host for each frame; Down/Up hold for one frame.
+// Stand-in for Unity's Input: mouse, one or two touches and keys, set by the host for each frame; Down/Up hold for one frame.
 using System;
 using System.Collections.Generic;
 
@@ -65,6 +65,11 @@ namespace UnityEngine
 				mouseHeld = false;
 				mouseUp = true;
 			}
+		}
+		// A second finger for the same frame, after Set gave the first.
+		internal static void AddTouch(TouchPhase phase, Vector2 position, Vector2 delta)
+		{
+			touchList = new[] { touchList[0], new Touch { fingerId = 1, position = position, deltaPosition = delta, deltaTime = 1f / 60f, tapCount = 1, phase = phase } };
 		}
 		internal static void SetKey(KeyCode key, bool pressed)
 		{

@@ -35,7 +35,8 @@ namespace UnityEngine
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
-		internal Material() : this((Shader)null) { }
+		// A blank material asset: like any material in Unity, it has a shader.
+		internal Material() : this(Shader.Find("Diffuse")) { }
 		public Material(Shader shader)
 		{
 			this.shader = shader;
@@ -403,7 +404,21 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
+	public class MeshRenderer : Renderer
+	{
+		// Shown by the host: its materials, where it stands and is turned in the world, and where the
+		// main camera puts it on the screen.
+		internal override string HostDescribe()
+		{
+			Vector3 p = transform.position;
+			string s = "mesh " + string.Join(", ", Array.ConvertAll(sharedMaterials, m => m == null ? "none" : m.name.Replace(" (Instance)", "")))
+				+ FormattableString.Invariant($" at ({p.x:0.##}, {p.y:0.##}, {p.z:0.##}) turned {transform.eulerAngles.y:0}");
+			if (Camera.main == null)
+				return s;
+			Vector3 v = Camera.main.WorldToScreenPoint(p);
+			return s + FormattableString.Invariant($", on screen ({v.x:0}, {v.y:0})");
+		}
+	}
 
 	public class SkinnedMeshRenderer : Renderer
 	{

@@ -39,7 +39,7 @@ namespace Alnero
 
 		/// <summary>
 		/// New player with this nickname, on this device. Answer {uid, nik, secret, ban}; 409
-		/// UNAVAILABLE for a taken name, 403 FORBIDDEN for an empty one.
+		/// UNAVAILABLE for a taken name, 403 FORBIDDEN for an empty or rude one.
 		/// </summary>
 		public IRequest RegisterPlayer(string nick, string lang)
 		{

@@ -1,0 +1,106 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using Xunit;
+
+// The start-up and sign-up jobs (issue 11), through the start as a person runs them.
+public class JobsStartTests : JobTest
+{
+	// Splash and letter skipped with taps, then the castle intro up to the registration page.
+	static readonly string[] ToNameEntry = { "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 46" };
+
+	static string[] With(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
+
+	// The test's own call to the server stand-in: a POST with a JSON body; gives the answer.
+	JsonElement Post(string path, string json)
+	{
+		using (HttpClient c = new HttpClient())
+			return JsonDocument.Parse(c.PostAsync(ServerUrl + path, new StringContent(json)).Result.Content.ReadAsStringAsync().Result).RootElement;
+	}
+
+	[Fact]
+	public void WatchedSplashAndLetterLeadToTheCastle()
+	{
+		string[] shows = Play("wait 2", "show", "wait 8", "show", "wait 18", "show").Split("scene: ");
+		Assert.Contains("EMScreen: texture", shows[1]);
+		Assert.Contains("IntroLetter: texture", shows[2]);
+		Assert.StartsWith("MainMenu", shows[3]);
+	}
+
+	// 13 sheets, one in a sub-folder, land flat in the data folder and switch the game to them;
+	// the zip is deleted, and a damaged one is dropped unread.
+	[Fact]
+	public void ContentUpdateIsUnpackedAndDeletedAndADamagedOneDropped()
+	{
+		Directory.CreateDirectory(PlayerDir);
+		string zip = Path.Combine(PlayerDir, "fairyclub.zip");
+		using (ZipArchive z = ZipFile.Open(zip, ZipArchiveMode.Create))
+			for (int i = 0; i < 13; i++)
+				using (StreamWriter w = new StreamWriter(z.CreateEntry((i == 0 ? "sheets/" : "") + "Sheet" + i + ".txt").Open()))
+					w.Write("row" + i);
+		string log = Play("wait 0.1");
+		Assert.Contains("Unpacking zip file entry: sheets/Sheet0.txt", log);
+		Assert.Equal("row0", File.ReadAllText(Path.Combine(PlayerDir, "Sheet0.txt")));
+		Assert.False(File.Exists(zip));
+		Assert.Contains("\"UseLocalSpreadsheets\":[\"i\",\"1\"]", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+
+		File.WriteAllText(zip, "damaged");
+		Assert.Contains("Zip file error!", Play("wait 0.1"));
+		Assert.False(File.Exists(zip));
+	}
+
+	[Fact]
+	public void RegisteringANewFairySavesNameAndHouseThenFaragondaWelcomesHer()
+	{
+		_ = ServerUrl;
+		string[] shows = Play(With(ToNameEntry, "type tiName Willow", "tap btnLight", "tap btnConfirm", "wait 2", "show", "wait 40", "show")).Split("scene: ");
+		Assert.Contains("\"Your fairy is registered!\"", shows[1]);
+		Assert.StartsWith("Room_Faragonda", shows[2]);
+		Assert.Contains("Willow", shows[2]);
+		string prefs = File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json"));
+		Assert.Contains("\"PlayerName\":[\"s\",\"Willow\"]", prefs);
+		Assert.Contains("\"PlayerHouse\":[\"i\",\"3\"]", prefs);
+	}
+
+	// No power or a short name keep Confirm disabled; the server refuses a rude or a taken name.
+	[Fact]
+	public void ShortNameNoPowerRudeNameAndTakenNameEachGiveTheirMessage()
+	{
+		Post("register", "{\"nik\":\"Willow\",\"dev\":\"another\"}");
+		string[] shows = Play(With(ToNameEntry, "type tiName Rosalind", "show", "type tiName Ro", "tap btnFire", "show",
+			"type tiName Bitchy", "tap btnConfirm", "wait 1", "show", "tap btnOk", "type tiName Willow", "tap btnConfirm", "wait 1", "show")).Split("scene: ");
+		Assert.Contains("btnConfirm: button disabled", shows[1]);
+		Assert.Contains("btnConfirm: button disabled", shows[2]);
+		Assert.Contains("\"That name cannot be used. Please choose another.\"", shows[3]);
+		Assert.Contains("\"That name is already taken. Please choose another.\"", shows[4]);
+	}
+
+	// No connection at the welcome: the message, then OK once it is back searches again and goes
+	// on to the name entry (no earlier fairy on this device).
+	[Fact]
+	public void RetryAfterNoInternetGoesOnToTheNameEntry()
+	{
+		_ = ServerUrl;
+		string[] shows = Play(With(new[] { "net off" }.Concat(ToNameEntry).ToArray(), "show", "net on", "tap btnOk", "wait 1", "show")).Split("scene: ");
+		Assert.Contains("\"No internet connection. Please try again later.\"", shows[1]);
+		Assert.DoesNotContain("tiName", shows[1]);
+		Assert.Contains("Page2/tiName", shows[2]);
+	}
+
+	// The first-launch search is for the full version only; the retry after no internet finds the
+	// fairy registered earlier on this device, and picking her loads her saved data back.
+	[Fact]
+	public void ReclaimingAnEarlierFairyLoadsHerSavedData()
+	{
+		JsonElement me = Post("register", "{\"nik\":\"Willow\",\"dev\":\"" + UnityEngine.SystemInfo.deviceUniqueIdentifier + "\"}");
+		Post("data/playerManager16?uid=" + me.GetProperty("uid") + "&secret=" + me.GetProperty("secret"), "{\"pd\":{\"na\":\"Willow\",\"ho\":3,\"fl\":3,\"cg\":250,\"cgs\":6}}");
+		string[] shows = Play(With(new[] { "net off" }.Concat(ToNameEntry).ToArray(), "net on", "tap btnOk", "wait 1", "show", "tap btnOldFairy(Clone)", "wait 3", "show")).Split("scene: ");
+		Assert.Contains("btnOldFairy(Clone)/Label: \"Willow\"", shows[1]);
+		Assert.StartsWith("MainMenu", shows[2]);
+		Assert.Contains("m_lblPlayerName: \"Willow\"", shows[2]);
+		Assert.Contains("m_lblLvlText: \"3\"", shows[2]);
+		Assert.Contains("m_lblHearts: \"250\"", shows[2]);
+	}
+}
