@@ -98,6 +98,11 @@ public static partial class Scenes
 		GuiSpeechBubbles bubbles = Add<GuiSpeechBubbles>("GuiSpeechBubbles", null);
 		bubbles.pfbSpeechBubble = Asset("Scenes/pfbSpeechBubbleCastle").transform;
 		bubbles.guiCamera = menus;
+		// The old HUD's intro buttons: skip shows while the intro flies through the castle.
+		GuiSkipIntro skip = Add<GuiSkipIntro>("GuiSkipIntro", null);
+		skip.btnPlayIntro = EzBtn(skip.gameObject, "btnPlayIntro", skip, "OnPlayIntroEvent");
+		skip.btnSkipIntro = EzBtn(skip.gameObject, "btnSkipIntro", skip, "OnSkipIntroEvent");
+		Add<GuiMainMenu>("GuiMainMenu", null).guiElementsIntro = skip;
 		Diary();
 		CastleMenus();
 	}

@@ -13,8 +13,8 @@ public class GuiSkipIntro : MonoBehaviour
 	public static event System.Action SkipIntroEvent;
 	
 	/// <summary>
-	/// Hides the play button; the skip button hides with hideAll or once the stage reaches
-	/// VISITED_DORM_4 (past the intro).
+	/// Hides the play button; the skip button shows for the intro, and hides with hideAll or once
+	/// the stage reaches VISITED_DORM_4 (past the intro).
 	/// </summary>
 	public void OnHideGuiEvent( bool hideAll = false )
 	{
@@ -24,9 +24,9 @@ public class GuiSkipIntro : MonoBehaviour
 		{
 			btnSkipIntro.Hide(true);
 		}
-		else if( PlayerManager.CurrentGameStage >= eGameStageWelcome.VISITED_DORM_4 )
+		else
 		{
-			btnSkipIntro.Hide(true);
+			btnSkipIntro.Hide( PlayerManager.CurrentGameStage >= eGameStageWelcome.VISITED_DORM_4 );
 		}
 	}
 	
@@ -91,6 +91,14 @@ public class GuiSkipIntro : MonoBehaviour
 			{
 				OnPlayIntroEvent();
 			}
+		}
+	}
+
+	private void OnSkipIntroEvent()
+	{
+		if( null != SkipIntroEvent )
+		{
+			SkipIntroEvent();
 		}
 	}
 

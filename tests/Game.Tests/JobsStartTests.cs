@@ -103,4 +103,17 @@ public class JobsStartTests : JobTest
 		Assert.Contains("m_lblLvlText: \"3\"", shows[2]);
 		Assert.Contains("m_lblHearts: \"250\"", shows[2]);
 	}
+
+	// The skip button shows while the intro flies through the castle; a tap skips to the map
+	// with the locations unlocked and the default name.
+	[Fact]
+	public void SkippingTheCastleIntroGoesStraightToTheMap()
+	{
+		string log = Play("wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 6", "show", "tap btnSkipIntro", "wait 3", "show");
+		string[] shows = log.Split("scene: ");
+		Assert.Contains("GuiSkipIntro/btnSkipIntro: button", shows[1]);
+		Assert.DoesNotContain("btnSkipIntro", shows[2]);
+		Assert.Contains("GuiCastle/locationGuiContainer/guiDorm", shows[2]);
+		Assert.Contains("\"PlayerName\":[\"s\",\"Player\"]", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+	}
 }
