@@ -274,7 +274,7 @@ public static class Prefabs
 			s.m_bubbleText = Label(s.gameObject, "lblBubble");
 			return s.gameObject;
 		});
-		// The prefabs rooms' cutscenes create (speech bubble, tool tip, award, tap triggers, like button and its burst, wings, portal).
+		// The prefabs rooms' cutscenes create (speech bubble, tool tip, award, tap triggers, like button and its burst, wings, portal, treasure).
 		set("Scenes/pfbSpeechBubble", () =>
 		{
 			SpeechBubble s = Add<SpeechBubble>("pfbSpeechBubble", null);
@@ -286,21 +286,32 @@ public static class Prefabs
 		});
 		set("Scenes/pfbToolTip", () => Add<ToolTip>("pfbToolTip", null).gameObject);
 		set("Scenes/pfbRisingAwardFX", () => Add<RisingAwardFX>("pfbRisingAwardFX", null).gameObject);
-		// The burst a liked room gives, with its rising text; it fades away when done.
-		set("Scenes/pfbSpellStartFX", () =>
+		// The burst a liked room or a found treasure gives, with its rising text; it fades away when done.
+		foreach (string fx in new string[] { "pfbSpellStartFX", "pfbGameTreasurePickkUpFX" })
 		{
-			ParticleFader f = Add<ParticleFader>("pfbSpellStartFX", null);
-			f.m_ParticleSystems = new ParticleSystem[0];
-			f.m_ObjMaterials = new GameObject[0];
-			Add<SpriteText>("txtRising", f.gameObject).gameObject.AddComponent<TextRisingFX>();
-			return f.gameObject;
-		});
+			string name = fx;
+			set("Scenes/" + name, () =>
+			{
+				ParticleFader f = Add<ParticleFader>(name, null);
+				f.m_ParticleSystems = new ParticleSystem[0];
+				f.m_ObjMaterials = new GameObject[0];
+				Add<SpriteText>("txtRising", f.gameObject).gameObject.AddComponent<TextRisingFX>();
+				return f.gameObject;
+			});
+		}
 		set("Scenes/pfbCraftTrigger", () => Add<BoxCollider>("pfbCraftTrigger", null).gameObject.AddComponent<AITrigger>().gameObject);
 		set("Scenes/pfbLikeButton", () =>
 		{
 			GameObject b = Go("pfbLikeButton");
 			Add<BoxCollider>("LikeRoom", b).gameObject.AddComponent<LikeRoom>();
 			return b;
+		});
+		// A room's treasure: the pickup below the root it shrinks away.
+		set("Scenes/pfbTreasureRoom", () =>
+		{
+			GameObject t = Go("pfbTreasureRoom");
+			Add<MeshRenderer>("Chest", t).gameObject.AddComponent<BoxCollider>().gameObject.AddComponent<TreasurePickupRoom>();
+			return t;
 		});
 		set("Scenes/pfbDormWings", () =>
 		{
@@ -319,7 +330,7 @@ public static class Prefabs
 		{
 			GameObject t = Go("pfbTreasureAlfea");
 			t.layer = LayerMask.NameToLayer("CastleLocation");
-			Add<BoxCollider>("Treasure", Go("Chest", t)).gameObject.AddComponent<TreasurePickupAlfea>();
+			Add<BoxCollider>("Treasure", Add<MeshRenderer>("Chest", t).gameObject).gameObject.AddComponent<TreasurePickupAlfea>();
 			return t;
 		});
 		// Fairies shown by the avatar renderer and the simulator: the fairy body dressed from a saved look.
@@ -354,6 +365,8 @@ public static class Prefabs
 		{
 			PopupSpecialOffer p = EzPopup<PopupSpecialOffer>("PopupSpecialOffer", "LevelUp", out GameObject gui, out Camera cam);
 			p.renderCamera = cam;
+			p.infoText = Add<SpriteText>("infoText", gui);
+			p.sprOfferImage = Add<MeshRenderer>("sprOfferImage", gui).gameObject.AddComponent<SimpleSprite>();
 			EzBtn(gui, "btnTakeOffer", p, "OnOfferButtonPressed");
 			EzBtn(gui, "btnCloseOffer", p, "Hide");
 			return p.gameObject;
@@ -371,10 +384,69 @@ public static class Prefabs
 			PopupShop p = EzPopup<PopupShop>("PopupShop", "Shop", out GameObject gui, out Camera cam);
 			p.renderCamera = cam;
 			p.pfbIAPManager = Asset("Scenes/pfbIAPManager");
+			p.pfbStylePackGroup = Asset("Scenes/pfbStylePackGroup");
+			// The tabs (hearts, sapphires, style packs), the four packs on sale, the pack list.
+			EMS_UIRadioBtn[] tabs = new EMS_UIRadioBtn[3];
+			for (int i = 0; i < 3; i++)
+			{
+				tabs[i] = Add<EMS_UIRadioBtn>(new[] { "rBtnHearts", "rBtnSapphires", "rBtnStylePacks" }[i], gui);
+				tabs[i].group = 20;
+				tabs[i].scriptWithMethodToInvoke = p;
+				tabs[i].methodToInvoke = "CategorySelected";
+				tabs[i].invokationParameter1 = i;
+			}
+			p.rBtnHearts = tabs[0];
+			p.rBtnSapphires = tabs[1];
+			p.rBtnStylePacks = tabs[2];
+			PopupShopItem[] items = new PopupShopItem[4];
 			for (int i = 0; i < 4; i++)
-				EzBtn(gui, "btnShopItem" + i, p, "OnItemSelectedEvent", i);
-			EzBtn(gui, "btnCloseShop", p, "Hide");
+				items[i] = EzBtn(gui, new[] { "itemPurse", "itemHandbag", "itemMessengerBag", "itemSuitcase" }[i], p, "OnItemSelectedEvent", i).gameObject.AddComponent<PopupShopItem>();
+			p.itemPurse = items[0];
+			p.itemHandbag = items[1];
+			p.itemMessengerBag = items[2];
+			p.itemSuitcase = items[3];
+			p.txtDescription = Add<SpriteText>("txtDescription", gui);
+			p.scrollListStylePacks = Add<UIScrollList>("scrollListStylePacks", gui);
+			p.fadePanel = Go("fadePanel", gui, false);
+			// A pack's view: buy, no thanks (closes) or owned; the avatar view's six item slots.
+			p.containerSPackAvatar = Go("containerSPackAvatar", gui);
+			p.btnBuyAvatar = EzBtn(p.containerSPackAvatar, "btnBuyAvatar", p, "OnPurchaseStylePack", 1);
+			p.btnNoThanksAvatar = EzBtn(p.containerSPackAvatar, "btnNoThanksAvatar", p, "Hide");
+			p.btnOwnedAvatar = EzBtn(p.containerSPackAvatar, "btnOwnedAvatar", null, null);
+			p.txtDescSPackAvatar = Add<SpriteText>("txtDescSPackAvatar", p.containerSPackAvatar);
+			p.txtCostSPackAvatar = Add<SpriteText>("txtCostSPackAvatar", p.containerSPackAvatar);
+			p.sprAvatar = Add<SimpleSprite>("sprAvatar", p.containerSPackAvatar);
+			SimpleSprite[] slots = new SimpleSprite[6];
+			for (int i = 0; i < 6; i++)
+				slots[i] = Add<SimpleSprite>("sprIcon", Go("slot" + i, p.containerSPackAvatar));
+			p.sprIconHair = slots[0];
+			p.sprIconTop = slots[1];
+			p.sprIconLegs = slots[2];
+			p.sprIconFeet = slots[3];
+			p.sprIconItem01 = slots[4];
+			p.sprIconItem02 = slots[5];
+			p.containerSPackDorm = Go("containerSPackDorm", gui);
+			p.btnBuyDorm = EzBtn(p.containerSPackDorm, "btnBuyDorm", p, "OnPurchaseStylePack", 0);
+			p.btnNoThanksDorm = EzBtn(p.containerSPackDorm, "btnNoThanksDorm", p, "Hide");
+			p.btnOwnedDorm = EzBtn(p.containerSPackDorm, "btnOwnedDorm", null, null);
+			p.txtDescSPackDorm = Add<SpriteText>("txtDescSPackDorm", p.containerSPackDorm);
+			p.txtCostSPackDorm = Add<SpriteText>("txtCostSPackDorm", p.containerSPackDorm);
+			p.sprDormItems = Add<SimpleSprite>("sprDormItems", p.containerSPackDorm);
+			EzBtn(gui, "btnCloseShop", p, "OnTapOutsidePanelEvent");
 			return p.gameObject;
+		});
+		// A row of the shop's pack list: two packs, a tap shows the pack.
+		set("Scenes/pfbStylePackGroup", () =>
+		{
+			GameObject g = Go("StylePackGroup");
+			g.layer = LayerMask.NameToLayer("Shop");
+			g.AddComponent<PopupStylePackGroup>();
+			for (int i = 1; i <= 2; i++)
+			{
+				UIEZButton b = EzBtn(g, "btnPack0" + i, null, "OnStylePackPressed");
+				b.scriptWithMethodToInvoke = b.gameObject.AddComponent<PopupStylePack>();
+			}
+			return g;
 		});
 	}
 
@@ -419,7 +491,7 @@ public static class Prefabs
 	}
 
 	// An old-GUI popup: the component, its hidden GuiElements on the popup's layer and its camera.
-	static T EzPopup<T>(string name, string layer, out GameObject gui, out Camera cam) where T : Component
+	internal static T EzPopup<T>(string name, string layer, out GameObject gui, out Camera cam) where T : Component
 	{
 		T p = Add<T>(name, null);
 		p.gameObject.layer = LayerMask.NameToLayer(layer);

@@ -1,5 +1,6 @@
-// The start's scene table: the old GUI's diary in the castle (the errands page and the reward
-// popups), opened by the diary button of its top-left buttons; children named as the code finds them.
+// The start's scene table: the old GUI's diary (the errands page and the reward popups) of the
+// castle, the boutique and the rooms, opened by the diary button of the top-left buttons; children
+// named as the code finds them.
 using UnityEngine;
 
 public static partial class Scenes
@@ -22,17 +23,9 @@ public static partial class Scenes
 		cam.gameObject.SetActive(false);
 		diary.containerDiary = Go("containerDiary", d);
 		GameObject c = diary.containerDiary;
-		Add<EMS_UIRadioBtn>("rBtnErrands", Go("RadioButtons", c)).group = 9;
 		EzBtn(c, "btnCloseDiary", diary, "OnTapOutsidePanelEvent");
 		diary.btnBlockInputRear = Go("btnBlockInputRear", d);
 		diary.btnBlockInputFront = Go("btnBlockInputFront", d);
-		// Only the errands page is built; each page wakes when the diary first shows it.
-		diary.guiInventory = Go("guiInventory", c, false);
-		diary.popupInventory = diary.guiInventory.AddComponent<PopupInventory>();
-		diary.guiTreasure = Go("guiTreasure", c, false);
-		diary.popupTreasure = diary.guiTreasure.AddComponent<PopupTreasure>();
-		diary.guiMyStory = Go("guiMyStory", c, false);
-		diary.popupMyStory = diary.guiMyStory.AddComponent<PopupMyStory>();
 		diary.popupErrands = Errands(c);
 		diary.guiErrands = diary.popupErrands.gameObject;
 
@@ -57,6 +50,7 @@ public static partial class Scenes
 
 		diary.popupVideoFail = Add<PopupVideoFail>("containerVideoFail", d);
 		diary.containerVideoFail = diary.popupVideoFail.gameObject;
+		DiaryPages(diary, c);
 	}
 
 	// The reward panels' icon and texts.
@@ -104,10 +98,12 @@ public static partial class Scenes
 		return p;
 	}
 
-	// One row of the errand list: its panels, icons and texts beside the Manager that fills them; a tap selects it.
+	// One row of the errand list (on the diary's layer): its panels, icons and texts beside the Manager
+	// that fills them; a tap selects it.
 	static GameObject ErrandRow()
 	{
 		GameObject r = Add<UIListItemContainer>("pfbErrandListItem", null).gameObject;
+		r.layer = LayerMask.NameToLayer("Diary");
 		ScrollListErrandItem m = Add<ScrollListErrandItem>("Manager", r);
 		EzBtn(r, "btnErrand", m, "OnErrandSelectedEvent");
 		foreach (string b in new string[] { "bgPanelBlueLearning", "bgPanelGreenCrafting", "bgPanelPinkFashion", "bgPanelYellowNarrative" })

@@ -101,6 +101,7 @@ public static partial class Scenes
 		menu.m_storyDetailsPage = detail;
 		detail.m_menuLink = menu;
 		detail.m_pnlText = Scroll(detail.gameObject, "pnlStoryText");
+		Btn(detail.gameObject, "btnStoryBack", detail, "BackPressed");
 
 		hud.m_social = Social(root);
 		Notifications(root);
@@ -168,8 +169,9 @@ public static partial class Scenes
 		create.m_FriendButton = social.m_tabFriends.GetComponent<UIButton>();
 		create.m_pnlReceiver = Go("pnlReceiver", c);
 		create.m_Receiver = Label(create.m_pnlReceiver, "lblReceiver");
-		create.m_pnlSendMessage = Go("pnlSendMessage", c);
-		GameObject send = create.m_pnlSendMessage;
+		// Pet, icon and message are picked beside the send panel, which shows once all three are.
+		create.m_pnlSendMessage = Go("pnlSendMessage", c, false);
+		GameObject send = c;
 		foreach (string pet in new string[] { "Kiko", "Milly", "Coco" })
 		{
 			GameObject petBtn = null;
@@ -188,7 +190,7 @@ public static partial class Scenes
 			GameObject msg = null;
 			msg = Btn(create.m_MessageTypesPanel, "msg_" + i, () => create.selectMessage(msg)).gameObject;
 		}
-		Btn(send, "btnSendMessage", create, "sendMessage");
+		Btn(create.m_pnlSendMessage, "btnSendMessage", create, "sendMessage");
 		Btn(c, "btnCreateMailBack", create, "backPressed");
 
 		return social;

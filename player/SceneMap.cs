@@ -50,13 +50,16 @@ public static partial class Scenes
 		EzBtn(m, "btnToCastle", goTo, "OnGoToCastleEvent");
 	}
 
-	// The currency bar's room-info button (hidden until the scene shows it), and the Alfea and
+	// The currency bar's options button with the options popup, its room-info button (hidden until
+	// the scene shows it), and the Alfea and
 	// boutique intros it opens: panels under the popup manager's parent, brought in by their names;
 	// OK steps or closes them.
 	static void IntroPanels(PopupManager pm)
 	{
 		GuiConstantsCurrency bar = Add<GuiConstantsCurrency>("GuiConstantsCurrency", null);
 		bar.btnRoomInfo = EzBtn(bar.gameObject, "btnRoomInfo", bar, "OnOpenRoomInfoEvent").gameObject;
+		EzBtn(bar.gameObject, "btnOptions", bar, "OnOpenOptionsEvent");
+		OptionsPopup();
 		UIPanelManager panels = pm.popupParentObject.AddComponent<UIPanelManager>();
 		pm.popupAlfeaIntro = Add<PopupAlfeaIntro>("popup", Go("pfbPopupAlfeaIntro", pm.popupParentObject, false));
 		pm.popupBoutiqueIntro = Add<PopupBoutiqueIntro>("popup", Go("pfbPopupBoutiqueRoomIntro", pm.popupParentObject, false));

@@ -33,7 +33,8 @@ public static partial class Scenes
 		Managers();
 		RoomInfo info = Add<RoomInfo>("RoomInfo", null);
 		info.m_RoomName = roomName;
-		info.m_bAttemptLocalRoomLoad = location == eAlfeaLocation.DORMITORY;
+		// The player's dorm and the friend's (the layout downloaded as FriendDorm16) load locally.
+		info.m_bAttemptLocalRoomLoad = location == eAlfeaLocation.DORMITORY || location == eAlfeaLocation.FRIENDS_DORMITORY;
 		// The player's dorm always plays its fifth cutscene (RoomInfo), the other rooms their first.
 		info.m_CutSceneNames = location == eAlfeaLocation.DORMITORY ? new string[] { roomName, roomName, roomName, roomName, roomName } : new string[] { roomName };
 		info.m_ShowTaskTimer = source == LevelObjectCatalogueSource.InventoryList || source == LevelObjectCatalogueSource.SkillsList;
@@ -42,9 +43,9 @@ public static partial class Scenes
 		info.m_AlfeaLocation = location;
 		// The view starts on the middle of the 16-tile room and pans a little way round it (playarea's units).
 		info.m_ScrollBounds = new RoomScrollBounds { m_MinX = -250f, m_MaxX = 250f, m_MinY = -750f, m_MaxY = -200f, m_DefaultX = 0f, m_DefaultY = -466f };
-		// The prefabs the room's cutscene script creates, found by their names.
+		// The prefabs the room's cutscene script (and the treasure) creates, found by their names.
 		LevelObjectTypes store = Add<LevelObjectTypes>("ObjectTypesStore", null);
-		string[] cutscenePrefabs = { "pfbSpeechBubble", "pfbToolTip", "pfbRisingAwardFX", "pfbCraftTrigger", "pfbLikeButton", "pfbSpellStartFX", "pfbDormWings", "pfbSimPortal" };
+		string[] cutscenePrefabs = { "pfbSpeechBubble", "pfbToolTip", "pfbRisingAwardFX", "pfbCraftTrigger", "pfbLikeButton", "pfbSpellStartFX", "pfbDormWings", "pfbSimPortal", "pfbTreasureRoom", "pfbGameTreasurePickkUpFX" };
 		store.m_CutScenePrefabs = new LevelObjectCutScenePrefab[cutscenePrefabs.Length];
 		for (int i = 0; i < cutscenePrefabs.Length; i++)
 			store.m_CutScenePrefabs[i] = new LevelObjectCutScenePrefab { Prefab = Asset("Scenes/" + cutscenePrefabs[i]) };
@@ -71,12 +72,13 @@ public static partial class Scenes
 		re.m_pfbSendMsgPopup = Asset("Scenes/pfbPopupSendMsg");
 		re.m_pfbSpecialOfferPopup = Asset("Scenes/pfbPopupSpecialOffer");
 		re.m_pfbUpgradeAppPopup = Asset("Scenes/pfbPopupUpgradeApp");
-		// The old GUI's buttons still wired to the room editor: turn the view, and act on the selected object.
+		// The old GUI's buttons still wired to the room editor: turn the view, act on the selected object, open the shop.
 		GameObject ez = Go("RoomButtons");
 		EzBtn(ez, "btnRotateViewLeft", re, "OnCategoryRotateScreenButtonPressed", 1);
 		EzBtn(ez, "btnRotateViewRight", re, "OnCategoryRotateScreenButtonPressed", -1);
 		EzBtn(ez, "btnSelRotate", re, "OnSelectionRotateButtonPressed");
 		EzBtn(ez, "btnSelDelete", re, "OnSelectionDeleteButtonPressed");
+		EzBtn(ez, "btnShop", re, "OnOpenShopEvent");
 		for (int i = 0; i < 3; i++)
 			EzBtn(ez, "btnSelMaterial" + i, re, "OnSelectionMaterial" + i + "ButtonPressed");
 
@@ -87,6 +89,8 @@ public static partial class Scenes
 			ai.m_CharacterModelList[i] = Asset("Scenes/pfbFigure");
 		Add<AstarPath>("A*", null);
 		RoomMenus(re);
+		RoomOptions(re);
+		KikoNews();
 
 		GameObject root = UiRoot();
 		UI_Hud hud = Hud(root);
@@ -238,6 +242,7 @@ public static partial class Scenes
 		EzBtn(sharing.gameObject, "btnShareFacebook", sharing, "OnFacebookEvent");
 		EzBtn(sharing.gameObject, "btnShareTwitter", sharing, "OnTwitterEvent");
 		EzBtn(sharing.gameObject, "btnShareClose", sharing, "OnTapOutsidePanelEvent");
+		ClubPanels(club, layer);
 		return c;
 	}
 
@@ -247,6 +252,7 @@ public static partial class Scenes
 		Managers();
 		SimulatorManager sim = Add<SimulatorManager>("SimulatorManager", null);
 		sim.m_RenderCamera = Cam("RenderCamera", "MainCamera");
+		sim.m_RenderCamera.orthographic = true;
 		Pos(sim.m_RenderCamera.gameObject, 0f, 1.5f, -5f);
 		sim.m_GUICamera = Cam("GUICamera", "GuiCamera");
 		sim.m_GUICamera.cullingMask = 1 << LayerMask.NameToLayer("GUI");

@@ -178,6 +178,8 @@ public static partial class Scenes
 		t.HostLabels = new string[] { "Local" };
 		t.HostUrls = new string[] { ServerManager.ServerUrl };
 		t.UIFontSize = 16;
+		t.SearchButtonTx = Resources.Load<Texture2D>("ManualTests/Search");
+		t.AddButtonTx = Resources.Load<Texture2D>("ManualTests/Add");
 		t.BadgeTextures = new Texture[8];
 		for (int i = 0; i < t.BadgeTextures.Length; i++)
 			t.BadgeTextures[i] = Resources.Load<Texture2D>("ManualTests/Badge" + i);

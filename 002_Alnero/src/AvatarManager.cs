@@ -650,7 +650,7 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 				OnGoToScene("Room_BelievixCeremony");
 				break;
 			case "BloomixWings":
-				OnGoToScene("Room_BelievixCeremony");
+				OnGoToScene("Room_BloomixCeremony");
 				break;
 			}
 			break;

@@ -39,16 +39,18 @@ public class LevelManager
 	/// bLocal: the device's copy, EncryptedPlayerPrefs "&lt;name&gt;16" (as GetJSON16 writes it and
 	/// the server download restores it), else the file "&lt;data folder&gt;/&lt;name&gt;.txt"; with
 	/// neither it returns false and keeps the current level. Otherwise the default layout, Resources
-	/// "Levels/&lt;name&gt;" (none gives an empty room). bCollision false leaves out the floors and
-	/// walls. The objects get their GameObjects in CreateObjects.
+	/// "Levels/&lt;name&gt;" (none gives an empty room). A saved room takes its floors, walls and shell
+	/// from the default layout, whose long-form entries keep the unlock stages the save's short form
+	/// drops, and only the furniture from the save. bCollision false leaves out the floors and walls.
+	/// The objects get their GameObjects in CreateObjects.
 	/// </summary>
 	public bool LoadLevel(string RoomName, bool bCollision, bool bLocal)
 	{
 		string Text = null;
 		string FilePath = Helpers.GetFileFolderPath() + RoomName + ".txt";
+		TextAsset Asset = Resources.Load("Levels/" + RoomName, typeof(TextAsset)) as TextAsset;
 		if (!bLocal)
 		{
-			TextAsset Asset = Resources.Load("Levels/" + RoomName, typeof(TextAsset)) as TextAsset;
 			if (Asset != null)
 				Text = Asset.text;
 		}
@@ -66,12 +68,17 @@ public class LevelManager
 
 		JSON Level = new JSON();
 		Level.serialized = Text;
-		JSON[] Objects = Level.ToArray<JSON>("ol");
-		for (int i = 0; Objects != null && i < Objects.Length; i++)
+		JSON Default = new JSON();
+		Default.serialized = bLocal && Asset != null ? Asset.text : null;
+		List<JSON> Objects = new List<JSON>(Default.ToArray<JSON>("ol") ?? new JSON[0]);
+		int NumDefault = Objects.Count;
+		Objects.AddRange(Level.ToArray<JSON>("ol") ?? new JSON[0]);
+		for (int i = 0; i < Objects.Count; i++)
 		{
-			// Entries naming a templateName are in the long form of older saves
+			// Entries naming a templateName are in the long form of older saves and of a layout's staged parts
 			LevelObject Obj = Objects[i]["templateName"] != null ? (LevelObject)Objects[i] : new LevelObject(Objects[i]);
-			if (Obj.Template != null && (bCollision || Obj.Template.ObjectType != LevelObjectType.CollisionOnly))
+			if (Obj.Template != null && (bCollision || Obj.Template.ObjectType != LevelObjectType.CollisionOnly)
+				&& (NumDefault == 0 || (i < NumDefault) == (Obj.Template.ObjectType != 0)))
 				m_Objects.Add(Obj);
 		}
 

@@ -457,7 +457,8 @@ public class PlayerManager
 	
 	public static void AddPlayerMessage(string msgUid, string msgName, eMessageType msgType, int msgStickerCategory, int msgSticker, string msgText, bool isTextID = true)
 	{
-		// A new message is inserted at the front, so the list stays newest-first.
+		// A new message is inserted at the front, so the list stays newest-first; past 20 the
+		// oldest go.
 		isNewMessageNotification = true;
 		if (PopupMyClub.instance)
 			PopupMyClub.instance.OnNewMessageEvent();
@@ -471,7 +472,7 @@ public class PlayerManager
 		{
 			try
 			{
-				playerMessages.RemoveRange(19, playerMessages.Count - 20);
+				playerMessages.RemoveRange(20, playerMessages.Count - 20);
 			}
 			catch
 			{
@@ -932,9 +933,9 @@ public class PlayerManager
 	
 	public static object GetBadgeJSON()
 	{
-		// This is the summary shown for the player's badge: house, level, and the total of all
-		// skill levels.
-		return WebData.QuickDict("badge", PlayerManager.House, "fairyLevel", PlayerManager.GetFairyLevel(), "totalSkillValue", PlayerManager.GetSkillsValueCombined());
+		// This is the summary shown for the player's badge: house, level, the avatar items owned,
+		// the dorm items placed, and the total of all skill levels.
+		return WebData.QuickDict("badge", PlayerManager.House, "fairyLevel", PlayerManager.GetFairyLevel(), "numAvatarItems", avatarItemList.Count, "numDormItems", placedDormItemList.Count, "totalSkillValue", PlayerManager.GetSkillsValueCombined());
 	}
 	
 	public static int GetSkillsValueCombined()
@@ -2941,10 +2942,9 @@ public class PlayerManager
 		public JSON toJSON()
 		{
 				JSON j = new JSON();
-				// This reverses the constructor above. Substring(5) drops the "Pack0"-style prefix
-				// before parsing, so "Pack12" gives 12. AVAILABLE is omitted to keep the save
-				// small, because loading treats a missing "st" as AVAILABLE.
-				j["id"] = int.Parse(id.Substring(5));
+				// This reverses the constructor above: "Pack12" gives 12. AVAILABLE is omitted to
+				// keep the save small, because loading treats a missing "st" as AVAILABLE.
+				j["id"] = int.Parse(id.Substring(4));
 				if (state != eItemState.AVAILABLE)
 				{
 					j["st"] = (int)state;

@@ -80,10 +80,15 @@ public class PopupInventory : MonoBehaviour
 
 		Category[] types = null;
 
-		// Skirts and trousers are listed together, whichever of the two is asked for.
+		// Skirts and trousers are listed together, whichever of the two is asked for; "All" (NA)
+		// lists the four kinds the bag holds.
 		if (Category.Skirt == type || Category.Trousers == type)
 		{
 			types = new Category[] {Category.Skirt, Category.Trousers};
+		}
+		else if (Category.NA == type)
+		{
+			types = new Category[] {Category.Herb, Category.Potion, Category.Spell, Category.Artifact};
 		}
 		else
 		{

@@ -271,6 +271,10 @@ public class PopupShop : MonoBehaviour
     private void Awake()
     {
         instance = this;
+        if (IAPManager.instance == null)
+        {
+            Instantiate(pfbIAPManager);
+        }
         // Captured before any state change moves the description, so every tab can restore the
         // layout position.
         posDescriptionDefault = txtDescription.transform.position;
@@ -496,9 +500,10 @@ public class PopupShop : MonoBehaviour
                                     idPrev = packsAvailable[i].Id;
                                 }
 
-                                // A row is created only when both ids have pack type COSMETIC;
-                                // otherwise both entries of the pair are left out.
-                                if (StylePacksManager.GetPackType(idPrev) == ePackType.COSMETIC
+                                // A row is created only when both ids have pack type COSMETIC
+                                // (an empty partner is a slot the row hides); otherwise both
+                                // entries of the pair are left out.
+                                if ((idPrev == string.Empty || StylePacksManager.GetPackType(idPrev) == ePackType.COSMETIC)
                                     && StylePacksManager.GetPackType(idCurrent) == ePackType.COSMETIC)
                                 {
                                     uiItem = (UIListItemContainer)scrollListStylePacks.CreateItem(pfbStylePackGroup);

@@ -234,6 +234,7 @@ public class RoomEditor : MonoBehaviour
 
         PlayerManager.TreasureMadeAvailableEvent -= new Action(OnTreasureMadeAvailableEvent);
         ToastManager.OnToastGoToLocation -= new Action<eAlfeaLocation>(OnGoToDiaryLocationEvent);
+        PopupErrands.GoToErrandLocation -= new Action<eAlfeaLocation>(OnGoToDiaryLocationEvent);
         PlayerManager.WatchGraduationCeremony -= new Action(OnWatchGraduationCeremony);
         PopupShop.StylePackPurchased -= new Action<string, bool>(OnStylePackPurchasedEvent);
     }
@@ -1274,6 +1275,12 @@ public class RoomEditor : MonoBehaviour
         {
             return;
         }
+
+        // On a free floor spot, from the cutscene prefabs like its pick-up effect (TreasurePickupRoom)
+        Vector3 Position = Vector3.zero;
+        LevelManager.instance.GetRandomFloorPosition(ref Position);
+        GameObject Treasure = null;
+        CutSceneManager.instance.ActionCreateObject("Treasure", Position.x, Position.y, Position.z, 0.0f, "pfbTreasureRoom", false, string.Empty, string.Empty, false, ref Treasure);
     }
 
     // Sets up the GUI
@@ -1397,6 +1404,7 @@ public class RoomEditor : MonoBehaviour
         PlayerManager.TreasureMadeAvailableEvent += new Action(OnTreasureMadeAvailableEvent);
         PlayerManager.WatchGraduationCeremony += new Action(OnWatchGraduationCeremony);
         ToastManager.OnToastGoToLocation += new Action<eAlfeaLocation>(OnGoToDiaryLocationEvent);
+        PopupErrands.GoToErrandLocation += new Action<eAlfeaLocation>(OnGoToDiaryLocationEvent);
 
         PopupShop.StylePackPurchased += new Action<string, bool>(OnStylePackPurchasedEvent);
     }

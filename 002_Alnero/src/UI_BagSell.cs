@@ -42,11 +42,13 @@ public partial class UI_BagSell : MonoBehaviour {
 	
 	/// <summary>
 	/// Either SetData or Start can come first; whichever runs second builds the visuals, so the
-	/// panel is set up once both the data and the Unity start have happened.
+	/// panel is set up once both the data and the Unity start have happened. Each item starts at a
+	/// quantity of one.
 	/// </summary>
 	internal void SetData(Item baseItem)
 	{
 		m_baseItem = baseItem;
+		m_quantity = 1;
 		if(m_startComplete)
 		{
 			SetUpGameObjects();
@@ -139,11 +141,18 @@ public partial class UI_BagSell : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Only closes the panel; no sale happens in this method.
+	/// Sells the chosen quantity for the value shown, paid in hearts, then closes the panel and
+	/// rebuilds the bag.
 	/// </summary>
 	public void SellPressed()
 	{
+		if (PlayerManager.UseInventoryItem(m_baseItem.Template.Name, m_quantity, false))
+		{
+			PlayerManager.AddInGameCurrency(m_quantity * (m_baseItem.Template.Cost/10), false);
+			PlayerManager.SavePlayerData();
+		}
 		m_bagRoot.CloseSellItem();
+		m_bagRoot.BuildBagItems();
 	}
 
 	public void BacksPressed()

@@ -177,11 +177,11 @@ public class UI_FriendProfile : MonoBehaviour, IMenuTabPage {
 		
 		if(m_activeFriend.Nik == "Bloom")
 		{
-			CastleManager.instance.OnGoToErrandLocationEvent( eAlfeaLocation.BLOOMS_DORMITORY);
+			UI_MenuMap.GoToScreen(eAlfeaLocation.BLOOMS_DORMITORY);
 		}
 		else
 		{
-			CastleManager.instance.OnGoToErrandLocationEvent( eAlfeaLocation.FRIENDS_DORMITORY);
+			UI_MenuMap.GoToScreen(eAlfeaLocation.FRIENDS_DORMITORY);
 		}
 	}
 

@@ -444,14 +444,15 @@ public class UI_Friends : MonoBehaviour, IMenuTabPage {
 			SoundFXManager.instance.PlaySound("Go", 1.0f);
 		}
 
-		// Assumes a friend was chosen earlier. m_activeFriend is null until one is.
+		// Assumes a friend was chosen earlier. m_activeFriend is null until one is. The HUD is in
+		// every scene, so the map menu's router (castle, room or boutique) goes there.
 		if(m_activeFriend.Nik == "Bloom")
 		{
-			CastleManager.instance.OnGoToErrandLocationEvent( eAlfeaLocation.BLOOMS_DORMITORY);
+			UI_MenuMap.GoToScreen(eAlfeaLocation.BLOOMS_DORMITORY);
 		}
 		else
 		{
-			CastleManager.instance.OnGoToErrandLocationEvent( eAlfeaLocation.FRIENDS_DORMITORY);
+			UI_MenuMap.GoToScreen(eAlfeaLocation.FRIENDS_DORMITORY);
 		}
 
 		// Exit the UI.

@@ -28,8 +28,9 @@ public class UI_MenuBag : MonoBehaviour, IMenuTabPage
 	}
 
 	/// <summary>
-	/// Finds the entry already bound to this exact Item instance, optionally removing it from the
-	/// reuse list so it is not destroyed. If none matches, a new entry is created.
+	/// Finds the entry already bound to this exact Item instance (set up again, as its quantity may
+	/// have changed), optionally removing it from the reuse list so it is not destroyed. If none
+	/// matches, a new entry is created.
 	/// </summary>
 	UI_BagItem GetEntryForStringID(Item playerItem,  List<UI_BagItem> refList, bool removeOnDiscovery)
 	{
@@ -42,13 +43,14 @@ public class UI_MenuBag : MonoBehaviour, IMenuTabPage
 				if (removeOnDiscovery)
 					refList.Remove(temp);
 				
+				temp.SetData(playerItem);
 				return temp;
 			}
 		}
 		return CreateEntryForStringID(playerItem);
 	}
 
-	void BuildBagItems()
+	internal void BuildBagItems()
 	{
 		List<Item> bagItems = PlayerManager.PlayerInventory.m_items;
 

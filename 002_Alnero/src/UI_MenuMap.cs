@@ -157,7 +157,8 @@ public class UI_MenuMap : MonoBehaviour, IMenuTabPage
 		{
 			if (UI_Hud.instance != null)
 			{
-				UI_Hud.instance.OpenSimulatorPopupEvent(PopupSimulator.eSimPanel.COSTUME);
+				// Locked below level 11, as from the dorm's portal (RoomEditor.OnEnterSimulatorRoom).
+				UI_Hud.instance.OpenSimulatorPopupEvent(PlayerManager.GetFairyLevel() >= 11 ? PopupSimulator.eSimPanel.COSTUME : PopupSimulator.eSimPanel.AVAILABLE);
 				UI_Hud.instance.MenuToggle();
 
 			}

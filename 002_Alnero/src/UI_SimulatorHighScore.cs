@@ -159,7 +159,9 @@ public class UI_SimulatorHighScore : MonoBehaviour
 	
 	public void VKPressed()
 	{
-		
+		// VK has no plugin: like the game's other VK links it opens in the web view, here VK's share
+		// page with the link and the score text built in OnEnable.
+		EtceteraAndroid.showWebView("http://vk.com/share.php?url=" + WWW.EscapeURL("http://share.example/game?x=e") + "&title=" + WWW.EscapeURL(m_postString));
 	}
 	
 	public void NextPressed()
@@ -433,5 +435,6 @@ public class UI_SimulatorHighScore : MonoBehaviour
 	//[228]
 	private void OpenErrorPopup(string errorText)
 	{
+		Utils.showMessage(gameObject, string.Empty, errorText);
 	}
 }

@@ -129,19 +129,25 @@ public class UI_SpellPanel : MonoBehaviour
 	{
 		Utils.DebugLog("PlayPressed");
 		popupAction = UI_SimulatorGUIController.eSimPanelAction.PLAY;
-		SetUpForNewGame();
+		// Too few hearts for the pack: the purchase is refused and the panel stays open.
+		if (!SetUpForNewGame())
+		{
+			Utils.showMessage(gameObject, string.Empty, TextManager.GetText("POPUP_BUYITEM_NOCURRENCYHEARTS"));
+			return;
+		}
 		Hide();
 	}
 	
-	private void SetUpForNewGame()
+	private bool SetUpForNewGame()
 	{
 		// Stored in PlayerPrefs so the round can read the chosen costume, spell count and cost
 		// after this panel is hidden.
 		PlayerPrefs.SetInt("SimulatorCostume",currentCostume);
 		PlayerPrefs.SetInt("SimulatorNumSpells",currentNumSpells);
 		PlayerPrefs.SetInt("SimulatorSpellCost",currentSpellCost);
-		// The cost is taken before the round starts; no balance check is made in this panel.
-		PlayerManager.UseInGameCurrency(currentSpellCost, true);
+		// The cost is taken before the round starts; UseInGameCurrency refuses it when the hearts
+		// are too few.
+		return PlayerManager.UseInGameCurrency(currentSpellCost, true);
 	}
 	
 	public void QuitPressed()

@@ -293,8 +293,12 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c, float volumeScale)
 		{
 			if (c != null)
+			{
 				oneShotEnd = Math.Max(oneShotEnd, Time.time + c.length);
+				oneShot = c.name;
+			}
 		}
+		string oneShot;
 		public void Pause()
 		{
 			if (isPlaying && playing)
@@ -305,6 +309,14 @@ namespace UnityEngine
 			playing = false;
 			pausedAt = float.NaN;
 			oneShotEnd = float.NegativeInfinity;
+		}
+
+		// For Host.Show: the clip and volume from Play until Stop or Pause, and the last sound played once while it lasts.
+		internal override string HostDescribe()
+		{
+			string main = playing && clip != null && float.IsNaN(pausedAt) ? "audio " + clip.name + " volume " + volume : null;
+			string shot = Time.time < oneShotEnd ? "sound " + oneShot : null;
+			return main != null && shot != null ? main + "; " + shot : main ?? shot;
 		}
 	}
 }

@@ -43,13 +43,14 @@ public class JobsErrandTests : JobTest
 		Assert.DoesNotContain("Exception", log);
 	}
 
-	// An available errand's button sends the fairy where it is done: the greenhouse for herbs.
+	// An available errand's button, in the menu or the diary, sends the fairy where it is done:
+	// the greenhouse for herbs.
 	[Fact]
 	public void GoToWhereAnErrandIsDone()
 	{
 		Save(1, "", "", "3:2," + Done);
 		Assert.Contains("scene: Room_Greenhouse", PlayFrom("Room_Dorm", "wait 1", "tap btnMenu", "wait 1", "tap btnQuestAction", "wait 4", "show"));
-		Assert.Contains("scene: Room_Greenhouse", PlayFrom("MainMenu", "wait 1", "tap btnDiary", "wait 1", "tap btnErrand", "wait 4", "show"));
+		Assert.Contains("scene: Room_Greenhouse", PlayFrom("Room_Dorm", "wait 1", "tap btnDiary", "wait 1", "tap btnErrand", "wait 4", "show"));
 	}
 
 	// A narrative errand opens its story and plays the chapter's video; in the diary (level 3's

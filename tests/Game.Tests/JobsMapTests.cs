@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -42,14 +46,20 @@ public class JobsMapTests : JobTest
 		Assert.StartsWith("MainMenu", shows[3]);
 	}
 
-	// Two new errands and a moonpetal ready in the greenhouse: the errand's banner opens the
-	// quests, the item's goes to the greenhouse.
+	// A new errand and a moonpetal ready in the greenhouse: the errand's banner opens the
+	// quests, the item's (shown once the menu is closed) goes to the greenhouse.
 	[Fact]
 	public void ToastsLeadToTheQuestsOrWhereTheItemIsReady()
 	{
-		Fairy(0, "taskmanager16", "{\"tmd\":{\"tId\":1},\"til\":[{\"tid\":\"1\",\"ty\":0,\"iid\":\"Herb01\",\"ts\":1,\"loc\":3,\"st\":0}]}");
+		// Every errand but the first is done, so its toast is the only new-errand one.
+		List<string> done = new List<string>();
+		foreach (Match m in Regex.Matches(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Errands/Errands.txt")), "ERND_0*(\\d+)"))
+			if (m.Groups[1].Value != "1" && !done.Contains(m.Groups[1].Value))
+				done.Add(m.Groups[1].Value);
+		Fairy(0, "taskmanager16", "{\"tmd\":{\"tId\":1},\"til\":[{\"tid\":\"1\",\"ty\":0,\"iid\":\"Herb01\",\"ts\":1,\"loc\":3,\"st\":0}]}",
+			"errandmanager16", "{\"pel\":[{\"id\":" + string.Join(",\"st\":4},{\"id\":", done) + ",\"st\":4}]}");
 		string[] shows = PlayFrom("MainMenu", "wait 5", "tap btnNotification", "wait 1", "show", "tap imgMenuUnderlay", "wait 4",
-			"tap btnCloseNotification", "wait 5", "show", "tap btnNotification", "wait 3", "show").Split("scene: ");
+			"show", "tap btnNotification", "wait 3", "show").Split("scene: ");
 		Assert.Contains("lblInfo: \"New errand: A Bed of Your Own\"", shows[1]);
 		Assert.Contains("tabQuests: button enabled; toggle on", shows[1]);
 		Assert.Contains("lblInfo: \"Moonpetal is ready in the Greenhouse!\"", shows[2]);
@@ -102,11 +112,11 @@ public class RoomPopupTests : GameTest
 		RoomEditor.instance.OnOpenMyClubEvent(0);
 		RoomEditor.instance.OnOpenMyClubEvent(0);
 		Assert.Equal(1 << LayerMask.NameToLayer("MyClub"), pointer.mask);
-		Assert.Single(Object.FindObjectsOfType<PopupMyClub>());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<PopupMyClub>());
 		PopupMyClub.instance.Hide();
 		Host.Frame();
 		Assert.Equal(room, pointer.mask);
-		Assert.Empty(Object.FindObjectsOfType<PopupMyClub>());
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<PopupMyClub>());
 
 		RoomEditor.instance.OnOpenDiaryEvent();
 		Assert.Equal(1 << LayerMask.NameToLayer("Diary"), pointer.mask);

@@ -1,0 +1,100 @@
+// The start's scene table: the old GUI's options popup (options, news, credits, beta crew and coupon
+// pages) of the castle and the boutique, opened by the currency bar's options button; in the rooms
+// the room editor's prefab of it, opened from Kiko's news popup.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static readonly string[] OptionRows = { "pfbScrollItemLargeText", "pfbScrollItemMediumText", "pfbScrollItemBetaParagraph", "pfbScrollItemEmptyLine", "pfbScrollItemAlneroLogo", "pfbScrollItemMelteDorLogo" };
+
+	// The popup on the options layer (PopupOptions finds its GuiElements); list rows are prefabs,
+	// the text ones with a line of text.
+	static GameObject OptionsPopup()
+	{
+		PopupOptions p = Prefabs.EzPopup<PopupOptions>("PopupOptions", "Options", out GameObject gui, out Camera cam);
+		p.renderCamera = cam;
+		p.fadePanel = Go("fadePanel", p.gameObject, false);
+		p.togglesPages = Radios(gui, 40, p, "rBtnOptions:OptionsSelected", "rBtnNews:NewsSelected", "rBtnCredits:CreditsSelected", "rBtnBetaCrew:BetaCrewSelected");
+		p.txtVersion = Add<SpriteText>("txtVersion", gui);
+		EzBtn(gui, "btnCloseOptions", p, "OnTapOutsidePanelEvent");
+
+		GameObject o = p.pageOptions = Go("pageOptions", gui);
+		p.toggleMusicOnOff = Add<UIStateToggleBtn>("tglMusic", o);
+		p.toggleSoundFXOnOff = Add<UIStateToggleBtn>("tglSoundFX", o);
+		foreach (UIStateToggleBtn t in new UIStateToggleBtn[] { p.toggleMusicOnOff, p.toggleSoundFXOnOff })
+		{
+			t.scriptWithMethodToInvoke = p;
+			t.methodToInvoke = t == p.toggleMusicOnOff ? "OnMusicTogglePressed" : "OnSoundFXTogglePressed";
+		}
+		p.togglesPopupSpeed = Radios(o, 41, p, "rBtnSpeedSlow:OnPopupSpeedToggleSlow", "rBtnSpeedMedium:OnPopupSpeedToggleMedium", "rBtnSpeedFast:OnPopupSpeedToggleFast");
+		p.togglesPopupPos = Radios(o, 42, p, "rBtnPosLeft:OnPopupPosToggleLeft", "rBtnPosTop:OnPopupPosToggleTop");
+		p.couponCodesBtn = EzBtn(o, "btnCouponCodes", p, "OnCouponCodesPressed").gameObject;
+		EzBtn(o, "btnPrivacy", p, "OnPrivacyButtonPressed");
+
+		p.pageCredits = Go("pageCredits", gui);
+		p.scrollListCredits = Add<UIScrollList>("scrollListCredits", p.pageCredits);
+		p.pageBetaCrew = Go("pageBetaCrew", gui);
+		p.scrollListBetaCrew = Add<UIScrollList>("scrollListBetaCrew", p.pageBetaCrew);
+		EzBtn(p.pageBetaCrew, "btnBetaNext", p, "BetaListSelected");
+
+		GameObject n = p.pageNews = Go("pageNews", gui);
+		p.txtDescription = Add<SpriteText>("txtDescription", n);
+		p.txtNewsHeadline = Add<SpriteText>("txtNewsHeadline", n);
+		p.txtNewsStory = Add<SpriteText>("txtNewsStory", n);
+		p.sprNewsImage = Add<SimpleSprite>("sprNewsImage", n);
+		p.scrollListNews = Add<UIScrollList>("scrollListNews", n);
+		p.btnFacebook = EzBtn(n, "btnFacebook", p, "OnFacebookVKEvent").gameObject;
+		p.btnVK = EzBtn(n, "btnVK", p, "OnFacebookVKEvent").gameObject;
+
+		GameObject c = p.pageCouponCodes = Go("pageCouponCodes", gui);
+		p.txtfieldEnterCode = Add<UITextField>("txtfieldEnterCode", c);
+		p.txtfieldEnterCode.scriptWithMethodToInvoke = p;
+		p.txtfieldEnterCode.methodToInvoke = "OnTextfieldCommitEvent";
+		EzBtn(c, "btnSubmitCoupon", p, "OnSubmitCouponCode");
+		p.sprRewardIcon = Add<PackedSprite>("sprRewardIcon", c);
+		p.txtErrorMsg = Add<SpriteText>("txtErrorMsg", c);
+		p.txtReward = Add<SpriteText>("txtReward", c);
+
+		GameObject[] rows = new GameObject[OptionRows.Length];
+		for (int i = 0; i < rows.Length; i++)
+		{
+			string name = OptionRows[i];
+			bool text = i < 3;
+			Host.Prefabs["Scenes/" + name] = () =>
+			{
+				GameObject row = Add<UIListItemContainer>(name, null).gameObject;
+				row.layer = LayerMask.NameToLayer("Options");
+				if (text)
+					Add<SpriteText>("txtLine", row);
+				return row;
+			};
+			rows[i] = Asset("Scenes/" + name);
+		}
+		p.pfbScrollItemLargeText = rows[0];
+		p.pfbScrollItemMediumText = rows[1];
+		p.pfbScrollItemBetaParagraph = rows[2];
+		p.pfbScrollItemEmptyLine = rows[3];
+		p.pfbScrollItemAlneroLogo = rows[4];
+		p.pfbScrollItemMelteDorLogo = rows[5];
+		return p.gameObject;
+	}
+
+	// Radio buttons of one group, each "name:method" of the popup.
+	static UIRadioBtn[] Radios(GameObject parent, int group, MonoBehaviour target, params string[] buttons)
+	{
+		UIRadioBtn[] r = new UIRadioBtn[buttons.Length];
+		for (int i = 0; i < r.Length; i++)
+		{
+			string[] w = buttons[i].Split(':');
+			r[i] = EzRadio(parent, w[0], group, target, w[1], 0).GetComponent<UIRadioBtn>();
+		}
+		return r;
+	}
+
+	// In the rooms: the room editor's options prefab (Kiko's news popup opens it on the news page).
+	static void RoomOptions(RoomEditor re)
+	{
+		Host.Prefabs["Scenes/pfbPopupOptions"] = OptionsPopup;
+		re.m_pfbOptionsPopup = Asset("Scenes/pfbPopupOptions");
+	}
+}

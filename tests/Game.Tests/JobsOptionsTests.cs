@@ -1,0 +1,307 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+// Step 21: the options in both UIs (sound and music, popup speed and place, the credits, beta crew
+// and news pages, privacy and version), coupons through the server, the ManualTests harness and
+// the debug entries a player can reach on this (Android) host.
+public class JobsOptionsTests : JobTest
+{
+	// A fairy of level 2 who has seen the castle's intro, registered as u1 when registered.
+	internal const string Save = "{\"pd\":{\"na\":\"Ann\",\"ho\":2,\"fl\":2,\"cgs\":10,\"cg\":500,\"lu\":8190,\"plv\":16382}}";
+
+	void Fairy(bool registered = false)
+	{
+		SetPrefs("playermanager16", Save);
+		if (registered)
+			SetPrefs("ServerUid", "u1", "ServerSecret", "s1", "ServerNick", "Ann");
+	}
+
+	// The splash and the letter tapped away, then the castle with its music.
+	static readonly string[] ToCastle = { "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 4" };
+
+	static string[] With(string[] first, params string[] more)
+	{
+		string[] all = new string[first.Length + more.Length];
+		first.CopyTo(all, 0);
+		more.CopyTo(all, first.Length);
+		return all;
+	}
+
+	// The server stand-in's state before it starts (the test's own file): player u1, the coupons
+	// GEMS10 and HEARTS5, GEMS10 already used by u1 when usedOnServer, and these settings.
+	void Server(bool usedOnServer, params string[] settings)
+	{
+		GameServer.State state = new GameServer.State();
+		state.Players["u1"] = new GameServer.Player { Nik = "Ann", Secret = "s1", Device = "d" };
+		if (usedOnServer)
+			state.Players["u1"].CouponsUsed.Add("GEMS10");
+		state.Coupons["GEMS10"] = new GameServer.Coupon { Gems = 10 };
+		state.Coupons["HEARTS5"] = new GameServer.Coupon { Hearts = 5 };
+		for (int i = 0; i + 1 < settings.Length; i += 2)
+			state.Settings[settings[i]] = settings[i + 1];
+		state.Resources["pack"].Add(JsonNode.Parse("{\"code\":\"Pack01\",\"head\":\"Spring Style\",\"text\":\"A top and a skirt.\",\"price\":150}"));
+		Directory.CreateDirectory(Path.Combine(DataDir, "server"));
+		File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), JsonSerializer.Serialize(state, new JsonSerializerOptions { IncludeFields = true }));
+		Assert.NotNull(ServerUrl);
+	}
+
+	static string[] Shows(string log)
+	{
+		Assert.DoesNotContain("Exception", log);
+		return log.Split("scene: ");
+	}
+
+	string Prefs() { return File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")); }
+
+	// The HUD's settings page turns both off at once; the old options show it and turn music
+	// back on alone. The music's volume follows; a sound plays only while sound is on.
+	[Fact]
+	public void SoundAndMusicToggleInBothOptionsAndTheMusicFollows()
+	{
+		Fairy();
+		string[] shows = Shows(Play(With(ToCastle, "show", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1.5", "tap btnSound", "wait 0.5", "show",
+			"tap imgMenuUnderlay", "wait 1", "tap btnOptions", "wait 1.5", "show", "tap tglMusic", "wait 0.2", "show")));
+		Assert.Matches("Music: audio ALFEA_\\d volume (1|0\\.9)", shows[1]);
+		Assert.Contains("pgSettings/btnSound: sprite btn_audioOff", shows[2]);
+		Assert.Matches("Music: audio ALFEA_\\d volume 0\n", shows[2]);
+		Assert.Contains("tglMusic: toggle state 0", shows[3]);
+		Assert.Contains("tglSoundFX: toggle state 0", shows[3]);
+		Assert.DoesNotContain("SoundFXManager: sound", shows[3]);
+		Assert.Matches("Music: audio ALFEA_\\d volume 1\n", shows[4]);
+		Assert.Contains("\"Option_MusicOn\":[\"i\",\"1\"],\"Option_SoundFXOn\":[\"i\",\"0\"]", Prefs());
+	}
+
+	[Fact]
+	public void PopupSpeedAndPlaceAreKeptAndShownNextTime()
+	{
+		Fairy();
+		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnOptions", "tap rBtnSpeedFast", "tap rBtnPosTop", "tap btnCloseOptions", "wait 0.5", "tap btnOptions", "show"));
+		Assert.Contains("pageOptions/rBtnSpeedFast: radio on", shows[1]);
+		Assert.Contains("pageOptions/rBtnPosTop: radio on", shows[1]);
+		Assert.Contains("pageOptions/rBtnPosLeft: radio off", shows[1]);
+		Assert.Contains("\"Option_PopupSpeed\":[\"i\",\"2\"],\"Option_PopupPos\":[\"i\",\"1\"]", Prefs());
+	}
+
+	// The credits list (large and medium lines), the beta crew's two pages, and the news page.
+	[Fact]
+	public void CreditsBetaCrewAndNewsPagesShowTheirTexts()
+	{
+		Fairy();
+		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnOptions", "tap rBtnCredits", "show", "tap rBtnBetaCrew", "show", "tap btnBetaNext", "show", "tap rBtnNews", "show"));
+		Assert.Contains("scrollListCredits/pfbScrollItemLargeText(Clone)/txtLine: \"Credits\"", shows[1]);
+		Assert.Contains("scrollListCredits/pfbScrollItemMediumText(Clone)/txtLine: \"Programming\"", shows[1]);
+		Assert.DoesNotContain("pageOptions", shows[1]);
+		Assert.Contains("scrollListBetaCrew/pfbScrollItemMediumText(Clone)/txtLine: \"Beta testers\"", shows[2]);
+		Assert.Contains("scrollListBetaCrew/pfbScrollItemMediumText(Clone)/txtLine: \"Beta crew\"", shows[3]);
+		Assert.Contains("pageNews/btnFacebook", shows[4]);
+		Assert.DoesNotContain("btnVK", shows[4]);
+	}
+
+	// The news the server's settings bring shows with Kiko in the room; reading it opens the
+	// options on the news page.
+	[Fact]
+	public void KikosNewsOpensTheOptionsOnTheNewsPage()
+	{
+		Server(false, "NewsHead", "Fairy fair", "NewsStory", "Come on Saturday!");
+		Fairy(true);
+		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 15", "show", "tap btnReadNews", "wait 0.5", "show"));
+		Assert.Contains("pnlKikoNews/txtNewsHead: \"Fairy fair\"", shows[1]);
+		Assert.Contains("PopupOptions(Clone)/GuiElements/rBtnNews: radio on", shows[2]);
+		Assert.Contains("PopupOptions(Clone)/GuiElements/pageNews/btnFacebook", shows[2]);
+		Assert.DoesNotContain("pnlKikoNews", shows[2]);
+	}
+
+	// Version texts of both options (the old one with the game data's version), and the privacy page.
+	[Fact]
+	public void VersionTextsAndPrivacyPage()
+	{
+		Fairy();
+		SetPrefs("GameDataVersion", 3);
+		string log = PlayFrom("MainMenu", "wait 1", "tap btnOptions", "show", "tap btnPrivacy", "tap btnCloseOptions", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1", "show");
+		string[] shows = Shows(log);
+		Assert.Contains("PopupOptions/GuiElements/txtVersion: \"Build 153, 2014-10-14(3)\"", shows[1]);
+		Assert.Contains("pgSettings/m_versionInfo: \"Fairy school\n1.0\"", shows[2]);
+		Assert.Contains("OpenURL: http://www.game-site.example/privacy", log);
+	}
+
+	// The HUD's settings page: a code (any case) the server knows adds its sapphires once; the
+	// same code again is refused here, an unknown one by the server.
+	[Fact]
+	public void CouponOnTheSettingsPageIsRedeemedOnceAndAnUnknownOneRefused()
+	{
+		Server(false);
+		Fairy(true);
+		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1",
+			"type tiCode gems10", "tap btnSubmitCode", "wait 1", "show", "tap btnOk", "tap btnSubmitCode", "wait 1", "show", "tap btnOk",
+			"type tiCode nope", "tap btnSubmitCode", "wait 1", "show"));
+		Assert.Contains("pfbPopupMessage(Clone)/lblTitle: \"You got sapphires:\"", shows[1]);
+		Assert.Contains("m_lblSapphires: \"10\"", shows[1]);
+		Assert.Contains("pfbPopupMessage(Clone)/lblText: \"You have already used that code.\"", shows[2]);
+		Assert.Contains("pfbPopupMessage(Clone)/lblText: \"That code is not valid.\"", shows[3]);
+		Assert.Contains("m_lblSapphires: \"10\"", shows[3]);
+		Assert.Contains("\"CouponCodesUsed\":[\"s\",\"GEMS10\"]", Prefs());
+	}
+
+	// The old options' coupon page: hearts for a code; a code the server has seen this player use
+	// (on another device) is refused by it.
+	[Fact]
+	public void CouponOnTheOldOptionsAddsHeartsAndTheServerRefusesAUsedOne()
+	{
+		Server(true);
+		Fairy(true);
+		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnOptions", "tap btnCouponCodes", "show", "type txtfieldEnterCode hearts5", "tap btnSubmitCoupon", "wait 1.5", "show",
+			"type txtfieldEnterCode gems10", "tap btnSubmitCoupon", "wait 1", "show"));
+		Assert.Contains("txtfieldEnterCode: field \"Enter code\"", shows[1]);
+		Assert.Contains("pageCouponCodes/txtReward: \"5\"", shows[2]);
+		Assert.Contains("sprRewardIcon: anim 0", shows[2]);
+		Assert.Contains("txtCurrencyInGame: \"505\"", shows[2]);
+		Assert.Contains("pageCouponCodes/txtErrorMsg: \"That code is not valid.\"", shows[3]);
+		Assert.Contains("txtCurrencyPremium: \"0\"", shows[3]);
+	}
+
+	// The harness on its own: register, rename, a badge, the device, news, a coupon and the packs.
+	[Fact]
+	public void ManualTestsRegistersAndTriesDataDeviceNewsCouponAndPacks()
+	{
+		Server(false, "NewsHead", "Fairy fair");
+		string[] shows = Shows(PlayFrom("ManualTests", "show", "tap Local", "wait 0.1", "type x Anna", "tap Register", "wait 1", "show",
+			"type x Annabel", "tap Rename", "wait 1", "tap DATA", "tap Badge3", "wait 1", "show", "tap DEVICE", "show", "tap NEWS", "wait 1", "show",
+			"tap COUPON", "type x HEARTS5", "tap Redeem", "wait 1", "show", "tap Redeem", "wait 1", "show", "tap PACKS", "wait 1", "show"));
+		Assert.Contains("gui button: Local", shows[1]);
+		Assert.Contains("gui label: Anna on Local", shows[2]);
+		Assert.Contains("gui label: STATUS_OK : Registered", shows[2]);
+		Assert.Contains("gui label: Annabel on Local", shows[3]);
+		Assert.Contains("gui label: Badge3\ngui label: STATUS_OK : Saved", shows[3]);
+		Assert.Contains("gui label: CRC :", shows[4]);
+		Assert.Contains("gui label: Fairy fair", shows[5]);
+		Assert.Contains("gui label: 5 hearts", shows[6]);
+		Assert.Contains("gui label: FAIL_", shows[7]);
+		Assert.Contains("gui label: Spring Style\ngui label: A top and a skirt.\ngui label: 150", shows[8]);
+		Assert.Contains("\"Player0Badge\":[\"i\",\"3\"]", Prefs());
+	}
+
+	// Friends through the harness: Bea (registered by the test's own call) is found, added, liked
+	// (her score and the message she gets) and removed.
+	[Fact]
+	public void ManualTestsFindsAddsLikesAndRemovesAFriend()
+	{
+		Server(false);
+		JsonElement bea;
+		using (HttpClient http = new HttpClient())
+			bea = JsonDocument.Parse(http.PostAsync(ServerUrl + "register", new StringContent("{\"nik\":\"Bea\",\"dev\":\"d\"}")).Result.Content.ReadAsStringAsync().Result).RootElement;
+		SetPrefs("Player0Uid", "u1", "Player0Secret", "s1", "Player0Nick", "Ann");
+		string[] shows = Shows(PlayFrom("ManualTests", "tap Local", "wait 0.1", "tap FRIENDS", "wait 1", "type x Bea", "tap Search", "wait 1", "tap Add", "wait 1", "show",
+			"tap Bea", "tap Like", "wait 1", "tap SCORES", "wait 1", "show", "tap FRIENDS", "tap Remove", "wait 1", "show"));
+		Assert.Contains("gui label: STATUS_OK : Friends Found: 1", shows[1]);
+		Assert.Contains("gui button: Bea", shows[1]);
+		Assert.Contains("gui label: #1\ngui label: Bea", shows[2]);
+		Assert.Contains("gui label: STATUS_OK : Friends Found: 0", shows[3]);
+
+		SetPrefs("Player0Uid", bea.GetProperty("uid").GetString(), "Player0Secret", bea.GetProperty("secret").GetString(), "Player0Nick", "Bea");
+		Assert.Contains("gui label: Ann likes you", PlayFrom("ManualTests", "tap Local", "wait 0.1", "tap MESSAGES", "wait 6", "show"));
+	}
+
+	// Alt+R in any scene with the HUD: the save and the server identity are gone, the game starts over.
+	[Fact]
+	public void AltRResetsEverythingAndStartsOver()
+	{
+		Fairy(true);
+		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "key LeftAlt R", "wait 0.5", "show"));
+		Assert.StartsWith("Intro", shows[1]);
+		Assert.DoesNotContain("playermanager16", Prefs());
+		Assert.DoesNotContain("ServerUid", Prefs());
+	}
+
+	// Shift+R replays the intro in the editor and the Windows player only; this host is an
+	// Android device, where it does nothing.
+	[Fact]
+	public void ShiftRDoesNotReplayTheIntroOnAndroid()
+	{
+		Fairy();
+		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "key LeftShift R", "wait 3", "show"));
+		Assert.StartsWith("MainMenu", shows[1]);
+		Assert.DoesNotContain("btnSkipIntro", shows[1]);
+		Assert.DoesNotContain("btnPlayIntro", shows[1]);
+	}
+}
+
+// The debug entries no player reaches on this host (no button or key calls them in the shipped
+// scenes), and the inspector flags the shipped scenes leave off: tried by the test's own calls.
+public class DebugEntryTests : GameTest
+{
+	// The scene as the table builds it, then the test's own change before the objects wake.
+	static void Load(string scene, Action change)
+	{
+		PlayerPrefs.SetString("playermanager16", JobsOptionsTests.Save);
+		Scenes.Register();
+		Action build = Host.Scenes[scene];
+		Host.Scenes[scene] = () => { build(); change(); };
+		Host.LoadScene(scene);
+		Host.Frame();
+	}
+
+	// In the castle: level 10, every location open, 1000 of each currency, the errands below
+	// level 10 done, the save written.
+	[Fact]
+	public void ForceToLevel10InTheCastle()
+	{
+		Load("MainMenu", () => { });
+		int hearts = PlayerManager.CurrencyInGame;
+		GameObject.Find("GuiConstantsCurrency").SendMessage("OnForcePlayerToLevel10Event");
+		Assert.Equal(10, PlayerManager.FairyLevel);
+		Assert.Equal(hearts + 1000, PlayerManager.CurrencyInGame);
+		Assert.True(PlayerManager.IsLocationUnlocked(eAlfeaLocation.PALLADIUM_LAB));
+		Assert.Contains("\"fl\":10", PlayerPrefs.GetString("playermanager16"));
+	}
+
+	// The diary's errands page hides its reset button whenever it opens (PopupErrands.Show); what
+	// the button would do: player, errands and tasks start over.
+	[Fact]
+	public void ResetOfThePlayerData()
+	{
+		Load("MainMenu", () => { });
+		PlayerManager.ForcePlayerToLevel10(10);
+		Host.Run(1f);
+		Host.Tap("btnDiary");
+		Host.Run(1f);
+		GameObject.Find("guiErrands").SendMessage("OnResetPlayerDataEvent");
+		Assert.Equal(0, PlayerManager.FairyLevel);
+		Assert.Equal(0, PlayerManager.CurrencyInGame);
+		Assert.Contains("\"fl\":0", PlayerPrefs.GetString("playermanager16"));
+	}
+
+	// With TestingIndicator the loading screen stays up and loads nothing; without it (as shipped)
+	// it goes on to the scene named.
+	[Fact]
+	public void TestingIndicatorKeepsTheLoadingScreenUp()
+	{
+		PlayerPrefs.SetString("GameInfo_LoadingScene", "MainMenu");
+		Load("LoadingScreen", () => GameObject.Find("LoadingScreen").GetComponent<LoadingScreen>().TestingIndicator = true);
+		Host.Run(5f);
+		Assert.Equal("LoadingScreen", Application.loadedLevelName);
+		Assert.NotNull(GameObject.Find("pfbLoadingIndicator"));
+		Load("LoadingScreen", () => { });
+		Host.Run(5f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	// The room layout edit mode: built-in objects in the catalogue and no cutscene, in a room
+	// that otherwise crafts and plays its first lesson.
+	[Fact]
+	public void EditRoomLayoutModeOffersBuiltInObjectsWithoutACutscene()
+	{
+		Load("Room_Herbology", () => GameObject.Find("RoomInfo").GetComponent<RoomInfo>().m_bEditRoomLayout = true);
+		RoomInfo info = GameObject.Find("RoomInfo").GetComponent<RoomInfo>();
+		Assert.Equal(LevelObjectCatalogueSource.BuiltInObjects, info.m_ObjectCatalogueSource);
+		Assert.Null(info.GetCutSceneName());
+		Load("Room_Herbology", () => { });
+		info = GameObject.Find("RoomInfo").GetComponent<RoomInfo>();
+		Assert.Equal(LevelObjectCatalogueSource.SkillsList, info.m_ObjectCatalogueSource);
+		Assert.Equal("Herbology", info.GetCutSceneName());
+	}
+}

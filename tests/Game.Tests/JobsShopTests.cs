@@ -1,0 +1,145 @@
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+// Step 18, the shop (in Room_Dorm): currency packs in the HUD's shop and the old GUI's shop popup,
+// style packs from the server's list, video ads, the server's special offer and upgrade prompt,
+// the more-games and social links.
+public class JobsShopTests : JobTest
+{
+	// A level 1 fairy with 500 hearts who has been in her dorm before.
+	void Fairy()
+	{
+		SetPrefs("playermanager16", "{\"pd\":{\"cg\":500,\"fl\":1,\"plv\":4}}");
+	}
+
+	// The server stand-in's state before it starts: these settings and two packs on its list.
+	void Server(params string[] settings)
+	{
+		GameServer.State state = new GameServer.State();
+		for (int i = 0; i + 1 < settings.Length; i += 2)
+			state.Settings[settings[i]] = settings[i + 1];
+		state.Resources["pack"].Add(JsonNode.Parse("{\"code\":\"Pack01\",\"head\":\"Spring Style\",\"text\":\"A top and a skirt.\",\"price\":150,\"category\":\"avatar\"}"));
+		state.Resources["pack"].Add(JsonNode.Parse("{\"code\":\"Pack02\",\"head\":\"Cosy Dorm\",\"text\":\"A rug and a lamp.\",\"price\":120,\"category\":\"dorm\"}"));
+		Directory.CreateDirectory(Path.Combine(DataDir, "server"));
+		File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), JsonSerializer.Serialize(state, new JsonSerializerOptions { IncludeFields = true }));
+		Assert.NotNull(ServerUrl);
+	}
+
+	static string[] Shows(string log)
+	{
+		Assert.DoesNotContain("Exception", log);
+		return log.Split("scene: ");
+	}
+
+	[Fact]
+	public void CurrencyPackAnswersUnpaidInBothShopsAndAddsNothing()
+	{
+		Fairy();
+		string log = PlayFrom("Room_Dorm", "wait 1", "tap btnHearts", "wait 1", "tap HeartsPurse", "wait 0.5", "tap imgMenuUnderlay", "wait 1",
+			"tap btnShop", "tap rBtnSapphires", "tap itemHandbag", "wait 0.5", "show");
+		string[] shows = Shows(log);
+		Assert.Equal(2, log.Split("Purchase failed!").Length - 1);
+		Assert.Contains("m_lblHearts: \"500\"", shows[1]);
+		Assert.Contains("m_lblSapphires: \"0\"", shows[1]);
+		Assert.Contains("itemHandbag/txtPriceInGame: \"30\"", shows[1]);
+	}
+
+	[Fact]
+	public void StylePacksFromTheServerAreBoughtWithHeartsAndOpenInTheDormAndTheBoutique()
+	{
+		Server();
+		Fairy();
+		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "tap btnShop", "tap rBtnStylePacks", "wait 1", "show",
+			"tap btnPack02", "tap btnBuyDorm", "wait 1", "show",
+			"tap btnShop", "tap rBtnStylePacks", "wait 1", "tap btnPack02", "show", "tap btnBuyAvatar", "wait 4", "show"));
+		Assert.Contains("btnPack01/txtTitle: \"Spring Style\"", shows[1]);
+		Assert.Contains("btnPack02/txtCostInGame: \"120\"", shows[1]);
+		// The dorm pack opens the dorm's furniture panel on its items.
+		Assert.Contains("m_lblHearts: \"380\"", shows[2]);
+		Assert.Contains("pnlDorm/Page/Items/shopItemBed01", shows[2]);
+		// The one pack left has its row to itself.
+		Assert.Contains("containerSPackAvatar/txtDescSPackAvatar: \"A top and a skirt.\"", shows[3]);
+		Assert.StartsWith("AvatarCreator", shows[4]);
+		Assert.Contains("txtCurrencyInGame: \"230\"", shows[4]);
+		Assert.Contains("\\u0022ppl\\u0022:[{\\u0022id\\u0022:1,\\u0022st\\u0022:6},{\\u0022id\\u0022:2,\\u0022st\\u0022:6}", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+	}
+
+	// VideoAdManager offers ads on an iPhone only: the Android shop has no video tile.
+	[Fact]
+	public void NoVideoAdIsOfferedOnAndroid()
+	{
+		Fairy();
+		string log = PlayFrom("Room_Dorm", "wait 1", "tap btnSapphires", "wait 1", "show");
+		Assert.Contains("SapphireItems/SapphiresPurse", Shows(log)[1]);
+		Assert.DoesNotContain("VideoOffers", log);
+		Assert.Contains("m_showVideoAds:False", log);
+	}
+
+	[Fact]
+	public void SpecialOfferOfTheServerOpensTheShopOnItsTab()
+	{
+		string image = Path.Combine(DataDir, "offer.png");
+		Directory.CreateDirectory(DataDir);
+		File.WriteAllBytes(image, new byte[] { 0x89, 0x50, 0x4e, 0x47 });
+		Server("OfferStart", "2020-01-01", "OfferEnd", "2099-12-31", "Platform", "Google", "OfferType", "Sapphires", "OfferImage", "file://" + image, "OfferText", "Sapphires galore!");
+		Fairy();
+		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 15", "show", "tap btnTakeOffer", "wait 1", "show"));
+		Assert.Contains("PopupSpecialOffer(Clone)/GuiElements/infoText: \"Sapphires galore!\"", shows[1]);
+		Assert.Contains("PopupSpecialOffer(Clone)/GuiElements/sprOfferImage", shows[1]);
+		Assert.Contains("rBtnSapphires: radio on", shows[2]);
+		Assert.Contains("itemPurse/txtTitle: \"Purse of Sapphires\"", shows[2]);
+		Assert.Contains("OfferPopupDayList", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+	}
+
+	[Fact]
+	public void UpgradePromptMoreGamesAndSocialLinksOpenTheirAddresses()
+	{
+		Server("upgradeVersion", "2.0");
+		Fairy();
+		string log = PlayFrom("Room_Dorm", "wait 15", "show", "tap btnUpgradeApp", "tap btnCloseUpgrade",
+			"tap btnHearts", "wait 1", "tap tabShopMoreGames", "wait 0.5", "tap btnMoreGames", "tap imgMenuUnderlay", "wait 1",
+			"tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1", "tap btnTwitter");
+		Assert.Contains("PopupUpgradeApp(Clone)/GuiElements/btnUpgradeApp", Shows(log)[1]);
+		Assert.Contains("OpenURL: http://app.lk/", log);
+		Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=alnero+studios+limited", log);
+		Assert.Contains("OpenURL: https://twitter.com/exampleapp", log);
+	}
+}
+
+// The rules under the shop: pack ids through the save, the old shop's purchase answer.
+public class ShopRuleTests : GameTest
+{
+	[Fact]
+	public void PackIdsSurviveTheSave()
+	{
+		foreach (string id in new[] { "Pack07", "Pack12" })
+		{
+			PlayerManager.PlayerStylePackData pack = new PlayerManager.PlayerStylePackData(new PlayerManager.PlayerStylePackData(id, eItemState.OWNED).toJSON());
+			Assert.Equal(id, pack.Id);
+			Assert.Equal(eItemState.OWNED, pack.State);
+		}
+	}
+
+	// The answer comes after the tap: a view still locked would refuse the second tap.
+	[Fact]
+	public void OldShopGivesInputBackOnEitherAnswerAndOnlyAPaidOneAddsSapphires()
+	{
+		Scenes.Register();
+		Host.LoadScene("Room_Dorm");
+		Host.Frame();
+		Host.Tap("btnShop");
+		Host.Tap("rBtnSapphires");
+		int sapphires = PlayerManager.CurrencyPremium;
+		Host.Tap("itemHandbag");
+		Host.Run(0.1f);
+		Assert.Equal(sapphires, PlayerManager.CurrencyPremium);
+
+		Unibiller.PayNextPurchase = true;
+		Host.Tap("itemHandbag");
+		Host.Run(0.1f);
+		Assert.Equal(sapphires + 30, PlayerManager.CurrencyPremium);
+	}
+}
