@@ -177,6 +177,7 @@ public class CraftRuleTests : GameTest
 	[Fact]
 	public void SkillLevelsAddToTheCraftBonusUpToTheSkillsMaximum()
 	{
+		PlayerManager.Reset();
 		SkillTemplate potions = SkillTemplateManager.getTemplate(3);
 		PlayerManager.AddSkillLevel(potions, 0, false);
 		Assert.Equal(0f, PlayerManager.GetSkillBonus(Category.Potion));
