@@ -4,8 +4,6 @@ using System;
 
 public enum ADCVideoZoneType
 {
-	Interstitial,
-	V4VC
 }
 
 public static class AdColony

@@ -6,7 +6,7 @@ public delegate void EZInputDelegate(ref POINTER_INFO ptr);
 
 public struct POINTER_INFO
 {
-	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, DRAG, RELEASE_OFF }
+	public enum INPUT_EVENT { PRESS, RELEASE, TAP, DRAG, RELEASE_OFF }
 
 	public INPUT_EVENT evt;
 	public Vector3 inputDelta;
@@ -22,7 +22,6 @@ public class AutoSpriteControlBase : SpriteRoot
 	EZInputDelegate inputDelegate;
 
 	public string Text { get { return text; } set { text = value; } }
-	public bool controlIsEnabled { get { return m_controlIsEnabled; } set { m_controlIsEnabled = value; } }
 	public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
 
 	// What the control does on input: its own reaction to a tap, the input delegate, then the
@@ -72,11 +71,9 @@ public class AutoSpriteControlBase : SpriteRoot
 
 public class UIEZButton : AutoSpriteControlBase
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED, UP, INACTIVE }
+	public enum CONTROL_STATE { NORMAL, DISABLED, UP, INACTIVE }
 
 	public CONTROL_STATE state;
-
-	public CONTROL_STATE controlState { get { return state; } }
 
 	// DISABLED and INACTIVE take no input.
 	public void SetControlState(CONTROL_STATE s)

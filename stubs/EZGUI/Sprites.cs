@@ -12,7 +12,6 @@ public class SpriteRoot : MonoBehaviour
 	public void SetColor(Color c) { color = c; }
 	public void SetSize(float w, float h) { width = w; height = h; }
 	public void Hide(bool hide) { hidden = hide; }
-	public bool IsHidden() { return hidden; }
 }
 
 public class SimpleSprite : SpriteRoot

@@ -72,11 +72,6 @@ public class UIListItemContainer : MonoBehaviour
 
 	public string Text
 	{
-		get
-		{
-			SpriteText label = GetComponentInChildren<SpriteText>();
-			return label != null ? label.Text : text;
-		}
 		set
 		{
 			SpriteText label = GetComponentInChildren<SpriteText>();

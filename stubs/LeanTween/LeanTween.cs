@@ -63,11 +63,7 @@ public static class LeanTween
 			tween.onCompleteTarget = optional["onCompleteTarget"] as GameObject;
 		}
 		if (LeanTweenRunner.runner == null)
-		{
-			GameObject go = new GameObject("~LeanTween");
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			LeanTweenRunner.runner = go.AddComponent<LeanTweenRunner>();
-		}
+			LeanTweenRunner.runner = Engine.Resident<LeanTweenRunner>("~LeanTween");
 		LeanTweenRunner.runner.tweens.Add(tween);
 	}
 }

@@ -75,7 +75,7 @@ public class EventDelegate
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled }
 
 	public Color disabledColor = Color.grey;
 
@@ -86,7 +86,6 @@ public class UIButtonColor : MonoBehaviour
 	public Color defaultColor
 	{
 		get { Init(); return mDefault; }
-		set { Init(); mDefault = value; }
 	}
 
 	void Init()
@@ -138,7 +137,7 @@ public class UIButton : UIButtonColor
 	public override void SetState(State state, bool instant)
 	{
 		base.SetState(state, instant);
-		string name = state == State.Disabled ? disabledSprite : state == State.Pressed ? pressedSprite : state == State.Hover ? hoverSprite : normalSprite;
+		string name = state == State.Disabled ? disabledSprite : normalSprite;
 		UISprite sprite = GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(name))
 		{

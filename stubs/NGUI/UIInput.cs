@@ -16,32 +16,24 @@ public class UIInput : MonoBehaviour
 
 	string mValue = "";
 
-	public string value
-	{
-		get { return mValue; }
-		set
-		{
-			if (mValue != value)
-			{
-				mValue = value;
-				if (label != null)
-				{
-					label.text = value;
-				}
-				Notify(onChange);
-			}
-		}
-	}
-
 	public bool isSelected
 	{
 		get { return selection == this; }
 	}
 
+	// A new value shows on the label and tells onChange first.
 	internal void Submit(string text)
 	{
 		selection = this;
-		value = text;
+		if (mValue != text)
+		{
+			mValue = text;
+			if (label != null)
+			{
+				label.text = text;
+			}
+			Notify(onChange);
+		}
 		Notify(onSubmit);
 	}
 

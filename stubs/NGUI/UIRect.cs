@@ -79,7 +79,7 @@ public class UIWidget : UIRect
 	}
 
 	// The pivot as a fraction of the size from the lower-left corner.
-	internal static Vector2 Offset(Pivot p)
+	static Vector2 Offset(Pivot p)
 	{
 		return new Vector2((int)p % 3 * 0.5f, 1f - (int)p / 3 * 0.5f);
 	}

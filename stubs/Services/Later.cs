@@ -19,11 +19,7 @@ internal class Later : MonoBehaviour
 	public static void Run(float seconds, Action run)
 	{
 		if (runner == null)
-		{
-			GameObject go = new GameObject("~Later");
-			DontDestroyOnLoad(go);
-			runner = go.AddComponent<Later>();
-		}
+			runner = Engine.Resident<Later>("~Later");
 		runner.jobs.Add(new Job { frame = Time.frameCount, time = Time.time + seconds, run = run });
 	}
 

@@ -13,11 +13,7 @@ public class UniRate : MonoBehaviour
 		get
 		{
 			if (instance == null)
-			{
-				GameObject go = new GameObject("UniRate");
-				DontDestroyOnLoad(go);
-				instance = go.AddComponent<UniRate>();
-			}
+				instance = Engine.Resident<UniRate>("UniRate");
 			return instance;
 		}
 	}

@@ -12,19 +12,15 @@ public class PurchasableItem
 {
 	public string Id { get; }
 	public string name { get; }
-	public string description { get; }
 	public decimal priceInLocalCurrency { get; }
 	public string isoCurrencySymbol { get; }
-	public string localizedPriceString { get; }
 
 	/// <summary>Without a store only the id is known: no title, price or currency.</summary>
 	public PurchasableItem(string id)
 	{
 		Id = id;
 		name = id;
-		description = "";
 		isoCurrencySymbol = "";
-		localizedPriceString = "";
 	}
 }
 

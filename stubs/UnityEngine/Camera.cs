@@ -4,30 +4,23 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { SolidColor }
 
 	public class Camera : Behaviour
 	{
-		float? m_aspect;
-
-		public float fieldOfView { get; set; } = 60f;
+		public float fieldOfView { get; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public CameraClearFlags clearFlags { get; set; }
 		public Color backgroundColor { get; set; }
 		public RenderTexture targetTexture { get; set; }
-		public float[] layerCullDistances { get; set; } = new float[32];
-		public float aspect { get { return m_aspect ?? pixelRect.width / pixelRect.height; } set { m_aspect = value; } }
-		public Rect pixelRect
-		{
-			get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); }
-			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
-		}
+		public float[] layerCullDistances { get; set; }
+		public float aspect { get { return pixelRect.width / pixelRect.height; } }
+		public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
 		public void Render() { }
 
 		// The first enabled camera tagged MainCamera, else the first enabled camera.
@@ -96,8 +89,6 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
@@ -115,10 +106,6 @@ namespace UnityEngine
 		{
 			return Cast(new Ray(origin, direction), distance, layerMask, out RaycastHit hit);
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(new Ray(origin, direction), distance, layerMask, out hitInfo);
-		}
 		// The nearest enabled collider of an active object in the layer mask that the ray meets within the distance.
 		static bool Cast(Ray ray, float distance, int layerMask, out RaycastHit hit)
 		{
@@ -132,8 +119,7 @@ namespace UnityEngine
 					if (c is Collider col && col.enabled && !col.m_dead && col.Hit(ray, out float d) && d <= best)
 					{
 						best = d;
-						Vector3 p = ray.GetPoint(d);
-						hit = new RaycastHit { collider = col, distance = d, point = p, normal = col.NormalAt(p) };
+						hit = new RaycastHit { collider = col, distance = d };
 					}
 			}
 			return hit.collider != null;
@@ -162,15 +148,6 @@ namespace UnityEngine
 			return b;
 		}
 		internal bool Hit(Ray ray, out float distance) { return bounds.IntersectRay(ray, out distance); }
-		internal Vector3 NormalAt(Vector3 p)
-		{
-			Bounds b = bounds;
-			Vector3 d = p - b.center, e = b.extents;
-			float ax = e.x > 0f ? Math.Abs(d.x) / e.x : 0f, ay = e.y > 0f ? Math.Abs(d.y) / e.y : 0f, az = e.z > 0f ? Math.Abs(d.z) / e.z : 0f;
-			if (ax >= ay && ax >= az)
-				return new Vector3(Math.Sign(d.x), 0f, 0f);
-			return ay >= az ? new Vector3(0f, Math.Sign(d.y), 0f) : new Vector3(0f, 0f, Math.Sign(d.z));
-		}
 	}
 
 	public class BoxCollider : Collider
@@ -187,14 +164,9 @@ namespace UnityEngine
 		{
 			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
 			"GUI", "GUIItemSelection", "GUIPopup", "BuyItems", "Diary", "Shop", "LevelUp", "MyClub",
-			"Options", "CameraCull", "CastleLocation", "CharacterLight", "Character", "", "", "",
-			"", "", "", "", "", "", "", ""
+			"Options", "CameraCull", "CastleLocation", "CharacterLight", "Character"
 		};
 
-		public int value;
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int mask) { return new LayerMask { value = mask }; }
 		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] : ""; }
 	}
 }

@@ -10,38 +10,23 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_go; } }
 		public Transform transform { get { return m_go.m_tr; } }
 		public override string name { get { return m_go.name; } set { m_go.name = value; } }
-		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
+		public string tag { get { return m_go.tag; } }
 
 		// What this component shows, for Host.Show (null = nothing); UI stand-ins override it.
 		internal virtual string HostDescribe() { return null; }
 
 		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return m_go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return m_go.GetComponents(type); }
-		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_go.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_go.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type type) { return m_go.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
 
 		public Renderer renderer { get { return m_go.renderer; } }
 		public Camera camera { get { return m_go.camera; } }
 		public AudioSource audio { get { return m_go.audio; } }
-		public Animation animation { get { return m_go.animation; } }
-		public Collider collider { get { return m_go.collider; } }
 
 		public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_go.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_go.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName) { m_go.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_go.SendMessageUpwards(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

@@ -12,7 +12,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public string method;
-			public float at, rate;
+			public float at;
 		}
 		sealed class Build
 		{
@@ -72,6 +72,13 @@ namespace UnityEngine
 				foreach (Transform c in l[i].m_tr.m_children)
 					l.Add(c.m_go);
 			return l;
+		}
+		// A hidden object kept across scene loads, carrying a new T: the stand-ins' own runners.
+		internal static T Resident<T>(string name) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			go.m_keep = true;
+			return go.AddComponent<T>();
 		}
 		internal static string PathOf(GameObject go) { return go.m_tr.m_parent == null ? go.name : PathOf(go.m_tr.m_parent.m_go) + "/" + go.name; }
 		static bool Live(GameObject go) { return !go.m_dead && !go.m_held && !go.m_asset && go.activeInHierarchy; }
@@ -141,10 +148,14 @@ namespace UnityEngine
 			result = Invoke(mb, m, args);
 			return true;
 		}
-		static void Call(MonoBehaviour mb, string name)
+		// Calls the method of that name if there is one, and runs the coroutine it gives.
+		static bool Call(MonoBehaviour mb, string name)
 		{
-			if (TryCall(mb, name, null, false, out object r) && r is IEnumerator e)
-				StartRoutine(mb, e, null);
+			if (!TryCall(mb, name, null, false, out object r))
+				return false;
+			if (r is IEnumerator e)
+				StartRoutine(mb, e);
+			return true;
 		}
 		internal static object CallMethod(MonoBehaviour mb, string name, object value, bool coroutine, bool quiet = false)
 		{
@@ -153,18 +164,14 @@ namespace UnityEngine
 			Debug.LogError(coroutine ? "Coroutine '" + name + "' couldn't be started!" : "Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called.");
 			return null;
 		}
-		internal static bool Message(GameObject go, string name, object value)
+		internal static bool Message(GameObject go, string name)
 		{
 			bool any = false;
 			if (go.m_dead || !go.activeInHierarchy)
 				return false;
 			foreach (Component c in go.m_comps.ToArray())
-				if (c is MonoBehaviour mb && !mb.m_dead && TryCall(mb, name, value, value != null, out object r))
-				{
+				if (c is MonoBehaviour mb && !mb.m_dead && Call(mb, name))
 					any = true;
-					if (r is IEnumerator e)
-						StartRoutine(mb, e, null);
-				}
 			return any;
 		}
 
@@ -184,7 +191,7 @@ namespace UnityEngine
 					Call(mb, "OnDisable");
 				}
 				if (!go.activeInHierarchy)
-					StopRoutines(mb, r => true);
+					StopRoutines(mb);
 				return;
 			}
 			if (!mb.m_awoken)
@@ -269,13 +276,13 @@ namespace UnityEngine
 			c.m_dead = true;
 			if (c is MonoBehaviour mb)
 			{
-				StopRoutines(mb, r => true);
+				StopRoutines(mb);
 				invokes.RemoveAll(i => ReferenceEquals(i.owner, mb));
 			}
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e, string method)
+		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e)
 		{
 			if (e == null)
 				return null;
@@ -284,7 +291,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine r = new Coroutine { m_owner = mb, m_root = e, m_method = method };
+			Coroutine r = new Coroutine { m_owner = mb };
 			r.m_stack.Push(e);
 			routines.Add(r);
 			Step(r);
@@ -339,10 +346,10 @@ namespace UnityEngine
 				if (ReferenceEquals(q.m_wait, r) && !q.m_done)
 					Step(q);
 		}
-		internal static void StopRoutines(MonoBehaviour mb, Predicate<Coroutine> which)
+		internal static void StopRoutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine r in routines.ToArray())
-				if (ReferenceEquals(r.m_owner, mb) && which(r))
+				if (ReferenceEquals(r.m_owner, mb))
 				{
 					r.m_done = true;
 					routines.Remove(r);
@@ -383,10 +390,7 @@ namespace UnityEngine
 			{
 				if (!invokes.Contains(i) || Time.time < i.at)
 					continue;
-				if (i.rate < 0f)
-					invokes.Remove(i);
-				else
-					i.at += i.rate;
+				invokes.Remove(i);
 				CallMethod(i.owner, i.method, null, false);
 			}
 		}
@@ -455,7 +459,6 @@ namespace UnityEngine
 			pendingDestroy.RemoveAll(d => Object.Dead(d.Key));
 			int index = new List<string>(Host.Scenes.Keys).IndexOf(name);
 			Application.loadedLevelName = name;
-			Application.loadedLevel = index;
 			BuildObjects(build, false);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.m_live && !mb.m_dead)

@@ -1,7 +1,6 @@
 // Stand-in for Unity's GameObject: components, hierarchy, active state, Find, SendMessage by reflection.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -75,7 +74,6 @@ namespace UnityEngine
 					l.Add(c);
 			return l.ToArray();
 		}
-		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 
 		public Component GetComponentInChildren(Type type)
 		{
@@ -109,7 +107,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		// Find by name or by path ("a/b/c", "/root/child"), active objects only.
 		public static GameObject Find(string name)
@@ -141,35 +138,19 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName) { SendMessage(methodName, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options)
 		{
-			if (!Engine.Message(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+			if (!Engine.Message(this, methodName) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			bool any = false;
 			foreach (GameObject go in Engine.Subtree(this))
-				any |= Engine.Message(go, methodName, parameter);
+				any |= Engine.Message(go, methodName);
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform t = m_tr; t != null; t = t.m_parent)
-				any |= Engine.Message(t.m_go, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}
 	}
 }

@@ -8,25 +8,6 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-		public Rect(Rect r) : this(r.x, r.y, r.width, r.height) { }
-
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-		public void Set(float nx, float ny, float w, float h) { x = nx; y = ny; width = w; height = h; }
-
-		public float xMin { get { return x; } set { float m = xMax; x = value; width = m - x; } }
-		public float yMin { get { return y; } set { float m = yMax; y = value; height = m - y; } }
-		public float xMax { get { return x + width; } set { width = value - x; } }
-		public float yMax { get { return y + height; } set { height = value - y; } }
-		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
-		public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } set { x = value.x - width / 2f; y = value.y - height / 2f; } }
-		public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
-
-		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
-		public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
@@ -43,11 +24,10 @@ namespace UnityEngine
 		Vector3 m_Center, m_Extents;
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+		public Vector3 center { get { return m_Center; } }
+		public Vector3 extents { get { return m_Extents; } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{
@@ -55,26 +35,7 @@ namespace UnityEngine
 			m_Center = min + m_Extents;
 		}
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-		public void Encapsulate(Bounds b)
-		{
-			Encapsulate(b.min);
-			Encapsulate(b.max);
-		}
 		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-		public bool Intersects(Bounds b)
-		{
-			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-		}
-		public float SqrDistance(Vector3 p) { return (ClosestPoint(p) - p).sqrMagnitude; }
-		public Vector3 ClosestPoint(Vector3 p) { return Vector3.Min(Vector3.Max(p, min), max); }
-
-		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
 		// Slab test; distance is where the ray enters the box (0 when its origin is inside).
 		public bool IntersectRay(Ray ray, out float distance)
 		{
@@ -98,8 +59,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Bounds b && m_Center.Equals(b.m_Center) && m_Extents.Equals(b.m_Extents); }
 		public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }
 		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
@@ -109,8 +68,8 @@ namespace UnityEngine
 	{
 		Vector3 m_Origin, m_Direction;
 		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
 	}
@@ -124,17 +83,6 @@ namespace UnityEngine
 			m_Normal = inNormal.normalized;
 			m_Distance = -Vector3.Dot(m_Normal, inPoint);
 		}
-		public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
-		public Plane(Vector3 a, Vector3 b, Vector3 c) : this(Vector3.Cross(b - a, c - a), a) { }
-
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
-		public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
-
-		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(m_Normal, p) + m_Distance; }
-		public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
-		public bool SameSide(Vector3 a, Vector3 b) { return GetSide(a) == GetSide(b); }
 
 		// enter is the distance along the ray to the plane; false when parallel or the plane lies behind.
 		public bool Raycast(Ray ray, out float enter)

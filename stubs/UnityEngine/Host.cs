@@ -25,9 +25,9 @@ namespace UnityEngine
 			Resources.Reset();
 			Time.Reset();
 			Input.Reset();
+			Random.Reset();
 			QuitRequested = false;
 			Application.loadedLevelName = "";
-			Application.loadedLevel = -1;
 			guiShown.Clear();
 			lastGui.Clear();
 			guiPress = guiTyped = null;
@@ -76,14 +76,22 @@ namespace UnityEngine
 			List<GameObject> all = Engine.SceneObjects().FindAll(g => g.activeInHierarchy && (g.name == name || Engine.PathOf(g).EndsWith("/" + name)));
 			return n >= 1 && n <= all.Count ? all[n - 1] : null;
 		}
-		public static void Tap(GameObject go)
+		static void Tap(GameObject go)
 		{
-			foreach (Func<GameObject, bool> h in TapHandlers.ToArray())
+			if (Handled(TapHandlers, h => h(go)))
+				return;
+			Vector3 p = ScreenPoint(go);
+			Touch(p.x, p.y);
+		}
+		// The first handler that takes the gesture (or throws) ends it with a frame.
+		static bool Handled<T>(List<T> handlers, Func<T, bool> take)
+		{
+			foreach (T h in handlers.ToArray())
 			{
-				bool done = false;
+				bool done;
 				try
 				{
-					done = h(go);
+					done = take(h);
 				}
 				catch (Exception e)
 				{
@@ -93,11 +101,10 @@ namespace UnityEngine
 				if (done)
 				{
 					Frame();
-					return;
+					return true;
 				}
 			}
-			Vector3 p = ScreenPoint(go);
-			Touch(p.x, p.y);
+			return false;
 		}
 		public static void Touch(float x, float y)
 		{
@@ -146,25 +153,8 @@ namespace UnityEngine
 		public static void Type(string nameOrPath, string text)
 		{
 			GameObject go = GameObject.Find(nameOrPath);
-			if (go != null)
-				foreach (Func<GameObject, string, bool> h in TypeHandlers.ToArray())
-				{
-					bool done;
-					try
-					{
-						done = h(go, text);
-					}
-					catch (Exception e)
-					{
-						Engine.Report(e);
-						done = true;
-					}
-					if (done)
-					{
-						Frame();
-						return;
-					}
-				}
+			if (go != null && Handled(TypeHandlers, h => h(go, text)))
+				return;
 			if (go == null && lastGui.Exists(l => l.StartsWith("textfield: ")))
 			{
 				guiTyped = text;

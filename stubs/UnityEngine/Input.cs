@@ -1,5 +1,4 @@
 // Stand-in for Unity's Input: mouse, one or two touches and keys, set by the host for each frame; Down/Up hold for one frame.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,23 +7,12 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
 		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0 = 323, Mouse1, Mouse2, Menu = 319
-	}
+	public enum KeyCode { Escape, A, D, E, O, P, Q, R, S, W, LeftShift, LeftAlt }
 
 	public static class Input
 	{
@@ -33,7 +21,7 @@ namespace UnityEngine
 		static Touch[] touchList = new Touch[0];
 
 		public static Vector3 mousePosition { get; internal set; }
-		public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
+		public static DeviceOrientation deviceOrientation { get; } = DeviceOrientation.LandscapeLeft;
 
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
@@ -57,7 +45,7 @@ namespace UnityEngine
 		internal static void Set(TouchPhase phase, Vector2 position, Vector2 delta)
 		{
 			mousePosition = position;
-			touchList = new[] { new Touch { position = position, deltaPosition = delta, deltaTime = 1f / 60f, tapCount = 1, phase = phase } };
+			touchList = new[] { new Touch { position = position, deltaPosition = delta, phase = phase } };
 			if (phase == TouchPhase.Began)
 				mouseHeld = mouseDown = true;
 			if (phase == TouchPhase.Ended)
@@ -69,7 +57,7 @@ namespace UnityEngine
 		// A second finger for the same frame, after Set gave the first.
 		internal static void AddTouch(TouchPhase phase, Vector2 position, Vector2 delta)
 		{
-			touchList = new[] { touchList[0], new Touch { fingerId = 1, position = position, deltaPosition = delta, deltaTime = 1f / 60f, tapCount = 1, phase = phase } };
+			touchList = new[] { touchList[0], new Touch { position = position, deltaPosition = delta, phase = phase } };
 		}
 		internal static void SetKey(KeyCode key, bool pressed)
 		{

@@ -1,14 +1,13 @@
-// Stand-in for Unity's Animation/AnimationState, Animator, AudioSource/AudioClip, Font and RuntimeAnimatorController: clips and sounds play in game time (1 s unless told otherwise); nothing is shown or heard.
+// Stand-in for Unity's Animation/AnimationState, Animator, AudioSource/AudioClip, Font and RuntimeAnimatorController: clips and sounds play in game time (1 s each); nothing is shown or heard.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, BasedOnRenderers = 1 }
+	public enum WrapMode { Default, Once, Loop }
+	public enum QueueMode { CompleteOthers }
+	public enum AnimatorCullingMode { AlwaysAnimate }
 
 	public class Font : Object { internal Font() { } }
 	public class RuntimeAnimatorController : Object { internal RuntimeAnimatorController() { } }
@@ -16,7 +15,7 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		internal AudioClip() { }
-		public float length { get; internal set; } = 1f;
+		public float length { get; } = 1f;
 	}
 
 	// A clip's playing state. Its time runs from when it was last set, at its speed, while enabled.
@@ -27,31 +26,24 @@ namespace UnityEngine
 		bool m_enabled;
 
 		public string name { get; internal set; }
-		public float length { get; internal set; } = 1f;
+		public float length { get; } = 1f;
 		public float weight { get; set; }
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float speed { get { return m_speed; } set { t0 = time; since = Time.time; m_speed = value; } }
 		float m_speed = 1f;
 
-		public bool enabled
-		{
-			get { return m_enabled; }
-			set { t0 = time; since = Time.time; m_enabled = value; stopAt = float.PositiveInfinity; }
-		}
 		public float time
 		{
 			get { return m_enabled ? t0 + (Math.Min(Time.time, stopAt) - since) * m_speed : t0; }
 			set { t0 = value; since = Time.time; }
 		}
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 
 		bool Loops
 		{
 			get
 			{
-				WrapMode w = wrapMode == WrapMode.Default ? owner.wrapMode : wrapMode;
-				return w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever;
+				return (wrapMode == WrapMode.Default ? owner.wrapMode : wrapMode) == WrapMode.Loop;
 			}
 		}
 		// The game time at which this state stops by itself.
@@ -72,7 +64,6 @@ namespace UnityEngine
 			stopAt = float.PositiveInfinity;
 			t0 = 0f;
 			since = at;
-			weight = 1f;
 		}
 		internal void Keep() { stopAt = float.PositiveInfinity; }
 		internal void StopAt(float at) { if (m_enabled) stopAt = Math.Min(stopAt, at); }
@@ -86,8 +77,7 @@ namespace UnityEngine
 		readonly List<AnimationState> states = new List<AnimationState>();
 		readonly List<AnimationState> queued = new List<AnimationState>();
 
-		public WrapMode wrapMode { get; set; } = WrapMode.Once;
-		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; } = WrapMode.Once;
 
 		public AnimationState this[string name]
 		{
@@ -101,7 +91,6 @@ namespace UnityEngine
 			}
 		}
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(states).GetEnumerator(); }
-		public int GetClipCount() { return states.Count; }
 
 		// Starts queued states once those they wait for have ended.
 		void Tick()
@@ -116,14 +105,15 @@ namespace UnityEngine
 				if (end > Time.time)
 					return;
 				queued.RemoveAt(0);
-				StopOthers(next, PlayMode.StopSameLayer, end);
+				StopOthers(next, end);
 				next.Start(float.IsNegativeInfinity(end) ? Time.time : end);
 			}
 		}
-		void StopOthers(AnimationState keep, PlayMode mode, float at)
+		// The others of its layer stop then.
+		void StopOthers(AnimationState keep, float at)
 		{
 			foreach (AnimationState s in states)
-				if (s != keep && (mode == PlayMode.StopAll || s.layer == keep.layer))
+				if (s != keep && s.layer == keep.layer)
 					s.StopAt(at);
 		}
 
@@ -131,63 +121,46 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { Tick(); AnimationState s = states.Find(x => x.name == name); return s != null && s.Playing; }
 
 		public bool Play() { return states.Count > 0 && Play(states[0].name); }
-		public bool Play(PlayMode mode) { return states.Count > 0 && Play(states[0].name, mode); }
 		// A state already playing goes on from where it is.
-		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
-		public bool Play(string name, PlayMode mode)
+		public bool Play(string name)
 		{
-			AnimationState s = this[name];
-			queued.Remove(s);
-			StopOthers(s, mode, Time.time);
-			if (s.Playing)
-				s.Keep();
-			else
-				s.Start(Time.time);
+			CrossFade(name, 0f);
 			return true;
 		}
 		// The others fade out over fadeLength and stop then.
-		public void CrossFade(string name) { CrossFade(name, 0.3f, PlayMode.StopSameLayer); }
-		public void CrossFade(string name, float fadeLength) { CrossFade(name, fadeLength, PlayMode.StopSameLayer); }
-		public void CrossFade(string name, float fadeLength, PlayMode mode)
+		public void CrossFade(string name) { CrossFade(name, 0.3f); }
+		public void CrossFade(string name, float fadeLength)
 		{
 			AnimationState s = this[name];
 			queued.Remove(s);
-			StopOthers(s, mode, Time.time + fadeLength);
+			StopOthers(s, Time.time + fadeLength);
 			if (s.Playing)
 				s.Keep();
 			else
 				s.Start(Time.time);
 		}
-		public AnimationState PlayQueued(string name) { return PlayQueued(name, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string name, QueueMode queue) { return PlayQueued(name, queue, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string name, QueueMode queue, PlayMode mode)
+		// Starts once the others have ended.
+		public AnimationState PlayQueued(string name, QueueMode queue)
 		{
 			AnimationState s = this[name];
-			if (queue == QueueMode.PlayNow)
-				Play(name, mode);
-			else if (!queued.Contains(s))
+			if (!queued.Contains(s))
 				queued.Add(s);
 			return s;
 		}
-		public AnimationState CrossFadeQueued(string name, float fadeLength) { return PlayQueued(name); }
 
 		public void Stop() { queued.Clear(); foreach (AnimationState s in states) s.Stop(); }
-		public void Stop(string name) { AnimationState s = this[name]; queued.Remove(s); s.Stop(); }
 		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-		public void Rewind(string name) { this[name].time = 0f; }
-		public void Sample() { }
 	}
 
 	public struct AnimatorStateInfo
 	{
 		internal int m_hash;
 		internal float m_length, m_time;
-		internal bool m_loop;
 
 		public int nameHash { get { return m_hash; } }
 		public float length { get { return m_length; } }
 		public float normalizedTime { get { return m_time; } }
-		public bool loop { get { return m_loop; } }
+		public bool loop { get { return false; } }
 		public bool IsName(string name) { return m_hash != 0 && Animator.StringToHash(name) == m_hash; }
 	}
 
@@ -200,10 +173,12 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public AnimatorCullingMode cullingMode { get; set; }
-		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
 
-		public static int StringToHash(string name) { return (int)Crc32.Of(System.Text.Encoding.UTF8.GetBytes(name), 0, System.Text.Encoding.UTF8.GetByteCount(name)); }
+		public static int StringToHash(string name)
+		{
+			byte[] b = System.Text.Encoding.UTF8.GetBytes(name);
+			return (int)Crc32.Of(b, 0, b.Length);
+		}
 
 		void Tick()
 		{
@@ -216,32 +191,27 @@ namespace UnityEngine
 		}
 		AnimatorStateInfo Info(string state, float start)
 		{
-			return state == null ? new AnimatorStateInfo() : new AnimatorStateInfo { m_hash = StringToHash(state), m_length = 1f, m_time = (Time.time - start) * speed };
+			return state == null ? new AnimatorStateInfo() : new AnimatorStateInfo { m_hash = StringToHash(state), m_length = 1f, m_time = Time.time - start };
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { Tick(); return Info(current, currentStart); }
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { Tick(); return Info(next, nextStart); }
-		public bool IsInTransition(int layer) { Tick(); return next != null; }
 
-		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-		public void Play(string stateName, int layer, float normalizedTime)
+		public void Play(string stateName)
 		{
 			current = stateName;
-			currentStart = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
+			currentStart = Time.time;
 			next = null;
 		}
-		public void CrossFade(string stateName, float transitionDuration) { CrossFade(stateName, transitionDuration, -1, float.NegativeInfinity); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { CrossFade(stateName, transitionDuration, layer, float.NegativeInfinity); }
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
+		public void CrossFade(string stateName, float transitionDuration)
 		{
 			Tick();
 			if (current == null || transitionDuration <= 0f)
 			{
-				Play(stateName, layer, normalizedTime);
+				Play(stateName);
 				return;
 			}
 			next = stateName;
-			nextStart = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
+			nextStart = Time.time;
 			fadeEnd = Time.time + transitionDuration;
 		}
 	}
@@ -255,30 +225,15 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
 		float m_volume = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		float Length { get { return clip == null ? 0f : clip.length / Math.Max(Math.Abs(pitch), 0.01f); } }
 		public bool isPlaying
 		{
 			get
 			{
-				bool main = playing && clip != null && float.IsNaN(pausedAt) && (loop || Time.time - start < Length);
+				bool main = playing && clip != null && float.IsNaN(pausedAt) && (loop || Time.time - start < clip.length);
 				return main || Time.time < oneShotEnd;
 			}
 		}
-		public float time
-		{
-			get
-			{
-				if (!playing || clip == null)
-					return 0f;
-				float t = ((float.IsNaN(pausedAt) ? Time.time : pausedAt) - start) * Math.Abs(pitch);
-				return loop ? t % clip.length : Math.Min(t, clip.length);
-			}
-			set { start = (float.IsNaN(pausedAt) ? Time.time : pausedAt) - value / Math.Max(Math.Abs(pitch), 0.01f); }
-		}
-
 		public void Play()
 		{
 			if (playing && !float.IsNaN(pausedAt))
@@ -288,7 +243,6 @@ namespace UnityEngine
 			pausedAt = float.NaN;
 			playing = clip != null;
 		}
-		public void Play(ulong delay) { Play(); }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale)
 		{

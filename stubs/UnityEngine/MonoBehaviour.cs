@@ -1,5 +1,4 @@
 // Stand-in for Unity's MonoBehaviour and its yield instructions: coroutines and Invoke, run by the engine's frames.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -19,8 +18,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_owner;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
-		internal IEnumerator m_root;
-		internal string m_method;
 		internal object m_wait;
 		internal float m_until;
 		internal int m_frame;
@@ -39,27 +36,10 @@ namespace UnityEngine
 	{
 		internal bool m_awoken, m_started, m_live;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator e = Engine.CallMethod(this, methodName, value, true) as IEnumerator;
-			return e == null ? null : Engine.StartRoutine(this, e, methodName);
-		}
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
+		public Coroutine StartCoroutine(string methodName) { return Engine.StartRoutine(this, Engine.CallMethod(this, methodName, null, true) as IEnumerator); }
+		public void StopAllCoroutines() { Engine.StopRoutines(this); }
 
-		public void StopCoroutine(string methodName) { Engine.StopRoutines(this, r => r.m_method == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, r => r.m_root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, r => r == routine); }
-		public void StopAllCoroutines() { Engine.StopRoutines(this, r => true); }
-
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
-		}
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-		public bool IsInvoking() { return Engine.invokes.Exists(i => ReferenceEquals(i.owner, this)); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
+		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time }); }
 	}
 }

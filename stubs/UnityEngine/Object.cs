@@ -1,8 +1,6 @@
 // Stand-in for Unity's Object: names, "destroyed == null", Instantiate (deep copy), Destroy, DontDestroyOnLoad.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {

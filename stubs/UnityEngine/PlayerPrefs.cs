@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -12,19 +11,6 @@ namespace UnityEngine
 		// key -> [type ("i", "f" or "s"), value in invariant text]
 		static Dictionary<string, string[]> prefs = new Dictionary<string, string[]>();
 		static string file;
-
-		// Host.Boot resets the engine's media state and loads the PlayerPrefs of the new data folder.
-		[ModuleInitializer]
-		internal static void Register()
-		{
-			Host.BootHandlers.Add(() =>
-			{
-				HostLoad(Application.persistentDataPath);
-				Random.seed = 0;
-				GUI.skin = new GUISkin();
-				RenderTexture.active = null;
-			});
-		}
 
 		// Host.Boot: forgets what is held and loads the file kept in dataPath, if any.
 		internal static void HostLoad(string dataPath)

@@ -9,13 +9,6 @@ namespace UnityEngine
 		public float x, y, z, w;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public float this[int i]
-		{
-			get { return i == 0 ? x : i == 1 ? y : i == 2 ? z : i == 3 ? w : throw new IndexOutOfRangeException("Invalid Quaternion index!"); }
-			set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else if (i == 3) w = value; else throw new IndexOutOfRangeException("Invalid Quaternion index!"); }
-		}
-		public void Set(float nx, float ny, float nz, float nw) { x = nx; y = ny; z = nz; w = nw; }
-
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
@@ -26,14 +19,6 @@ namespace UnityEngine
 			double h = angle * Mathf.Deg2Rad * 0.5;
 			float s = (float)Math.Sin(h);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
-		}
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalized(this);
-			if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Math.Min(1f, q.w)) * Mathf.Rad2Deg;
-			axis = new Vector3(q.x, q.y, q.z).normalized;
-			if (axis == Vector3.zero) axis = Vector3.right;
 		}
 
 		public static Quaternion Euler(float x, float y, float z)
@@ -64,7 +49,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap360(ex * Mathf.Rad2Deg), Wrap360(ey * Mathf.Rad2Deg), Wrap360(ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 		static float Wrap360(float a)
 		{
@@ -84,8 +68,6 @@ namespace UnityEngine
 			return FromMatrix(r.x, u.x, f.x, r.y, u.y, f.y, r.z, u.z, f.z);
 		}
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-		public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
 
 		static Quaternion FromMatrix(float m00, float m01, float m02, float m10, float m11, float m12, float m20, float m21, float m22)
 		{
@@ -129,7 +111,6 @@ namespace UnityEngine
 			Vector3 c = Vector3.Cross(from, to);
 			return Normalized(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
-		public void SetFromToRotation(Vector3 from, Vector3 to) { this = FromToRotation(from, to); }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -166,12 +147,6 @@ namespace UnityEngine
 			}
 			return Normalized(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float s = Dot(a, b) < 0f ? -t : t;
-			return Normalized(new Quaternion(a.x * (1 - t) + b.x * s, a.y * (1 - t) + b.y * s, a.z * (1 - t) + b.z * s, a.w * (1 - t) + b.w * s));
-		}
 		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
 		{
 			float angle = Angle(from, to);
@@ -204,7 +179,6 @@ namespace UnityEngine
 
 		public override bool Equals(object o) { return o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-		public override string ToString() { return Vector3.Format("F1", x, y, z, w); }
-		public string ToString(string format) { return Vector3.Format(format, x, y, z, w); }
+		public override string ToString() { return Vector3.Format(x, y, z, w); }
 	}
 }

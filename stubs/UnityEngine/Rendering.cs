@@ -7,10 +7,8 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, ETC_RGB4 = 34 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7 }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureFormat { RGBA32, ARGB32 }
+	public enum RenderTextureFormat { ARGB32 }
 
 	public class Shader : Object
 	{
@@ -30,10 +28,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
 		// A blank material asset: like any material in Unity, it has a shader.
 		internal Material() : this(Shader.Find("Diffuse")) { }
@@ -49,79 +44,50 @@ namespace UnityEngine
 			shader = source.shader;
 			renderQueue = source.renderQueue;
 			colors = new Dictionary<string, Color>(source.colors);
-			floats = new Dictionary<string, float>(source.floats);
 			textures = new Dictionary<string, Texture>(source.textures);
-			offsets = new Dictionary<string, Vector2>(source.offsets);
-			scales = new Dictionary<string, Vector2>(source.scales);
 		}
 
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public bool HasProperty(string prop)
 		{
-			return colors.ContainsKey(prop) || floats.ContainsKey(prop) || textures.ContainsKey(prop);
+			return colors.ContainsKey(prop) || textures.ContainsKey(prop);
 		}
 		public Color GetColor(string prop) { Color c; colors.TryGetValue(prop, out c); return c; }
 		public void SetColor(string prop, Color c) { colors[prop] = c; }
-		public float GetFloat(string prop) { float f; floats.TryGetValue(prop, out f); return f; }
-		public void SetFloat(string prop, float f) { floats[prop] = f; }
 		public Texture GetTexture(string prop) { Texture t; textures.TryGetValue(prop, out t); return t; }
 		public void SetTexture(string prop, Texture t) { textures[prop] = t; }
-		public Vector2 GetTextureOffset(string prop) { Vector2 v; offsets.TryGetValue(prop, out v); return v; }
-		public void SetTextureOffset(string prop, Vector2 v) { offsets[prop] = v; }
-		public Vector2 GetTextureScale(string prop) { Vector2 v; return scales.TryGetValue(prop, out v) ? v : Vector2.one; }
-		public void SetTextureScale(string prop, Vector2 v) { scales[prop] = v; }
+		// Nothing is drawn, so an offset has nothing to move.
+		public void SetTextureOffset(string prop, Vector2 v) { }
 		public bool SetPass(int pass) { return true; }
 	}
 
-	public class Texture : Object
-	{
-		internal int m_width = 2, m_height = 2;
-		public int width { get { return m_width; } }
-		public int height { get { return m_height; } }
-		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
-	}
+	public class Texture : Object { }
 
+	// Pixels are kept; coordinates wrap around (the repeat mode).
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format { get; private set; }
+		int m_width, m_height;
 
 		internal Texture2D() : this(2, 2) { }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
-		{
-			Resize(width, height);
-			this.format = format;
-		}
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); }
 
-		public bool Resize(int width, int height)
+		void Resize(int width, int height)
 		{
 			m_width = width;
 			m_height = height;
 			pixels = new Color[width * height];
-			return true;
 		}
 
 		int Index(int x, int y)
 		{
-			if (wrapMode == TextureWrapMode.Clamp)
-			{
-				x = Mathf.Clamp(x, 0, m_width - 1);
-				y = Mathf.Clamp(y, 0, m_height - 1);
-			}
-			else
-			{
-				x = ((x % m_width) + m_width) % m_width;
-				y = ((y % m_height) + m_height) % m_height;
-			}
+			x = ((x % m_width) + m_width) % m_width;
+			y = ((y % m_height) + m_height) % m_height;
 			return y * m_width + x;
 		}
 		public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
@@ -135,7 +101,6 @@ namespace UnityEngine
 			Color top = Color.Lerp(GetPixel(x, y + 1), GetPixel(x + 1, y + 1), tx);
 			return Color.Lerp(bottom, top, ty);
 		}
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public Color[] GetPixels(int x, int y, int w, int h)
 		{
 			Color[] r = new Color[w * h];
@@ -145,15 +110,7 @@ namespace UnityEngine
 			return r;
 		}
 		public void SetPixels(Color[] colors, int miplevel = 0) { Array.Copy(colors, pixels, pixels.Length); }
-		public void SetPixels(int x, int y, int w, int h, Color[] colors)
-		{
-			for (int j = 0; j < h; j++)
-				for (int i = 0; i < w; i++)
-					SetPixel(x + i, y + j, colors[j * w + i]);
-		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// Nothing is ever drawn, so the screen or render target reads back as clear pixels.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -163,7 +120,6 @@ namespace UnityEngine
 					if (destX + i < m_width && destY + j < m_height)
 						pixels[(destY + j) * m_width + destX + i] = Color.clear;
 		}
-		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 
 		// A real PNG (8-bit RGBA, rows top first) of the pixels.
 		public byte[] EncodeToPNG()
@@ -217,7 +173,7 @@ namespace UnityEngine
 			Resize(w, h);
 			return true;
 		}
-		internal static bool ImageSize(byte[] d, out int w, out int h)
+		static bool ImageSize(byte[] d, out int w, out int h)
 		{
 			w = h = 0;
 			if (d == null)
@@ -245,25 +201,14 @@ namespace UnityEngine
 		}
 	}
 
+	// Nothing is drawn into it, so it has no pixels to keep.
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active { get; set; }
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
-		bool created;
 
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-		{
-			m_width = width;
-			m_height = height;
-			this.depth = depth;
-			this.format = format;
-		}
-		public bool Create() { return created = true; }
-		public bool IsCreated() { return created; }
-		public void Release() { created = false; }
-		public void DiscardContents() { }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { }
+		public bool Create() { return true; }
+		public void Release() { }
 		public void DiscardContents(bool discardColor, bool discardDepth) { }
 	}
 
@@ -277,7 +222,6 @@ namespace UnityEngine
 		public Vector3[] normals { get { return (Vector3[])m_normals.Clone(); } set { m_normals = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])m_uv.Clone(); } set { m_uv = (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])m_triangles.Clone(); } set { m_triangles = (int[])value.Clone(); } }
-		public int vertexCount { get { return m_vertices.Length; } }
 		public Bounds bounds { get; set; }
 
 		public void RecalculateBounds()
@@ -287,14 +231,6 @@ namespace UnityEngine
 				b.Encapsulate(v);
 			bounds = b;
 		}
-		public void Clear()
-		{
-			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
-			m_uv = new Vector2[0];
-			m_triangles = new int[0];
-			bounds = default(Bounds);
-		}
 	}
 
 	public class MeshFilter : Component
@@ -302,7 +238,7 @@ namespace UnityEngine
 		Mesh m_mesh;
 		// The mesh this filter made or was given as its own (read-only, so a copy made by Instantiate makes its own).
 		readonly Mesh[] own = new Mesh[1];
-		public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
+		public Mesh sharedMesh { get { return m_mesh; } }
 		// The first read makes this filter's own copy, as Unity does.
 		public Mesh mesh
 		{
@@ -323,7 +259,6 @@ namespace UnityEngine
 				}
 				return m_mesh;
 			}
-			set { m_mesh = own[0] = value; }
 		}
 	}
 
@@ -335,10 +270,6 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 
 		// Without materials set, a renderer has one default material, as a new object in Unity.
 		public Material[] sharedMaterials
@@ -348,18 +279,12 @@ namespace UnityEngine
 				Ensure();
 				return (Material[])shared.Clone();
 			}
-			set { SetShared((Material[])value.Clone()); }
+			set { shared = (Material[])value.Clone(); }
 		}
 		void Ensure()
 		{
 			if (shared == null)
-				SetShared(new[] { new Material(Shader.Find("Diffuse")) { name = "Default-Material" } });
-		}
-		void SetShared(Material[] m) { shared = m; }
-		public Material sharedMaterial
-		{
-			get { Material[] m = sharedMaterials; return m.Length > 0 ? m[0] : null; }
-			set { Material[] m = sharedMaterials; if (m.Length == 0) m = new Material[1]; m[0] = value; SetShared(m); }
+				shared = new[] { new Material(Shader.Find("Diffuse")) { name = "Default-Material" } };
 		}
 
 		// The first read of material(s) gives this renderer its own copies, as Unity does.
@@ -376,13 +301,9 @@ namespace UnityEngine
 					}
 				return (Material[])shared.Clone();
 			}
-			set { SetShared((Material[])value.Clone()); own.AddRange(value); }
+			set { shared = (Material[])value.Clone(); own.AddRange(value); }
 		}
-		public Material material
-		{
-			get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
-			set { sharedMaterial = value; own.Add(value); }
-		}
+		public Material material { get { Material[] m = materials; return m.Length > 0 ? m[0] : null; } }
 
 		internal virtual Bounds LocalBounds()
 		{
@@ -424,127 +345,48 @@ namespace UnityEngine
 	{
 		public Transform[] bones { get; set; } = new Transform[0];
 		public Transform rootBone { get; set; }
-		public Mesh sharedMesh { get; set; }
-		public bool updateWhenOffscreen { get; set; }
-		internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : base.LocalBounds(); }
 	}
 
 	public class LineRenderer : Renderer
 	{
 		Vector3[] positions = new Vector3[0];
-		public bool useWorldSpace { get; set; } = true;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
-		public int positionCount { get { return positions.Length; } }
 
 		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
 	public class ParticleSystemRenderer : Renderer { }
 
-	// Plays for its duration (or on and on when looping) in game time; no particles are made.
+	// No particles are made or shown, so playing and stopping change nothing here.
 	[RequireComponent(typeof(ParticleSystemRenderer))]
 	public class ParticleSystem : Component
 	{
-		float started = float.NegativeInfinity, pausedAt = float.NaN;
-		bool? playing;
+		public bool enableEmission { get; set; }
 
-		public bool playOnAwake { get; set; } = true;
-		public bool loop { get; set; } = true;
-		public float duration { get; set; } = 5f;
-		public bool enableEmission { get; set; } = true;
-		public float emissionRate { get; set; } = 10f;
-		public Color startColor { get; set; } = Color.white;
-		public float startSize { get; set; } = 1f;
-		public float startSpeed { get; set; } = 5f;
-		public float startLifetime { get; set; } = 5f;
-		public int particleCount { get { return 0; } }
-
-		float Clock { get { return float.IsNaN(pausedAt) ? Time.time : pausedAt; } }
-		public float time
-		{
-			get { float t = Clock - Start(); return loop ? t % duration : Math.Min(t, duration); }
-			set { started = Clock - value; }
-		}
-		float Start()
-		{
-			// Playing on awake means playing from when the system was first looked at.
-			if (float.IsNegativeInfinity(started))
-				started = Time.time;
-			return started;
-		}
-		bool Playing { get { return playing ?? playOnAwake; } }
-		public bool isPlaying { get { return Playing && float.IsNaN(pausedAt) && (loop || Time.time - Start() < duration); } }
-		public bool isPaused { get { return Playing && !float.IsNaN(pausedAt); } }
-		public bool isStopped { get { return !isPlaying && !isPaused; } }
-
-		List<ParticleSystem> Systems(bool withChildren)
-		{
-			return withChildren ? new List<ParticleSystem>(GetComponentsInChildren<ParticleSystem>(true)) : new List<ParticleSystem> { this };
-		}
-		public void Play() { Play(true); }
-		public void Play(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-			{
-				if (float.IsNaN(p.pausedAt) && !p.isPlaying)
-					p.started = Time.time;
-				else if (!float.IsNaN(p.pausedAt))
-					p.started += Time.time - p.pausedAt;
-				p.pausedAt = float.NaN;
-				p.playing = true;
-			}
-		}
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-			{
-				p.Start();
-				p.playing = false;
-				p.pausedAt = float.NaN;
-			}
-		}
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-				if (p.isPlaying)
-					p.pausedAt = Time.time;
-		}
+		public void Play() { }
+		public void Stop() { }
 		public void Clear() { }
-		public void Emit(int count) { }
 	}
 
-	// Immediate-mode drawing: only the state (mode, vertices, colour, matrix depth) is kept.
+	// Immediate-mode drawing: nothing is drawn, so the calls have nothing to do.
 	public static class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
-		internal static int mode = -1, matrixDepth;
-		internal static Color color = UnityEngine.Color.white;
-		internal static Vector3 texCoord;
-		internal static readonly List<Vector3> vertices = new List<Vector3>();
+		public const int TRIANGLE_STRIP = 5, QUADS = 7;
 
-		public static void Begin(int m) { mode = m; vertices.Clear(); }
-		public static void End() { mode = -1; }
-		public static void Vertex3(float x, float y, float z) { vertices.Add(new Vector3(x, y, z)); }
-		public static void Color(Color c) { color = c; }
-		public static void TexCoord2(float x, float y) { texCoord = new Vector3(x, y, 0f); }
-		public static void PushMatrix() { matrixDepth++; }
-		public static void PopMatrix() { matrixDepth--; }
+		public static void Begin(int m) { }
+		public static void End() { }
+		public static void Vertex3(float x, float y, float z) { }
+		public static void Color(Color c) { }
+		public static void TexCoord2(float x, float y) { }
+		public static void PushMatrix() { }
+		public static void PopMatrix() { }
 		public static void LoadPixelMatrix() { }
 	}
 
-	// Editor drawing aids: only the colour is kept.
+	// Editor drawing aids: nothing is drawn.
 	public static class Gizmos
 	{
-		public static Color color { get; set; } = Color.white;
+		public static Color color { get; set; }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawIcon(Vector3 center, string name) { }
 	}

@@ -38,31 +38,28 @@ namespace UnityEngine
 			return type == typeof(Transform) ? null : Placeholder(path, type);
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-		public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
-		// Every file in that Resources folder (and its subfolders) and every prefab under it that is of that type.
+		// Every art file (an empty placeholder) in that Resources folder and its subfolders, as that
+		// asset type, and every prefab under it that carries that component type.
 		public static Object[] LoadAll(string path, Type type)
 		{
 			SortedDictionary<string, Object> found = new SortedDictionary<string, Object>(StringComparer.Ordinal);
 			string folder = Path.Combine(Host.ResourcesPath, path);
 			if (Directory.Exists(folder))
 				foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
-				{
-					string rel = Path.GetRelativePath(Host.ResourcesPath, file).Replace('\\', '/');
-					rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-					Object o = Array.IndexOf(textExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0 ? Text(rel)
-						: new FileInfo(file).Length == 0 && type != typeof(TextAsset) ? Placeholder(rel, type == typeof(Object) ? ArtType(file) : type) : null;
-					if (o != null && type.IsInstanceOfType(o))
-						found[rel] = o;
-				}
+					if (Array.IndexOf(textExtensions, Path.GetExtension(file).ToLowerInvariant()) < 0 && new FileInfo(file).Length == 0)
+					{
+						string rel = Path.GetRelativePath(Host.ResourcesPath, file).Replace('\\', '/');
+						rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+						found[rel] = Placeholder(rel, type);
+					}
 			string prefix = path.TrimEnd('/') + "/";
 			foreach (string key in Host.Prefabs.Keys)
-				if (key.StartsWith(prefix) || path.Length == 0)
+				if (key.StartsWith(prefix))
 				{
 					GameObject go = Prefab(key);
-					Object o = type.IsInstanceOfType(go) ? go : go == null ? null : go.GetComponent(type);
-					if (o != null)
-						found[key] = o;
+					Component c = go == null ? null : go.GetComponent(type);
+					if (c != null)
+						found[key] = c;
 				}
 			return new List<Object>(found.Values).ToArray();
 		}

@@ -1,12 +1,9 @@
 // Stand-in for Unity's Transform: parent and children, local and world position, rotation and scale.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform m_parent;
@@ -22,7 +19,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return m_children[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			for (Transform t = p; t != null; t = t.m_parent)
@@ -89,7 +85,7 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_parent == null ? m_scale : Vector3.Scale(m_parent.lossyScale, m_scale); } }
 
-		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
 		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
 		public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
 
@@ -98,7 +94,6 @@ namespace UnityEngine
 			Vector3 v = m_rot * Vector3.Scale(m_scale, p) + m_pos;
 			return m_parent == null ? v : m_parent.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (m_parent != null)
@@ -107,10 +102,8 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_scale.x), Div(v.y, m_scale.y), Div(v.z, m_scale.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
 
 		public void LookAt(Transform target) { LookAt(target.position, new Vector3(0f, 1f, 0f)); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, new Vector3(0f, 1f, 0f)); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -119,33 +112,11 @@ namespace UnityEngine
 				rotation = Quaternion.LookRotation(d, worldUp);
 		}
 
-		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-				m_rot = m_rot * q;
-			else
-				rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self)
-				m_rot = m_rot * Quaternion.AngleAxis(angle, axis);
-			else
-				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
 	}
 }

@@ -1,6 +1,5 @@
-// Stand-in for Unity's WWW and WWWForm: real HTTP (HttpClient, asynchronous) and file:// requests; POST when data is given.
+// Stand-in for Unity's WWW: real HTTP (HttpClient, asynchronous) and file:// requests; POST when data is given.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,54 +11,6 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWWForm
-	{
-		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-		readonly List<Tuple<string, byte[], string, string>> files = new List<Tuple<string, byte[], string, string>>();
-		readonly string boundary = "----WWWFormBoundary" + Guid.NewGuid().ToString("N");
-
-		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			files.Add(Tuple.Create(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
-		}
-
-		// URL-encoded fields, or multipart when there is binary data.
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				return new Dictionary<string, string>
-				{
-					{ "Content-Type", files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + boundary + "\"" }
-				};
-			}
-		}
-		public byte[] data
-		{
-			get
-			{
-				if (files.Count == 0)
-					return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value))));
-				MemoryStream m = new MemoryStream();
-				Action<string> put = s => { byte[] b = Encoding.UTF8.GetBytes(s); m.Write(b, 0, b.Length); };
-				foreach (KeyValuePair<string, string> f in fields)
-					put("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\nContent-Type: text/plain; charset=\"utf-8\"\r\n\r\n" + f.Value + "\r\n");
-				foreach (var f in files)
-				{
-					put("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Item1 + "\"; filename=\"" + f.Item3 + "\"\r\nContent-Type: " + f.Item4 + "\r\n\r\n");
-					m.Write(f.Item2, 0, f.Item2.Length);
-					put("\r\n");
-				}
-				put("--" + boundary + "--\r\n");
-				return m.ToArray();
-			}
-		}
-	}
-
 	// isDone turns true once the answer is in (checked when asked, e.g. once a frame). error is
 	// "<code> <reason>" for a failed status, or a connection message; responseHeaders hold the
 	// status line under "STATUS".
@@ -83,14 +34,10 @@ namespace UnityEngine
 		string m_error;
 		bool done;
 
-		public string url { get; private set; }
+		public string url { get; }
 
-		public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
-		public WWW(string url, byte[] postData, Hashtable headers)
-			: this(url, postData, headers == null ? null : headers.Cast<DictionaryEntry>().ToDictionary(e => e.Key.ToString(), e => e.Value.ToString())) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url) : this(url, null) { }
+		public WWW(string url, byte[] postData)
 		{
 			this.url = url;
 			if (Host.Reachability == NetworkReachability.NotReachable)
@@ -105,7 +52,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				task = Send(url, postData, headers, cancel.Token);
+				task = Send(url, postData, cancel.Token);
 				pending.Add(task);
 			}
 		}
@@ -117,7 +64,7 @@ namespace UnityEngine
 			return Uri.TryCreate(url, UriKind.Absolute, out u) ? u.Host : url;
 		}
 
-		static async Task<Tuple<byte[], Dictionary<string, string>, string>> Send(string url, byte[] postData, Dictionary<string, string> headers, CancellationToken token)
+		static async Task<Tuple<byte[], Dictionary<string, string>, string>> Send(string url, byte[] postData, CancellationToken token)
 		{
 			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
@@ -125,13 +72,6 @@ namespace UnityEngine
 				req.Content = new ByteArrayContent(postData);
 				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 			}
-			if (headers != null)
-				foreach (KeyValuePair<string, string> h in headers)
-					if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
-					{
-						req.Content.Headers.Remove(h.Key);
-						req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-					}
 			try
 			{
 				using (HttpResponseMessage res = await client.SendAsync(req, token).ConfigureAwait(false))
@@ -170,12 +110,9 @@ namespace UnityEngine
 				return done;
 			}
 		}
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_error : null; } }
 		public Dictionary<string, string> responseHeaders { get { return isDone ? m_headers : Headers(); } }
 		public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
-		public int size { get { return bytes.Length; } }
 		public string text
 		{
 			get
@@ -199,6 +136,5 @@ namespace UnityEngine
 		public void Dispose() { cancel.Cancel(); }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 	}
 }
