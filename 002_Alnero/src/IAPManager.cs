@@ -22,12 +22,7 @@ public class IAPManager : MonoBehaviour
 	/// </summary>
 	public IAPItem GetIAPItem(IAPInfo.Category category, IAPInfo.Size size)
 	{
-		foreach (IAPItem item in m_Items)
-		{
-			if (item.Category == category && item.Size == size)
-				return item;
-		}
-		return null;
+		return System.Array.Find(m_Items, item => item.Category == category && item.Size == size);
 	}
 
 	/// <summary>
@@ -61,12 +56,7 @@ public class IAPManager : MonoBehaviour
 
 	private IAPItem GetIAPItemBySku(string sku)
 	{
-		foreach (IAPItem item in m_Items)
-		{
-			if (item.Sku == sku)
-				return item;
-		}
-		return null;
+		return System.Array.Find(m_Items, item => item.Sku == sku);
 	}
 
 	private void PurchaseCompleted(bool bSuccess, IAPItem item, eIAPReturnCode code)

@@ -2040,12 +2040,7 @@ public class PlayerManager
 			}
 			
 			if(jsonObj.ContainsJSON("pail"))
-			{
-				foreach (JSON j in jsonObj.ToArray<JSON>("pail"))
-				{
-					PlayerManager.avatarItemList.Add((PlayerAvatarItemData)j);
-				}
-			}
+				PlayerManager.avatarItemList.AddRange(Array.ConvertAll(jsonObj.ToArray<JSON>("pail"), j => (PlayerAvatarItemData)j));
 			
 			if(jsonObj.ContainsJSON("psl"))
 			{
@@ -2591,12 +2586,7 @@ public class PlayerManager
 		jsonObj["psl"] = skillList;
 		
 		// The avatar items bought in the old boutique (SlidingMenuAvatar); inventory items are in "inv".
-		List<JSON> avatarItems = new List<JSON>();
-		foreach(PlayerAvatarItemData vItem in PlayerManager.avatarItemList)
-		{
-			avatarItems.Add(vItem);
-		}
-		jsonObj["pail"] = avatarItems;
+		jsonObj["pail"] = PlayerManager.avatarItemList.ConvertAll<JSON>(vItem => vItem);
 		
 		List<JSON> packList = new List<JSON>();
 		foreach(PlayerManager.PlayerStylePackData vPack in PlayerManager.stylePackList)

@@ -16,12 +16,11 @@ public class PopupGeneralManager : MonoBehaviour
 	public GameObject btnBuy;
 	public GameObject btnCraft;
 
-	private bool m_bButtonPressed = false;
 	private int m_ButtonPressed = -1;
 
 	public void SetPanelActive(bool bActive, string Text)
 	{
-		m_bButtonPressed = false;
+		m_ButtonPressed = -1;
 		txtMessage.Text = Text;
 		m_Panel.SetActive(bActive);
 	}
@@ -49,7 +48,7 @@ public class PopupGeneralManager : MonoBehaviour
 
 	public bool WasButtonPressed()
 	{
-		return m_bButtonPressed;
+		return m_ButtonPressed >= 0;
 	}
 
 	public int GetButtonPressed()
@@ -69,7 +68,6 @@ public class PopupGeneralManager : MonoBehaviour
 	private void ButtonPressed(int Button)
 	{
 		m_ButtonPressed = Button;
-		m_bButtonPressed = true;
 		m_Panel.SetActive(false);
 	}
 

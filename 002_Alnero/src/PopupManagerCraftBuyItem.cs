@@ -15,12 +15,11 @@ public class PopupManagerCraftBuyItem : MonoBehaviour
 	public SimpleSprite sprIcon;
 	public GameObject btnConfirm;
 
-	private bool m_bButtonPressed = false;
 	private int m_ButtonPressed = -1;
 
 	public void SetPanelActive(bool bActive)
 	{
-		m_bButtonPressed = false;
+		m_ButtonPressed = -1;
 		m_Panel.SetActive(bActive);
 	}
 
@@ -38,7 +37,7 @@ public class PopupManagerCraftBuyItem : MonoBehaviour
 
 	public bool WasButtonPressed()
 	{
-		return m_bButtonPressed;
+		return m_ButtonPressed >= 0;
 	}
 
 	public int GetButtonPressed()
@@ -58,13 +57,11 @@ public class PopupManagerCraftBuyItem : MonoBehaviour
 	private void OnCancelEvent()
 	{
 		m_ButtonPressed = 0;
-		m_bButtonPressed = true;
 	}
 
 	private void OnConfirmEvent()
 	{
 		m_ButtonPressed = 1;
-		m_bButtonPressed = true;
 	}
 
 	void Awake()

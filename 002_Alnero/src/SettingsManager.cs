@@ -18,21 +18,11 @@ public static class SettingsManager
 		Load();
 	}
 
-	public static string GetSettingsItem(string setting)
-	{
-		return GetSettingsItem(setting, -1, string.Empty);
-	}
-
-	public static string GetSettingsItem(string setting, int fairyLevel)
-	{
-		return GetSettingsItem(setting, fairyLevel, string.Empty);
-	}
-
 	/// <summary>
 	/// The value for the level, else the setting's level -1 value, else defaultValue; a null
 	/// defaultValue gives string.Empty, which callers read as "not set".
 	/// </summary>
-	public static string GetSettingsItem(string setting, int fairyLevel, string defaultValue)
+	public static string GetSettingsItem(string setting, int fairyLevel = -1, string defaultValue = null)
 	{
 		Load();
 		SettingsDataItem item;

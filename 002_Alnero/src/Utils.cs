@@ -81,9 +81,8 @@ public static class Utils
 			parent = UI_Hud.GetRoot().gameObject;
 
 		GameObject popupObj = (GameObject)Object.Instantiate(Resources.Load("UI/pfbPopupMessage"));
-		popupObj.transform.parent = (parent != null) ? parent.transform : null;
+		Utils.parent(parent, popupObj);
 		popupObj.transform.localScale = Vector3.one;
-		popupObj.transform.localPosition = Vector3.zero;
 
 		PopupMessage popup = popupObj.GetComponent<PopupMessage>();
 		popup.m_TitleLabel.text = title;
