@@ -18,7 +18,7 @@ public static class Prefabs
 		foreach (string c in new string[] { "pfbGriselda", "pfbFaragonda", "pfbPalladium", "pfbWizGig" })
 		{
 			string name = c;
-			set("Prefabs/" + name, () => Character(name));
+			set("Prefabs/" + name, () => Character(name).gameObject);
 		}
 		set("Prefabs/pfbIntroRabbits", () => Figure("pfbIntroRabbits"));
 		set("Prefabs/pfbFairy09", () =>
@@ -131,20 +131,13 @@ public static class Prefabs
 		});
 		set("UI/Customisation/pfbCategoryBtn", () =>
 		{
-			UI_CategoryButton c = Add<UI_CategoryButton>("pfbCategoryBtn", null);
-			c.m_imgCategoryImage = c.gameObject.AddComponent<UISprite>();
-			c.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(c, "ButtonPressed"));
+			UI_CategoryButton c = BtnOf<UI_CategoryButton>(null, "pfbCategoryBtn", "ButtonPressed");
+			c.m_imgCategoryImage = c.GetComponent<UISprite>();
 			c.m_toggleElement = c.gameObject.AddComponent<UIToggle>();
 			c.m_toggleElement.activeSprite = Add<UISprite>("Checkmark", c.gameObject);
 			return c.gameObject;
 		});
-		set("UI/Customisation/pfbCustomiseObject", () =>
-		{
-			UI_CustomisationItem c = Add<UI_CustomisationItem>("pfbCustomiseObject", null);
-			c.gameObject.AddComponent<UISprite>();
-			c.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(c, "WearItem"));
-			return c.gameObject;
-		});
+		set("UI/Customisation/pfbCustomiseObject", () => BtnOf<UI_CustomisationItem>(null, "pfbCustomiseObject", "WearItem").gameObject);
 		set("UI/Customisation/pfbBuyCustomiseObject", () =>
 		{
 			UI_BuyCustomisation c = Add<UI_BuyCustomisation>("pfbBuyCustomiseObject", null);
@@ -159,12 +152,7 @@ public static class Prefabs
 			if (f.Name.StartsWith("pfbRBtnCategory"))
 			{
 				string name = "rbtn" + f.Name.Substring(15);
-				set("Scenes/" + f.Name, () =>
-				{
-					EMS_UIRadioBtn r = Add<EMS_UIRadioBtn>(name, null);
-					r.group = 12;
-					return r.gameObject;
-				});
+				set("Scenes/" + f.Name, () => EzRadio(null, name, 12, null, null).gameObject);
 			}
 		set("Scenes/pfbBtnAvatarItem", () =>
 		{
@@ -182,9 +170,7 @@ public static class Prefabs
 		set("UI/ScenePrefabs/UIShop", Shop);
 		set("UI/PremiumShop/objShopEntry", () =>
 		{
-			UI_PremiumItem p = Add<UI_PremiumItem>("objShopEntry", null);
-			p.gameObject.AddComponent<UIWidget>();
-			p.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(p, "AttemptBuyItem"));
+			UI_PremiumItem p = BtnOf<UI_PremiumItem>(null, "objShopEntry", "AttemptBuyItem");
 			p.m_objSpacer = Go("objSpacer", p.gameObject);
 			return p.gameObject;
 		});
@@ -268,18 +254,16 @@ public static class Prefabs
 		});
 		set("Scenes/pfbSpeechBubbleCastle", () =>
 		{
-			SpeechBubbleCastle s = Add<SpeechBubbleCastle>("SpeechBubble", null);
-			s.m_bubbleWidget = s.gameObject.AddComponent<UISprite>();
-			s.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(s, "OnBubblePressed"));
+			SpeechBubbleCastle s = BtnOf<SpeechBubbleCastle>(null, "SpeechBubble", "OnBubblePressed");
+			s.m_bubbleWidget = s.GetComponent<UISprite>();
 			s.m_bubbleText = Label(s.gameObject, "lblBubble");
 			return s.gameObject;
 		});
 		// The prefabs rooms' cutscenes create (speech bubble, tool tip, award, tap triggers, like button and its burst, wings, portal, treasure).
 		set("Scenes/pfbSpeechBubble", () =>
 		{
-			SpeechBubble s = Add<SpeechBubble>("pfbSpeechBubble", null);
-			s.m_bubbleWidget = s.gameObject.AddComponent<UISprite>();
-			s.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(s, "OnBubblePressed"));
+			SpeechBubble s = BtnOf<SpeechBubble>(null, "pfbSpeechBubble", "OnBubblePressed");
+			s.m_bubbleWidget = s.GetComponent<UISprite>();
 			s.m_bubbleText = Label(s.gameObject, "lblBubble");
 			s.m_bubbleBack = Add<UITexture>("imgBubbleBack", s.gameObject);
 			return s.gameObject;
@@ -349,8 +333,7 @@ public static class Prefabs
 		// The old GUI's popups the room editor opens (each hides its GuiElements until shown).
 		set("Scenes/pfbPopupSendMsg", () =>
 		{
-			PopupSendMsg p = EzPopup<PopupSendMsg>("PopupSendMsg", "LevelUp", out GameObject gui, out Camera cam);
-			p.renderCamera = cam;
+			PopupSendMsg p = EzPopup<PopupSendMsg>("PopupSendMsg", "LevelUp", out GameObject gui);
 			p.emoticons = new UIRadioBtn[6];
 			for (int i = 0; i < p.emoticons.Length; i++)
 			{
@@ -363,8 +346,7 @@ public static class Prefabs
 		});
 		set("Scenes/pfbPopupSpecialOffer", () =>
 		{
-			PopupSpecialOffer p = EzPopup<PopupSpecialOffer>("PopupSpecialOffer", "LevelUp", out GameObject gui, out Camera cam);
-			p.renderCamera = cam;
+			PopupSpecialOffer p = EzPopup<PopupSpecialOffer>("PopupSpecialOffer", "LevelUp", out GameObject gui);
 			p.infoText = Add<SpriteText>("infoText", gui);
 			p.sprOfferImage = Add<MeshRenderer>("sprOfferImage", gui).gameObject.AddComponent<SimpleSprite>();
 			EzBtn(gui, "btnTakeOffer", p, "OnOfferButtonPressed");
@@ -373,31 +355,20 @@ public static class Prefabs
 		});
 		set("Scenes/pfbPopupUpgradeApp", () =>
 		{
-			PopupUpgradeApp p = EzPopup<PopupUpgradeApp>("PopupUpgradeApp", "LevelUp", out GameObject gui, out Camera cam);
-			p.renderCamera = cam;
+			PopupUpgradeApp p = EzPopup<PopupUpgradeApp>("PopupUpgradeApp", "LevelUp", out GameObject gui);
 			EzBtn(gui, "btnUpgradeApp", p, "OnUpgradeButtonPressed");
 			EzBtn(gui, "btnCloseUpgrade", p, "Hide");
 			return p.gameObject;
 		});
 		set("Scenes/pfbPopupShop", () =>
 		{
-			PopupShop p = EzPopup<PopupShop>("PopupShop", "Shop", out GameObject gui, out Camera cam);
-			p.renderCamera = cam;
+			PopupShop p = EzPopup<PopupShop>("PopupShop", "Shop", out GameObject gui);
 			p.pfbIAPManager = Asset("Scenes/pfbIAPManager");
 			p.pfbStylePackGroup = Asset("Scenes/pfbStylePackGroup");
 			// The tabs (hearts, sapphires, style packs), the four packs on sale, the pack list.
-			EMS_UIRadioBtn[] tabs = new EMS_UIRadioBtn[3];
-			for (int i = 0; i < 3; i++)
-			{
-				tabs[i] = Add<EMS_UIRadioBtn>(new[] { "rBtnHearts", "rBtnSapphires", "rBtnStylePacks" }[i], gui);
-				tabs[i].group = 20;
-				tabs[i].scriptWithMethodToInvoke = p;
-				tabs[i].methodToInvoke = "CategorySelected";
-				tabs[i].invokationParameter1 = i;
-			}
-			p.rBtnHearts = tabs[0];
-			p.rBtnSapphires = tabs[1];
-			p.rBtnStylePacks = tabs[2];
+			p.rBtnHearts = EzRadio(gui, "rBtnHearts", 20, p, "CategorySelected", 0);
+			p.rBtnSapphires = EzRadio(gui, "rBtnSapphires", 20, p, "CategorySelected", 1);
+			p.rBtnStylePacks = EzRadio(gui, "rBtnStylePacks", 20, p, "CategorySelected", 2);
 			PopupShopItem[] items = new PopupShopItem[4];
 			for (int i = 0; i < 4; i++)
 				items[i] = EzBtn(gui, new[] { "itemPurse", "itemHandbag", "itemMessengerBag", "itemSuitcase" }[i], p, "OnItemSelectedEvent", i).gameObject.AddComponent<PopupShopItem>();
@@ -474,31 +445,33 @@ public static class Prefabs
 		return r.gameObject;
 	}
 
-	static GameObject Character(string name)
+	internal static Character Character(string name, GameObject parent = null)
 	{
-		GameObject go = Figure(name);
-		go.AddComponent<Character>().head = Go("head", go).transform;
-		return go;
+		Character c = Add<Character>(name, parent);
+		c.gameObject.AddComponent<Animation>();
+		c.head = Go("head", c.gameObject).transform;
+		return c;
 	}
 
-	static GameObject Avatar(string name, string look, bool local)
+	internal static GameObject Avatar(string name, string look, bool local, GameObject parent = null)
 	{
-		AvatarRoomEditor a = Add<AvatarRoomEditor>(name, null);
+		AvatarRoomEditor a = Add<AvatarRoomEditor>(name, parent);
 		a.fairyMesh = Asset("Prefabs/pfbFairy09");
 		a.FairyName = look;
 		a.IsLocalFairy = local;
 		return a.gameObject;
 	}
 
-	// An old-GUI popup: the component, its hidden GuiElements on the popup's layer and its camera.
-	internal static T EzPopup<T>(string name, string layer, out GameObject gui, out Camera cam) where T : Component
+	// An old-GUI popup: the component, its hidden GuiElements on the popup's layer and its render camera.
+	internal static T EzPopup<T>(string name, string layer, out GameObject gui) where T : Component
 	{
 		T p = Add<T>(name, null);
 		p.gameObject.layer = LayerMask.NameToLayer(layer);
 		gui = Go("GuiElements", p.gameObject);
-		cam = Cam("Camera", null, p.gameObject);
+		Camera cam = Cam("Camera", null, p.gameObject);
 		cam.cullingMask = 1 << p.gameObject.layer;
 		cam.gameObject.SetActive(false);
+		typeof(T).GetField("renderCamera").SetValue(p, cam);
 		return p;
 	}
 
@@ -510,9 +483,9 @@ public static class Prefabs
 		go.AddComponent<UIPanel>();
 		s.pfbIAPManager = Asset("Scenes/pfbIAPManager");
 		s.m_pageWidget = Add<UIWidget>("Page", go);
-		s.m_btnHearts = ShopTab(go, "tabShopHearts", s, "HeartPressed");
-		s.m_btnSapphires = ShopTab(go, "tabShopSapphires", s, "SapphiresPressed");
-		s.m_btnMoreGames = ShopTab(go, "tabShopMoreGames", s, "MoreGamesPressed");
+		s.m_btnHearts = Tab(go, "tabShopHearts", 3, new EventDelegate(s, "HeartPressed"));
+		s.m_btnSapphires = Tab(go, "tabShopSapphires", 3, new EventDelegate(s, "SapphiresPressed"));
+		s.m_btnMoreGames = Tab(go, "tabShopMoreGames", 3, new EventDelegate(s, "MoreGamesPressed"));
 		s.m_objHeartScroll = Scroll(go, "HeartScroll");
 		s.m_objHeartRoot = Add<UIWidget>("HeartItems", s.m_objHeartScroll.gameObject).gameObject;
 		s.m_objSappireScroll = Scroll(go, "SapphireScroll");
@@ -521,14 +494,5 @@ public static class Prefabs
 		Btn(s.m_objGamesScroll.gameObject, "btnMoreGames", s, "GoToMoreGamesPage");
 		s.m_objGamesSides = Go("GamesSides", go);
 		return go;
-	}
-
-	static UIToggle ShopTab(GameObject parent, string name, MonoBehaviour target, string method)
-	{
-		UIToggle t = Btn(parent, name, null, null).gameObject.AddComponent<UIToggle>();
-		t.group = 3;
-		t.activeSprite = Add<UISprite>("Checkmark", t.gameObject);
-		t.onChange.Add(new EventDelegate(target, method));
-		return t;
 	}
 }

@@ -52,7 +52,11 @@ public static partial class Scenes
 				f.SetValue(menu, Asset("Scenes/" + f.Name));
 		menu.pfbBtnAvatarItem = Asset("Scenes/pfbBtnAvatarItem");
 		BuyItemPopup();
-		BoutiqueMenus();
+		// A popup manager for the intro panels (no registration here).
+		PopupManager pm = Add<PopupManager>("PopupManager", null);
+		pm.popupParentObject = Go("Popups");
+		pm.m_popupRegistration = Add<UI_Registration>("pnlRegistration", null, false);
+		Menus(pm);
 	}
 
 	// The old GUI's popup to buy an item or show a locked pack's level: its three containers with

@@ -40,9 +40,7 @@ public static partial class Scenes
 		castle.locations = new List<CastleLocation>();
 		castle.m_rootFaragonda = Go("rootFaragonda");
 		castle.m_rootGriselda = Go("rootGriselda");
-		Character host = Add<Character>("chrFaragonda", castle.m_rootFaragonda);
-		host.gameObject.AddComponent<Animation>();
-		host.head = Go("head", host.gameObject).transform;
+		Character host = Prefabs.Character("chrFaragonda", castle.m_rootFaragonda);
 		GameObject map = Go("Locations");
 		for (int i = 0; i < CastleLocations.Length; i++)
 		{
@@ -78,17 +76,12 @@ public static partial class Scenes
 		treasure.m_btnTreasure = Btn(treasure.gameObject, "btnTreasure", treasure, "ToggleTreasure");
 		treasure.m_panelContents = Add<UIWidget>("pnlTreasureContents", treasure.gameObject);
 		for (int i = 1; i <= 9; i++)
-		{
-			UI_TreasureButton tb = Add<UI_TreasureButton>("btnTreasure" + i, treasure.m_panelContents.gameObject);
-			tb.m_treasureID = i;
-			tb.gameObject.AddComponent<UISprite>();
-			tb.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(tb, "ButtonPressed"));
-		}
+			BtnOf<UI_TreasureButton>(treasure.m_panelContents.gameObject, "btnTreasure" + i, "ButtonPressed").m_treasureID = i;
 		UI_RoomEntryBox entry = Add<UI_RoomEntryBox>("RoomEntryBox", root, false);
 		treasure.m_roomEntryBox = entry;
 		Btn(entry.gameObject, "btnGoToRoom", entry, "GoToRoom");
 		Btn(entry.gameObject, "btnGoBack", entry, "GoBack");
-		Registration(root);
+		PopupManager pm = Registration(root);
 
 		// EZ GUI side: location markers, letterbox, speech bubbles, popup manager, the diary.
 		GuiCastle gui = Add<GuiCastle>("GuiCastle", null);
@@ -103,12 +96,11 @@ public static partial class Scenes
 		skip.btnPlayIntro = EzBtn(skip.gameObject, "btnPlayIntro", skip, "OnPlayIntroEvent");
 		skip.btnSkipIntro = EzBtn(skip.gameObject, "btnSkipIntro", skip, "OnSkipIntroEvent");
 		Add<GuiMainMenu>("GuiMainMenu", null).guiElementsIntro = skip;
-		Diary();
-		CastleMenus();
+		Menus(pm);
 	}
 
 	// The registration popup: page 1 lists earlier fairies to reclaim, page 2 takes a name and a power.
-	static void Registration(GameObject root)
+	static PopupManager Registration(GameObject root)
 	{
 		PopupManager pm = Add<PopupManager>("PopupManager", null);
 		pm.popupParentObject = Go("Popups");
@@ -128,5 +120,6 @@ public static partial class Scenes
 			Btn(reg.m_Page2, power, reg, "PowerSelected");
 		Input(reg.m_Page2, "tiName", null, reg, "tiNameChanged", null);
 		reg.m_ConfirmButton = Btn(reg.m_Page2, "btnConfirm", reg, "ConfirmPressed");
+		return pm;
 	}
 }

@@ -7,7 +7,6 @@ public static partial class Scenes
 {
 	static void Diary()
 	{
-		Host.Prefabs["Scenes/pfbErrandListItem"] = ErrandRow;
 		Host.Prefabs["Scenes/pfbTextLine"] = () => Add<SpriteText>("pfbTextLine", null).gameObject;
 
 		GuiButtonsTopLeft top = Add<GuiButtonsTopLeft>("GuiButtonsTopLeft", null);
@@ -66,7 +65,7 @@ public static partial class Scenes
 	{
 		PopupErrands p = Add<PopupErrands>("guiErrands", parent, false);
 		GameObject e = p.gameObject;
-		p.pfbErrandListItem = Asset("Scenes/pfbErrandListItem");
+		p.pfbErrandListItem = Row("pfbErrandListItem", "Diary", ErrandRow);
 		p.pfbDescriptionListItem = Asset("Scenes/pfbTextLine");
 		p.btnResetErrands = EzBtn(e, "btnResetErrands", p, "OnResetPlayerDataEvent").gameObject;
 		p.txtResetErrands = Add<SpriteText>("txtResetErrands", e).gameObject;
@@ -98,12 +97,10 @@ public static partial class Scenes
 		return p;
 	}
 
-	// One row of the errand list (on the diary's layer): its panels, icons and texts beside the Manager
-	// that fills them; a tap selects it.
-	static GameObject ErrandRow()
+	// One row of the errand list: its panels, icons and texts beside the Manager that fills them; a
+	// tap selects it.
+	static void ErrandRow(GameObject r)
 	{
-		GameObject r = Add<UIListItemContainer>("pfbErrandListItem", null).gameObject;
-		r.layer = LayerMask.NameToLayer("Diary");
 		ScrollListErrandItem m = Add<ScrollListErrandItem>("Manager", r);
 		EzBtn(r, "btnErrand", m, "OnErrandSelectedEvent");
 		foreach (string b in new string[] { "bgPanelBlueLearning", "bgPanelGreenCrafting", "bgPanelPinkFashion", "bgPanelYellowNarrative" })
@@ -115,6 +112,5 @@ public static partial class Scenes
 		Add<SpriteText>("txtState", Add<PackedSprite>("sprStateIcon", r).gameObject);
 		foreach (string t in new string[] { "txtErrandTitle", "txtErrandDescription", "txtRewardCurrency", "txtRewardExperience" })
 			Add<SpriteText>(t, r);
-		return r;
 	}
 }

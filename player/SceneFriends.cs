@@ -5,13 +5,13 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// Called by MyClub: everything on the club's layer, the rows too.
+	// Called by MyClub: everything on the club's layer, the rows too (a prefab for each layer).
 	static void ClubPanels(PopupMyClub club, string layer)
 	{
 		GameObject c = club.gameObject;
-		club.rBtnMe = ClubRadio(c, "rBtnMe", 30, club, "CategorySelected", 0);
-		club.rBtnFriends = ClubRadio(c, "rBtnFriends", 30, club, "CategorySelected", 1);
-		club.rBtnMessages = ClubRadio(c, "rBtnMessages", 30, club, "CategorySelected", 2);
+		club.rBtnMe = EzRadio(c, "rBtnMe", 30, club, "CategorySelected", 0);
+		club.rBtnFriends = EzRadio(c, "rBtnFriends", 30, club, "CategorySelected", 1);
+		club.rBtnMessages = EzRadio(c, "rBtnMessages", 30, club, "CategorySelected", 2);
 
 		PopupMyProfile profile = club.guiMyProfile.GetComponent<PopupMyProfile>();
 		GameObject p = profile.gameObject;
@@ -27,7 +27,7 @@ public static partial class Scenes
 		club.guiMyFriendsList = friends.gameObject;
 		friends.scrollList = Add<EMS_UIScrollList>("scrollMyFriends", friends.gameObject);
 		friends.addFriendBtn = EzBtn(friends.gameObject, "btnNewFriend", friends, "OnAddFriendEvent").gameObject;
-		friends.pfbMyFriendsItem = ClubRow("pfbMyFriendsItem", layer, i =>
+		friends.pfbMyFriendsItem = Row("pfbMyFriendsItem", layer, i =>
 		{
 			Add<ScrollListMyFriendsItem>("Manager", i);
 			Add<SimpleSprite>("sprIcon", Add<PackedSprite>("sprIconFriendBg", i).gameObject);
@@ -52,7 +52,7 @@ public static partial class Scenes
 		PopupMyMessages messages = Add<PopupMyMessages>("guiMyMessages", c, false);
 		club.guiMyMessages = messages.gameObject;
 		messages.scrollList = Add<EMS_UIScrollList>("scrollMyMessages", messages.gameObject);
-		messages.pfbMyMessagesItem = ClubRow("pfbMyMessagesItem", layer, i =>
+		messages.pfbMyMessagesItem = Row("pfbMyMessagesItem", layer, i =>
 		{
 			ScrollListMyMessagesItem m = Add<ScrollListMyMessagesItem>("Manager", i);
 			EzBtn(i, "btnAction", null, null);
@@ -70,39 +70,16 @@ public static partial class Scenes
 		PopupSendMessage send = Add<PopupSendMessage>("guiSendMessage", c, false);
 		club.guiSendMessage = send.gameObject;
 		GameObject g = send.gameObject;
-		send.rBtnKiko = ClubRadio(g, "rBtnKiko", 31, send, "OnStickerCategorySelectedEvent", 0);
+		send.rBtnKiko = EzRadio(g, "rBtnKiko", 31, send, "OnStickerCategorySelectedEvent", 0);
 		send.scrollListKiko = Add<UIScrollList>("scrollListKiko", g);
 		send.scrollListKiko.sceneItems = new GameObject[6];
 		for (int i = 0; i < 6; i++)
-			send.scrollListKiko.sceneItems[i] = ClubRadio(Go("stickerKiko" + i, send.scrollListKiko.gameObject), "rBtnSticker", 32, send, "OnStickerSelectedEvent", i).transform.parent.gameObject;
+			send.scrollListKiko.sceneItems[i] = EzRadio(Go("stickerKiko" + i, send.scrollListKiko.gameObject), "rBtnSticker", 32, send, "OnStickerSelectedEvent", i).transform.parent.gameObject;
 		for (int i = 1; i <= 6; i++)
 			typeof(PopupSendMessage).GetField("scrollListPet" + i).SetValue(send, Add<UIScrollList>("scrollListPet" + i, g));
 		send.scrollListMessages = Add<UIScrollList>("scrollListMessages", g);
-		send.pfbFriendMessage = ClubRow("pfbFriendMessage", layer, i => ClubRadio(i, "rBtnMessage", 33, null, null, 0));
+		send.pfbFriendMessage = Row("pfbFriendMessage", layer, i => EzRadio(i, "rBtnMessage", 33, null, null));
 		EzBtn(g, "btnSendFriendMessage", send, "OnSendMessageEvent");
-	}
-
-	static EMS_UIRadioBtn ClubRadio(GameObject parent, string name, int group, MonoBehaviour target, string method, int param)
-	{
-		EMS_UIRadioBtn b = Add<EMS_UIRadioBtn>(name, parent);
-		b.group = group;
-		b.scriptWithMethodToInvoke = target;
-		b.methodToInvoke = method;
-		b.invokationParameter1 = param;
-		return b;
-	}
-
-	// A list row prefab on the club's layer (one per layer), its parts made by fill.
-	static GameObject ClubRow(string name, string layer, System.Action<GameObject> fill)
-	{
-		Host.Prefabs["Scenes/" + name + layer] = () =>
-		{
-			GameObject row = Add<UIListItemContainer>(name, null).gameObject;
-			row.layer = LayerMask.NameToLayer(layer);
-			fill(row);
-			return row;
-		};
-		return Asset("Scenes/" + name + layer);
 	}
 
 	// Kiko's news popup in the rooms (the room editor's m_pfbGUIKikoPopup): the news the settings

@@ -35,10 +35,10 @@ public static partial class Scenes
 		GameObject m = menu.gameObject;
 		hud.m_menu = menu;
 		menu.m_hudRoot = hud;
-		menu.m_tabMenu = Tab(m, "tabMap", 1, () => menu.TabsPressed(menu.m_tabMenu)).gameObject;
-		menu.m_tabQuests = Tab(m, "tabQuests", 1, () => menu.TabsPressed(menu.m_tabQuests)).gameObject;
-		menu.m_tabBag = Tab(m, "tabBag", 1, () => menu.TabsPressed(menu.m_tabBag)).gameObject;
-		menu.m_tabStory = Tab(m, "tabStory", 1, () => menu.TabsPressed(menu.m_tabStory)).gameObject;
+		menu.m_tabMenu = Tab(m, "tabMap", 1, new EventDelegate(() => menu.TabsPressed(menu.m_tabMenu))).gameObject;
+		menu.m_tabQuests = Tab(m, "tabQuests", 1, new EventDelegate(() => menu.TabsPressed(menu.m_tabQuests))).gameObject;
+		menu.m_tabBag = Tab(m, "tabBag", 1, new EventDelegate(() => menu.TabsPressed(menu.m_tabBag))).gameObject;
+		menu.m_tabStory = Tab(m, "tabStory", 1, new EventDelegate(() => menu.TabsPressed(menu.m_tabStory))).gameObject;
 
 		UI_MenuMap map = Page<UI_MenuMap>("pgMap", m);
 		menu.m_mapPage = map;

@@ -5,23 +5,13 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// In MainMenu, after Diary().
-	static void CastleMenus()
-	{
-		TopLeft(null);
-		MyClub("GUI");
-		IntroPanels(GameObject.Find("PopupManager").GetComponent<PopupManager>());
-	}
-
-	// In AvatarCreator: a popup manager for the intro panels (no registration there).
-	static void BoutiqueMenus()
+	// In MainMenu and AvatarCreator: the diary, the top-left buttons, the club and the intro panels
+	// under the popup manager.
+	static void Menus(PopupManager pm)
 	{
 		Diary();
 		TopLeft(null);
 		MyClub("GUI");
-		PopupManager pm = Add<PopupManager>("PopupManager", null);
-		pm.popupParentObject = Go("Popups");
-		pm.m_popupRegistration = Add<UI_Registration>("pnlRegistration", null, false);
 		IntroPanels(pm);
 	}
 

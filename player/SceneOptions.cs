@@ -5,14 +5,11 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static readonly string[] OptionRows = { "pfbScrollItemLargeText", "pfbScrollItemMediumText", "pfbScrollItemBetaParagraph", "pfbScrollItemEmptyLine", "pfbScrollItemAlneroLogo", "pfbScrollItemMelteDorLogo" };
-
 	// The popup on the options layer (PopupOptions finds its GuiElements); list rows are prefabs,
 	// the text ones with a line of text.
 	static GameObject OptionsPopup()
 	{
-		PopupOptions p = Prefabs.EzPopup<PopupOptions>("PopupOptions", "Options", out GameObject gui, out Camera cam);
-		p.renderCamera = cam;
+		PopupOptions p = Prefabs.EzPopup<PopupOptions>("PopupOptions", "Options", out GameObject gui);
 		p.fadePanel = Go("fadePanel", p.gameObject, false);
 		p.togglesPages = Radios(gui, 40, p, "rBtnOptions:OptionsSelected", "rBtnNews:NewsSelected", "rBtnCredits:CreditsSelected", "rBtnBetaCrew:BetaCrewSelected");
 		p.txtVersion = Add<SpriteText>("txtVersion", gui);
@@ -55,27 +52,13 @@ public static partial class Scenes
 		p.txtErrorMsg = Add<SpriteText>("txtErrorMsg", c);
 		p.txtReward = Add<SpriteText>("txtReward", c);
 
-		GameObject[] rows = new GameObject[OptionRows.Length];
-		for (int i = 0; i < rows.Length; i++)
-		{
-			string name = OptionRows[i];
-			bool text = i < 3;
-			Host.Prefabs["Scenes/" + name] = () =>
-			{
-				GameObject row = Add<UIListItemContainer>(name, null).gameObject;
-				row.layer = LayerMask.NameToLayer("Options");
-				if (text)
-					Add<SpriteText>("txtLine", row);
-				return row;
-			};
-			rows[i] = Asset("Scenes/" + name);
-		}
-		p.pfbScrollItemLargeText = rows[0];
-		p.pfbScrollItemMediumText = rows[1];
-		p.pfbScrollItemBetaParagraph = rows[2];
-		p.pfbScrollItemEmptyLine = rows[3];
-		p.pfbScrollItemAlneroLogo = rows[4];
-		p.pfbScrollItemMelteDorLogo = rows[5];
+		System.Action<GameObject> line = r => Add<SpriteText>("txtLine", r), none = r => { };
+		p.pfbScrollItemLargeText = Row("pfbScrollItemLargeText", "Options", line);
+		p.pfbScrollItemMediumText = Row("pfbScrollItemMediumText", "Options", line);
+		p.pfbScrollItemBetaParagraph = Row("pfbScrollItemBetaParagraph", "Options", line);
+		p.pfbScrollItemEmptyLine = Row("pfbScrollItemEmptyLine", "Options", none);
+		p.pfbScrollItemAlneroLogo = Row("pfbScrollItemAlneroLogo", "Options", none);
+		p.pfbScrollItemMelteDorLogo = Row("pfbScrollItemMelteDorLogo", "Options", none);
 		return p.gameObject;
 	}
 
@@ -86,7 +69,7 @@ public static partial class Scenes
 		for (int i = 0; i < r.Length; i++)
 		{
 			string[] w = buttons[i].Split(':');
-			r[i] = EzRadio(parent, w[0], group, target, w[1], 0).GetComponent<UIRadioBtn>();
+			r[i] = EzRadio(parent, w[0], group, target, w[1]);
 		}
 		return r;
 	}

@@ -84,9 +84,7 @@ public static partial class Scenes
 
 		AIManager ai = Add<AIManager>("AIManager", null);
 		ai.m_AICharacterPrefab = Asset("Scenes/pfbAICharacter");
-		ai.m_CharacterModelList = new GameObject[8];
-		for (int i = 0; i < ai.m_CharacterModelList.Length; i++)
-			ai.m_CharacterModelList[i] = Asset("Scenes/pfbFigure");
+		ai.m_CharacterModelList = Prefabs.Several("Scenes/pfbFigure", 8);
 		Add<AstarPath>("A*", null);
 		RoomMenus(re);
 		RoomOptions(re);
@@ -189,14 +187,8 @@ public static partial class Scenes
 			lu.m_FairyPositionList[i] = Pos(Go("fairyPosition" + i, stage), -2.5f + i, 0f, 1f);
 		}
 		// The player's fairy, dressed in her saved look (her rig carries the wings).
-		AvatarRoomEditor player = Add<AvatarRoomEditor>("PlayerFairy", stage);
-		player.fairyMesh = Asset("Prefabs/pfbFairy09");
-		player.FairyName = "MyFairyAvatar";
-		player.IsLocalFairy = true;
-		lu.m_FairyObj = player.gameObject;
-		lu.m_pfbFXWings = new GameObject[HouseFairies.Length];
-		for (int i = 0; i < HouseFairies.Length; i++)
-			lu.m_pfbFXWings[i] = Asset("Scenes/pfbFigure");
+		lu.m_FairyObj = Prefabs.Avatar("PlayerFairy", "MyFairyAvatar", true, stage);
+		lu.m_pfbFXWings = Prefabs.Several("Scenes/pfbFigure", HouseFairies.Length);
 		lu.m_pfbSpeechBubble = Asset("Scenes/pfbSpeechBubble");
 
 		// The popup pages step through rewards, costumes and rooms; the last page closes it.
@@ -296,10 +288,8 @@ public static partial class Scenes
 		p.m_spellButtons = new System.Collections.Generic.List<UI_SpellsButton>();
 		for (int i = 1; i <= 4; i++)
 		{
-			UI_SpellsButton b = Add<UI_SpellsButton>("btnSpells" + i, go);
+			UI_SpellsButton b = BtnOf<UI_SpellsButton>(go, "btnSpells" + i, "ButtonPressed");
 			b.m_spellRoot = p;
-			b.gameObject.AddComponent<UISprite>();
-			b.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(b, "ButtonPressed"));
 			p.m_spellButtons.Add(b);
 		}
 		p.m_btnBelievix = Btn(go, "btnBelievix", p, "BelievixSelected");

@@ -13,7 +13,7 @@ public static partial class Scenes
 		GameObject tabs = Go("RadioButtons", c);
 		GameObject[] tab = new GameObject[DiaryTabs.Length];
 		for (int i = 0; i < DiaryTabs.Length; i++)
-			tab[i] = EzRadio(tabs, "rBtn" + DiaryTabs[i], 9, diary, "CategorySelected", i);
+			tab[i] = EzRadio(tabs, "rBtn" + DiaryTabs[i], 9, diary, "CategorySelected", i).gameObject;
 		diary.guiIconNewErrand = Badge(tab[0], "guiIconNewErrand");
 		diary.guiIconCompletedErrand = Badge(tab[0], "guiIconCompletedErrand");
 		diary.guiIconNewTreasure = Badge(tab[1], "guiIconNewTreasure");
@@ -28,14 +28,14 @@ public static partial class Scenes
 
 		diary.guiMyStory = Go("guiMyStory", c, false);
 		PopupMyStory story = diary.popupMyStory = diary.guiMyStory.AddComponent<PopupMyStory>();
-		story.pfbStoryListClip = Row("Scenes/pfbStoryListClip", r =>
+		story.pfbStoryListClip = Row("pfbStoryListClip", "Diary", r =>
 		{
 			ScrollListMyStoryItem m = Add<ScrollListMyStoryItem>("Manager", r);
 			Add<SpriteText>("txtTitle", r);
 			Add<SimpleSprite>("sprImage", r);
 			EzBtn(r, "btnStoryClip", m, "OnSelectedEvent");
 		});
-		story.pfbStoryClipTitle = Row("Scenes/pfbStoryClipText", r => Add<SpriteText>("txtClip", r), true);
+		story.pfbStoryClipTitle = Row("pfbStoryClipText", "Diary", r => Add<SpriteText>("txtClip", r), true);
 		GameObject list = Go("StoryListElements", diary.guiMyStory);
 		Add<EMS_UIScrollList>("scrollListStoryClips", list);
 		Add<SpriteText>("txtIntro", list);
@@ -51,7 +51,7 @@ public static partial class Scenes
 
 		diary.guiInventory = Go("guiInventory", c, false);
 		PopupInventory inv = diary.popupInventory = diary.guiInventory.AddComponent<PopupInventory>();
-		inv.pfbInventoryItem = Row("Scenes/pfbInventoryItem", r =>
+		inv.pfbInventoryItem = Row("pfbInventoryItem", "Diary", r =>
 		{
 			Add<ScrollListInventoryItem>("Manager", r);
 			Add<SpriteText>("txtItemName", r);
@@ -67,35 +67,11 @@ public static partial class Scenes
 		EzBtn(diary.containerVideoFail, "btnCloseVideoFail", diary.popupVideoFail, "OnTapOutsidePanelEvent");
 	}
 
-	// An EZ GUI radio button of the group calling the method with its parameter.
-	static GameObject EzRadio(GameObject parent, string name, int group, MonoBehaviour target, string method, int param)
-	{
-		EMS_UIRadioBtn b = Add<EMS_UIRadioBtn>(name, parent);
-		b.group = group;
-		b.scriptWithMethodToInvoke = target;
-		b.methodToInvoke = method;
-		b.invokationParameter1 = param;
-		return b.gameObject;
-	}
-
 	// A badge on a tab, hidden until there is something new behind it (the first frame of its sprite).
 	static GameObject Badge(GameObject tab, string name)
 	{
 		PackedSprite s = Add<PackedSprite>(name, tab, false);
 		s.curAnim = 0;
 		return s.gameObject;
-	}
-
-	// A list row prefab on the diary's layer, its parts made by fill; a text row is a UIListItem.
-	static GameObject Row(string path, System.Action<GameObject> fill, bool text = false)
-	{
-		Host.Prefabs[path] = () =>
-		{
-			GameObject r = text ? Add<UIListItem>(path.Substring(7), null).gameObject : Add<UIListItemContainer>(path.Substring(7), null).gameObject;
-			r.layer = LayerMask.NameToLayer("Diary");
-			fill(r);
-			return r;
-		};
-		return Asset(path);
 	}
 }

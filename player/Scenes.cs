@@ -36,7 +36,8 @@ public static partial class Scenes
 		return go;
 	}
 
-	// NGUI: a button calling a method of the target (or code), a label, an input with its label, a tab, a page, a scroll view.
+	// NGUI: a button calling a method of the target (or code) or of its own component, a label, an
+	// input with its label, a tab, a page, a scroll view.
 	internal static UIButton Btn(GameObject parent, string name, MonoBehaviour target, string method)
 	{
 		UIButton b = Add<UISprite>(name, parent).gameObject.AddComponent<UIButton>();
@@ -50,6 +51,14 @@ public static partial class Scenes
 		EventDelegate.Add(b.onClick, call);
 		return b;
 	}
+	// A component of its own on a sprite button that calls the component's method.
+	internal static T BtnOf<T>(GameObject parent, string name, string method) where T : MonoBehaviour
+	{
+		T c = Add<T>(name, parent);
+		c.gameObject.AddComponent<UISprite>();
+		c.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(c, method));
+		return c;
+	}
 	internal static UILabel Label(GameObject parent, string name) { return Add<UILabel>(name, parent); }
 	internal static UIInput Input(GameObject parent, string name, UILabel label, MonoBehaviour target, string onChange, string onSubmit)
 	{
@@ -61,14 +70,14 @@ public static partial class Scenes
 			i.onSubmit.Add(new EventDelegate(target, onSubmit));
 		return i;
 	}
-	internal static UIToggle Tab(GameObject parent, string name, int group, EventDelegate.Callback onChange)
+	internal static UIToggle Tab(GameObject parent, string name, int group, EventDelegate onChange)
 	{
 		UIButton b = Btn(parent, name, null, null);
 		UIToggle t = b.gameObject.AddComponent<UIToggle>();
 		t.group = group;
 		t.activeSprite = Add<UISprite>("Checkmark", b.gameObject);
 		if (onChange != null)
-			EventDelegate.Add(t.onChange, onChange);
+			t.onChange.Add(onChange);
 		return t;
 	}
 	internal static T Page<T>(string name, GameObject parent, bool active = true) where T : Component
@@ -88,7 +97,8 @@ public static partial class Scenes
 		return t;
 	}
 
-	// EZ GUI: a button calling a method (with its parameter) of the script, on its parent's layer (else GUI).
+	// EZ GUI: a button calling a method (with its parameter) of the script, on its parent's layer (else
+	// GUI); a radio button of the group doing the same.
 	internal static UIEZButton EzBtn(GameObject parent, string name, MonoBehaviour target, string method, int param = 0)
 	{
 		UIEZButton b = Add<UIEZButton>(name, parent);
@@ -98,6 +108,28 @@ public static partial class Scenes
 		b.methodToInvoke = method;
 		b.invokationParameter1 = param;
 		return b;
+	}
+	internal static EMS_UIRadioBtn EzRadio(GameObject parent, string name, int group, MonoBehaviour target, string method, int param = 0)
+	{
+		EMS_UIRadioBtn b = Add<EMS_UIRadioBtn>(name, parent);
+		b.group = group;
+		b.scriptWithMethodToInvoke = target;
+		b.methodToInvoke = method;
+		b.invokationParameter1 = param;
+		return b;
+	}
+
+	// A list row prefab of the old GUI on the layer, its parts made by fill; a text row is a UIListItem.
+	internal static GameObject Row(string name, string layer, System.Action<GameObject> fill, bool text = false)
+	{
+		Host.Prefabs["Scenes/" + name + layer] = () =>
+		{
+			GameObject r = text ? Add<UIListItem>(name, null).gameObject : Add<UIListItemContainer>(name, null).gameObject;
+			r.layer = LayerMask.NameToLayer(layer);
+			fill(r);
+			return r;
+		};
+		return Asset("Scenes/" + name + layer);
 	}
 
 	internal static Camera Cam(string name, string tag, GameObject parent = null)

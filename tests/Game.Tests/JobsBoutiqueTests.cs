@@ -1,8 +1,3 @@
-using System;
-using System.IO;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -13,12 +8,7 @@ public class JobsBoutiqueTests : JobTest
 	// A fairy of level 2 with these hearts, who has seen the boutique (no tutorial).
 	void Fairy(int hearts, string more = "")
 	{
-		SetPrefs("playermanager16", "{\"pd\":{\"na\":\"Ann\",\"fl\":2,\"cg\":" + hearts + ",\"plv\":32}" + more + "}");
-	}
-
-	string Look()
-	{
-		return File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json"));
+		SetPrefs("playermanager16", Level2(hearts: hearts, more: more));
 	}
 
 	[Fact]
@@ -37,7 +27,7 @@ public class JobsBoutiqueTests : JobTest
 			Assert.Contains("file loaded Model Avatars/Models/" + piece, log);
 		Assert.Contains(" UpdateEyes = 2", log);
 		// Worn and kept: skin 2, the bracelet on the left wrist (8), the watch on the right (9), the legs.
-		string look = Look();
+		string look = Prefs();
 		foreach (string item in new[] { "{\\u0022id\\u0022:202}", "{\\u0022id\\u0022:221,\\u0022sl\\u0022:8}", "{\\u0022id\\u0022:222,\\u0022sl\\u0022:9}", "{\\u0022id\\u0022:218}" })
 			Assert.Contains(item, look);
 		Assert.DoesNotContain("Exception", log);
@@ -90,20 +80,15 @@ public class JobsBoutiqueTests : JobTest
 	}
 
 	[Fact]
-	public async System.Threading.Tasks.Task TheLookIsSavedOnLeavingHereAndOnTheServerAndSeenNextTime()
+	public void TheLookIsSavedOnLeavingHereAndOnTheServerAndSeenNextTime()
 	{
-		// A registered player (the test registers her with the server itself).
-		JsonElement me;
-		using (HttpClient http = new HttpClient())
-			me = JsonDocument.Parse(await (await http.PostAsync(ServerUrl + "register", new StringContent("{\"nik\":\"Ann\",\"dev\":\"d\"}", Encoding.UTF8))).Content.ReadAsStringAsync()).RootElement;
-		SetPrefs("ServerUid", me.GetProperty("uid").GetString(), "ServerSecret", me.GetProperty("secret").GetString(), "ServerNick", "Ann");
+		SignIn(Register("Ann"), "Ann");
 		Fairy(0);
 		string log = PlayFrom("AvatarCreator", "wait 4", "tap btnOpenAppearance", "tap CategorySkin", "tap shopItemFemaleSkinStyle02/btnBuyItem",
 			"tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnAlfea", "wait 3", "show");
 		Assert.DoesNotContain("scene: AvatarCreator", log.Substring(log.LastIndexOf("scene: ")));
-		Assert.Contains("{\\u0022id\\u0022:202}", Look());
-		string server = File.ReadAllText(Path.Combine(DataDir, "server", "state.json"));
-		Assert.Matches("\"fairyAvatar16\": \\{\\s*\"fairy\": \\[[^\\]]*\"id\": 202", server);
+		Assert.Contains("{\\u0022id\\u0022:202}", Prefs());
+		Assert.Matches("\"fairyAvatar16\": \\{\\s*\"fairy\": \\[[^\\]]*\"id\": 202", ServerFile());
 
 		Assert.Contains("newItem.CurrentSlot : Skin  FemaleSkinStyle02", PlayFrom("AvatarCreator", "wait 1"));
 	}

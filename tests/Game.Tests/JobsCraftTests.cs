@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -14,11 +11,7 @@ public class JobsCraftTests : JobTest
 
 	void Save(int level, int moonpetals, string skills = "}}", string tasks = null)
 	{
-		List<string> errands = new List<string>();
-		foreach (Match m in Regex.Matches(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Errands/Errands.txt")), "ERND_0*(\\d+)"))
-			if (!errands.Contains(m.Groups[1].Value))
-				errands.Add(m.Groups[1].Value);
-		SetPrefs("errandmanager16", "{\"pel\":[{\"id\":" + string.Join(",\"st\":4},{\"id\":", errands) + ",\"st\":4}]}", "taskmanager16", "{\"tmd\":{\"tId\":2},\"til\":[" + tasks + "]}",
+		SetPrefs("errandmanager16", ErrandsDone(), "taskmanager16", "{\"tmd\":{\"tId\":2},\"til\":[" + tasks + "]}",
 			"playermanager16", "{\"inv\":[{\"id\":101,\"no\":" + moonpetals + "}],\"pd\":{\"na\":\"Ann\",\"ho\":3,\"fl\":" + level + ",\"cp\":50,\"cg\":100,\"lu\":39" + skills);
 	}
 
@@ -26,12 +19,6 @@ public class JobsCraftTests : JobTest
 	static string Done(int id, int type, string item, eAlfeaLocation at)
 	{
 		return (id > 1 ? "," : "") + "{\"tid\":\"" + id + "\",\"ty\":" + type + ",\"iid\":\"" + item + "\",\"ts\":1,\"loc\":" + (int)at + ",\"st\":0}";
-	}
-
-	static string[] Shows(string log)
-	{
-		Assert.DoesNotContain("Exception", log);
-		return log.Split("scene: ");
 	}
 
 	[Fact]

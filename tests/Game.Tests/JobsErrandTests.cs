@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -110,19 +108,17 @@ public class JobsErrandTests : JobTest
 	[Fact]
 	public void NarrativeRewardsStoreTheErrandsOnTheServer()
 	{
-		Directory.CreateDirectory(Path.Combine(DataDir, "server"));
-		File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), "{\"Players\":{\"u1\":{\"Nik\":\"Ann\",\"Secret\":\"s1\"}}}");
-		_ = ServerUrl;
-		Save(3, "\"inv\":[{\"id\":101,\"no\":1},{\"id\":107,\"no\":1}],\"psl\":[{\"id\":1,\"lvl\":1}],", "", "5:2,26:2," + Done, "ServerUid", "u1", "ServerSecret", "s1");
+		Save(3, "\"inv\":[{\"id\":101,\"no\":1},{\"id\":107,\"no\":1}],\"psl\":[{\"id\":1,\"lvl\":1}],", "", "5:2,26:2," + Done);
+		SignIn(Register("Ann"), "Ann");
 		string log = PlayFrom("MainMenu", "wait 1", "tap btnMenu", "wait 1", "tap btnQuestAction", "wait 1", "show", "tap btnCollect", "wait 2");
 		Assert.Contains("NarrativeRoot/pnlNarrative/lblNarrativeText: \"A fine start. A treasure is hidden in the castle for you to find.\"", log);
-		string state = File.ReadAllText(Path.Combine(DataDir, "server", "state.json"));
+		string state = ServerFile();
 		Assert.Contains("\"errandManager16\"", state);
 		Assert.DoesNotContain("\"errandManager\"", state);
 
 		log = PlayFrom("MainMenu", "wait 1", "tap btnDiary", "wait 1", "tap btnErrand", "wait 1", "show", "tap btnCollectStory", "wait 2");
 		Assert.Contains("containerNarrativeReward/txtTitle: \"Chapter 3 completed!\"", log);
-		state = File.ReadAllText(Path.Combine(DataDir, "server", "state.json")).Replace(" ", "").Replace("\n", "");
+		state = ServerFile().Replace(" ", "").Replace("\n", "");
 		Assert.Contains("\"id\":26,\"st\":4", state);
 		Assert.DoesNotContain("Exception", log);
 	}
@@ -142,8 +138,7 @@ public class JobsErrandTests : JobTest
 		Assert.Contains("lblInfo: \"New errand: A Bed of Your Own\"", shows[2]);
 		Assert.Contains("m_lblTitle: \"New Look\"", shows[2]);
 		Assert.Contains("Talk/lblBubble: \"Well done! Finish errands to earn hearts, sapphires and experience.\"", shows[2]);
-		string prefs = File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json"));
-		Assert.Contains("lu\\u0022:16423", prefs);
+		Assert.Contains("lu\\u0022:16423", Prefs());
 	}
 
 	// Bloom's dorm (cutscene): the like button it creates takes a tap; her thanks replace the
@@ -160,17 +155,16 @@ public class JobsErrandTests : JobTest
 	}
 }
 
-// The cutscene language in-process, where the room's characters can be watched: Bloom's walk runs
-// in a thread of its own (Label, GoTo, Wait) while the main thread waits for the room to be liked.
+// In-process: the cutscene language, where the room's characters can be watched, and the errand
+// rules under the jobs.
 public class JobsErrandCutsceneTests : GameTest
 {
+	// Bloom's walk runs in a thread of its own (Label, GoTo, Wait) while the main thread waits for
+	// the room to be liked.
 	[Fact]
 	public void AThreadWalksBloomWhileTheMainThreadWaits()
 	{
-		PlayerPrefs.SetString("playermanager16", "{\"pd\":{\"na\":\"Ann\",\"ho\":1,\"fl\":1,\"plv\":6,\"lu\":16423,\"sk\":[]}}");
-		PlayerManager.LoadPlayerData();
-		Scenes.Register();
-		Host.LoadScene("Room_Bloom");
+		Load("Room_Bloom", "{\"pd\":{\"na\":\"Ann\",\"ho\":1,\"fl\":1,\"plv\":6,\"lu\":16423,\"sk\":[]}}");
 		Host.Run(3f);
 		Transform bloom = GameObject.Find("Bloom").transform;
 		Assert.True(Vector3.Distance(bloom.position, new Vector3(1f, 0.25f, -1f)) < 0.1f);
@@ -178,6 +172,7 @@ public class JobsErrandCutsceneTests : GameTest
 		Assert.True(Vector3.Distance(bloom.position, new Vector3(3f, 0.25f, -3f)) < 0.1f);
 		Assert.Equal("Welcome to my room, Ann! Tap the heart if you like it.", GameObject.Find("Talk/lblBubble").GetComponent<UILabel>().text);
 	}
+
 	// The rules under the jobs: a ready errand falls back when its goal is lost; a completed one
 	// pays, and the errand it unlocks waits (pending) until the fairy reaches its level.
 	[Fact]

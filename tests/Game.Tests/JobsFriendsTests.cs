@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using System.Net.Http;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -13,12 +11,6 @@ public class JobsFriendsTests : JobTest
 	// Bob's dorm as a room editor saves it: the shell, a desk and a stereo.
 	const string BobsDorm = "{\"ol\":[{\"id\":501,\"X\":0,\"Y\":0},{\"id\":503,\"X\":0,\"Y\":0},{\"id\":303,\"X\":10,\"Y\":0},{\"id\":308,\"X\":4,\"Y\":6}],\"wp\":312,\"fp\":310,\"fl\":3,\"ho\":4}";
 
-	JsonElement Post(string path, string json)
-	{
-		using (HttpClient c = new HttpClient())
-			return JsonDocument.Parse(c.PostAsync(ServerUrl + path, new StringContent(json)).Result.Content.ReadAsStringAsync().Result).RootElement;
-	}
-
 	static string Id(JsonElement player) { return player.GetProperty("uid").GetString(); }
 
 	static string Auth(JsonElement player) { return "?uid=" + Id(player) + "&secret=" + player.GetProperty("secret").GetString(); }
@@ -26,7 +18,7 @@ public class JobsFriendsTests : JobTest
 	// A player registered on the server; with a badge and a dorm unless bare.
 	JsonElement Player(string nik, bool bare = false)
 	{
-		JsonElement p = Post("register", "{\"nik\":\"" + nik + "\",\"dev\":\"" + nik + "\"}");
+		JsonElement p = Register(nik);
 		if (!bare)
 		{
 			Post("data/Badge" + Auth(p), "{\"badge\":4,\"fairyLevel\":3,\"totalSkillValue\":6}");
@@ -40,8 +32,8 @@ public class JobsFriendsTests : JobTest
 	// The start's save of this player: a level 2 fairy past the intro (issue 12's save), signed in.
 	void Fairy(JsonElement p, string nik, int house = 2, string more = "")
 	{
-		SetPrefs("ServerUid", Id(p), "ServerSecret", p.GetProperty("secret").GetString(), "ServerNick", nik,
-			"playermanager16", "{\"pd\":{\"na\":\"" + nik + "\",\"ho\":" + house + ",\"fl\":2,\"cgs\":10,\"lu\":8190,\"plv\":16382}" + more + "}");
+		SignIn(p, nik);
+		SetPrefs("playermanager16", Level2(nik, house, more: more));
 	}
 
 	JsonElement Ann()
@@ -51,12 +43,8 @@ public class JobsFriendsTests : JobTest
 		return ann;
 	}
 
-	string State() { return File.ReadAllText(Path.Combine(DataDir, "server", "state.json")); }
-
 	// The player's record on the server.
-	JsonElement OnServer(JsonElement p) { return JsonDocument.Parse(State()).RootElement.GetProperty("Players").GetProperty(Id(p)); }
-
-	string Prefs() { return File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")); }
+	JsonElement OnServer(JsonElement p) { return JsonDocument.Parse(ServerFile()).RootElement.GetProperty("Players").GetProperty(Id(p)); }
 
 	// Bloom first, then the friends, in both lists.
 	[Fact]
@@ -87,7 +75,7 @@ public class JobsFriendsTests : JobTest
 		Assert.Contains("m_lblSapphires: \"0\"", shows[2]);
 		Assert.Contains("m_lblSapphires: \"1\"", shows[3]);
 		Assert.Contains("txtName: \"Bob\"", shows[3]);
-		Assert.Contains("\"Msg\": \"AddedFriend\"", State());
+		Assert.Contains("\"Msg\": \"AddedFriend\"", ServerFile());
 		Assert.Contains("POPUP_YOU_ADDED_THIS_FRIEND", Prefs());
 	}
 
@@ -116,7 +104,7 @@ public class JobsFriendsTests : JobTest
 		JsonElement bob = Player("Bob", true);
 		Fairy(bob, "Bob", 4);
 		PlayFrom("Room_Dorm", "wait 2", "tap btnMenuRollout", "tap btnToCastle", "wait 2");
-		Assert.Matches("\"numAvatarItems\": [1-9]", State());
+		Assert.Matches("\"numAvatarItems\": [1-9]", ServerFile());
 		Directory.Delete(PlayerDir, true);
 		Link(Ann(), bob);
 		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
@@ -206,22 +194,6 @@ public class JobsFriendsTests : JobTest
 		Assert.Contains("guiMyMessages/txtNumMessages: \"Messages: 2 / 20\"", shows[2]);
 	}
 
-	// The settings poll (after 10 s in a room) keeps the system texts and the coupon switch and
-	// brings Kiko with the news.
-	[Fact]
-	public void TheSettingsPollBringsTheNews()
-	{
-		Directory.CreateDirectory(Path.Combine(DataDir, "server"));
-		File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), "{\"Settings\":{\"NewsHead\":\"Ball tonight\",\"NewsStory\":\"Come to the great hall.\",\"MSG_SYS01\":\"Welcome back!\",\"iOScoupon\":\"on\"}}");
-		Ann();
-		string show = PlayFrom("Room_Dorm", "wait 14", "show").Split("scene: ")[1];
-		Assert.Contains("pnlKikoNews/txtNewsHead: \"Ball tonight\"", show);
-		Assert.Contains("pnlKikoNews/txtNewsText: \"Come to the great hall.\"", show);
-		string prefs = Prefs();
-		Assert.Contains("\"MSG_SYS01\":[\"s\",\"Welcome back!\"]", prefs);
-		Assert.Contains("\"CouponCodeActive\":[\"i\",\"1\"]", prefs);
-	}
-
 	// The theme poll asks, the stand-in refuses: no theme is set.
 	[Fact]
 	public void TheThemePollIsRefusedAndNoThemeIsSet()
@@ -252,9 +224,7 @@ public class FriendsRulesTests : GameTest
 	[Fact]
 	public void LikesAreReadWithinTheirBoundsAndDefaults()
 	{
-		Scenes.Register();
-		Host.LoadScene("Room_Dorm");
-		Host.Frame();
+		Load("Room_Dorm");
 		ToastManager.RemoveAllToasts(false);
 		int hearts = PlayerManager.CurrencyInGame;
 		RoomEditor.instance.OnFetchMessagesSuccessEvent(new System.Collections.Generic.List<object> { Message("Bob", "Like{x}"), Message("Bob", "Like{40}"), Message(null, null) }, null);

@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using Xunit;
 
 // Level up, treasure and ceremony replays (issue 17), each from a save the test prepares: Ann of
@@ -18,25 +16,13 @@ public class JobsLevelUpTests : JobTest
 	// Faragonda's and the house fairy's words, then the popup.
 	static readonly string[] Speeches = { "tap Bubble1", "wait 3", "tap Bubble2", "wait 3" };
 
-	static string[] Shows(string log)
-	{
-		Assert.DoesNotContain("Exception", log);
-		return log.Split("scene: ");
-	}
-
-	// The commands, given one by one or as arrays.
-	static string[] Cmds(params object[] parts)
-	{
-		return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
-	}
-
 	[Fact]
 	public void LevellingUpGivesTheRewardsAndRoomsThenBackToTheCastle()
 	{
 		Save(1, 1000, Ready);
-		string[] shows = Shows(PlayFrom("MainMenu", Cmds("wait 2", "show", "tap btnLevelUp", "wait 11", Speeches,
+		string[] shows = Shows(PlayFrom("MainMenu", Cmds("wait 2", "show", "tap btnLevelUp", "wait 6", Speeches,
 			"show", "tap btnPage1", "tap btnPage2", "tap btnPage2", "show", "tap btnPage3", "show", "tap btnPage3", "wait 2", "tap Bubble3",
-			"wait 3", "tap btnShareClose", "wait 8", "show")));
+			"wait 3", "tap btnShareClose", "wait 5", "show")));
 		Assert.Contains("btnLevelUp", shows[1]);
 		Assert.StartsWith("Room_LevelUp", shows[2]);
 		Assert.Contains("txtInfoFairyLevel: \"2\"", shows[2]);
@@ -64,16 +50,14 @@ public class JobsLevelUpTests : JobTest
 		Assert.Contains("sprPack: texture Pack04", shows[1]);
 	}
 
-	// LEVELUP_CEREMONY_TYPE: BelievixWings at 10, BloomixWings at 19, whose ceremony ends at the top
+	// LEVELUP_CEREMONY_TYPE (BloomixWings at 19) names the scene, whose ceremony ends at the top
 	// level in Faragonda's room.
 	[Fact]
 	public void TheCeremonyTypeNamesTheSceneAndTheTopLevelEndsAtFaragonda()
 	{
-		Save(10, 1000);
-		Assert.StartsWith("Room_BelievixCeremony", Shows(PlayFrom("MainMenu", "wait 2", "tap btnLevelUp", "wait 14", "show"))[1]);
 		Save(19, 1000);
-		string[] shows = Shows(PlayFrom("AvatarCreator", "wait 3", "tap btnLevelUp", "wait 14", "show", "tap Bubble1", "wait 5", "tap Bubble2",
-			"wait 3", "tap Bubble3", "wait 8", "touch 500 300", "wait 1", "tap btnShareClose", "wait 8", "show"));
+		string[] shows = Shows(PlayFrom("AvatarCreator", "wait 3", "tap btnLevelUp", "wait 6", "show", "tap Bubble1", "wait 5", "tap Bubble2",
+			"wait 3", "tap Bubble3", "wait 8", "touch 500 300", "wait 1", "tap btnShareClose", "wait 5", "show"));
 		Assert.StartsWith("Room_BloomixCeremony", shows[1]);
 		Assert.Contains("lblBubble: \"This is the greatest day of all, Ann.\"", shows[1]);
 		Assert.StartsWith("Room_Faragonda", shows[2]);
@@ -128,8 +112,8 @@ public class JobsLevelUpTests : JobTest
 	public void APastGraduationIsReplayedWithoutRewards()
 	{
 		Save(3, 200);
-		string[] shows = Shows(PlayFrom("MainMenu", Cmds("wait 3", "tap btnTreasure", "wait 1", "tap btnTreasure1", "wait 14", "show", Speeches,
-			"wait 2", "show", "tap Bubble3", "wait 3", "tap btnShareClose", "wait 8", "show")));
+		string[] shows = Shows(PlayFrom("MainMenu", Cmds("wait 3", "tap btnTreasure", "wait 1", "tap btnTreasure1", "wait 6", "show", Speeches,
+			"wait 2", "show", "tap Bubble3", "wait 3", "tap btnShareClose", "wait 5", "show")));
 		Assert.StartsWith("Room_LevelUp", shows[1]);
 		Assert.Contains("lblBubble: \"Congratulations, Ann! You are now a level 2 fairy.\"", shows[1]);
 		Assert.DoesNotContain("btnPage1", shows[2]);

@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -11,11 +6,11 @@ public class JobsMapTests : JobTest
 {
 	const int Greenhouse = 1 << 3;
 
-	// A level 2 fairy past the intro who has seen every place; unlocked are the castle's places
-	// (bits 1 to 12 of eAlfeaLocation) but the locked ones; then any other prefs.
+	// A level 2 fairy past the intro who has seen every place but the locked ones; then any other prefs.
 	void Fairy(int locked, params object[] more)
 	{
-		SetPrefs(new object[] { "playermanager16", "{\"pd\":{\"na\":\"Ann\",\"ho\":2,\"fl\":2,\"cgs\":10,\"lu\":" + (8190 & ~locked) + ",\"plv\":16382}}" }.Concat(more).ToArray());
+		SetPrefs("playermanager16", Level2(locked: locked));
+		SetPrefs(more);
 	}
 
 	[Fact]
@@ -52,12 +47,8 @@ public class JobsMapTests : JobTest
 	public void ToastsLeadToTheQuestsOrWhereTheItemIsReady()
 	{
 		// Every errand but the first is done, so its toast is the only new-errand one.
-		List<string> done = new List<string>();
-		foreach (Match m in Regex.Matches(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Errands/Errands.txt")), "ERND_0*(\\d+)"))
-			if (m.Groups[1].Value != "1" && !done.Contains(m.Groups[1].Value))
-				done.Add(m.Groups[1].Value);
 		Fairy(0, "taskmanager16", "{\"tmd\":{\"tId\":1},\"til\":[{\"tid\":\"1\",\"ty\":0,\"iid\":\"Herb01\",\"ts\":1,\"loc\":3,\"st\":0}]}",
-			"errandmanager16", "{\"pel\":[{\"id\":" + string.Join(",\"st\":4},{\"id\":", done) + ",\"st\":4}]}");
+			"errandmanager16", ErrandsDone("1"));
 		string[] shows = PlayFrom("MainMenu", "wait 5", "tap btnNotification", "wait 1", "show", "tap imgMenuUnderlay", "wait 4",
 			"show", "tap btnNotification", "wait 3", "show").Split("scene: ");
 		Assert.Contains("lblInfo: \"New errand: A Bed of Your Own\"", shows[1]);
@@ -104,9 +95,7 @@ public class RoomPopupTests : GameTest
 	[Fact]
 	public void ClubAndDiaryTakeTheUiMaskAndGiveItBackAndAReopenedClubStillLeads()
 	{
-		Scenes.Register();
-		Host.LoadScene("Room_Dorm");
-		Host.Frame();
+		Load("Room_Dorm");
 		EZCameraSettings pointer = UIManager.instance.uiCameras[UIManager.instance.uiCameras.Length - 1];
 		int room = (1 << LayerMask.NameToLayer("GUI")) | (1 << LayerMask.NameToLayer("GUIItemSelection"));
 		RoomEditor.instance.OnOpenMyClubEvent(0);

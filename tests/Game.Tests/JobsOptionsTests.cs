@@ -1,8 +1,4 @@
-using System;
-using System.IO;
-using System.Net.Http;
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -11,12 +7,10 @@ using Xunit;
 // the debug entries a player can reach on this (Android) host.
 public class JobsOptionsTests : JobTest
 {
-	// A fairy of level 2 who has seen the castle's intro, registered as u1 when registered.
-	internal const string Save = "{\"pd\":{\"na\":\"Ann\",\"ho\":2,\"fl\":2,\"cgs\":10,\"cg\":500,\"lu\":8190,\"plv\":16382}}";
-
+	// A fairy of level 2 who has seen the castle's intro, with 500 hearts, registered as u1 when registered.
 	void Fairy(bool registered = false)
 	{
-		SetPrefs("playermanager16", Save);
+		SetPrefs("playermanager16", Level2(hearts: 500));
 		if (registered)
 			SetPrefs("ServerUid", "u1", "ServerSecret", "s1", "ServerNick", "Ann");
 	}
@@ -24,39 +18,18 @@ public class JobsOptionsTests : JobTest
 	// The splash and the letter tapped away, then the castle with its music.
 	static readonly string[] ToCastle = { "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 4" };
 
-	static string[] With(string[] first, params string[] more)
-	{
-		string[] all = new string[first.Length + more.Length];
-		first.CopyTo(all, 0);
-		more.CopyTo(all, first.Length);
-		return all;
-	}
-
 	// The server stand-in's state before it starts (the test's own file): player u1, the coupons
-	// GEMS10 and HEARTS5, GEMS10 already used by u1 when usedOnServer, and these settings.
+	// GEMS10 and HEARTS5, GEMS10 already used by u1 when usedOnServer, these settings, two packs.
 	void Server(bool usedOnServer, params string[] settings)
 	{
-		GameServer.State state = new GameServer.State();
+		GameServer.State state = ServerState(settings);
 		state.Players["u1"] = new GameServer.Player { Nik = "Ann", Secret = "s1", Device = "d" };
 		if (usedOnServer)
 			state.Players["u1"].CouponsUsed.Add("GEMS10");
 		state.Coupons["GEMS10"] = new GameServer.Coupon { Gems = 10 };
 		state.Coupons["HEARTS5"] = new GameServer.Coupon { Hearts = 5 };
-		for (int i = 0; i + 1 < settings.Length; i += 2)
-			state.Settings[settings[i]] = settings[i + 1];
-		state.Resources["pack"].Add(JsonNode.Parse("{\"code\":\"Pack01\",\"head\":\"Spring Style\",\"text\":\"A top and a skirt.\",\"price\":150}"));
-		Directory.CreateDirectory(Path.Combine(DataDir, "server"));
-		File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), JsonSerializer.Serialize(state, new JsonSerializerOptions { IncludeFields = true }));
-		Assert.NotNull(ServerUrl);
+		StartServer(state);
 	}
-
-	static string[] Shows(string log)
-	{
-		Assert.DoesNotContain("Exception", log);
-		return log.Split("scene: ");
-	}
-
-	string Prefs() { return File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")); }
 
 	// The HUD's settings page turns both off at once; the old options show it and turn music
 	// back on alone. The music's volume follows; a sound plays only while sound is on.
@@ -64,7 +37,7 @@ public class JobsOptionsTests : JobTest
 	public void SoundAndMusicToggleInBothOptionsAndTheMusicFollows()
 	{
 		Fairy();
-		string[] shows = Shows(Play(With(ToCastle, "show", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1.5", "tap btnSound", "wait 0.5", "show",
+		string[] shows = Shows(Play(Cmds(ToCastle, "show", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1.5", "tap btnSound", "wait 0.5", "show",
 			"tap imgMenuUnderlay", "wait 1", "tap btnOptions", "wait 1.5", "show", "tap tglMusic", "wait 0.2", "show")));
 		Assert.Matches("Music: audio ALFEA_\\d volume (1|0\\.9)", shows[1]);
 		Assert.Contains("pgSettings/btnSound: sprite btn_audioOff", shows[2]);
@@ -102,15 +75,18 @@ public class JobsOptionsTests : JobTest
 		Assert.DoesNotContain("btnVK", shows[4]);
 	}
 
-	// The news the server's settings bring shows with Kiko in the room; reading it opens the
-	// options on the news page.
+	// The settings poll (after 10 s in a room) keeps the system texts and the coupon switch and
+	// brings Kiko with the news; reading it opens the options on the news page.
 	[Fact]
-	public void KikosNewsOpensTheOptionsOnTheNewsPage()
+	public void TheSettingsPollBringsKikosNewsThatOpensTheOptionsOnTheNewsPage()
 	{
-		Server(false, "NewsHead", "Fairy fair", "NewsStory", "Come on Saturday!");
+		Server(false, "NewsHead", "Fairy fair", "NewsStory", "Come on Saturday!", "MSG_SYS01", "Welcome back!", "iOScoupon", "on");
 		Fairy(true);
 		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 15", "show", "tap btnReadNews", "wait 0.5", "show"));
 		Assert.Contains("pnlKikoNews/txtNewsHead: \"Fairy fair\"", shows[1]);
+		Assert.Contains("pnlKikoNews/txtNewsText: \"Come on Saturday!\"", shows[1]);
+		Assert.Contains("\"MSG_SYS01\":[\"s\",\"Welcome back!\"]", Prefs());
+		Assert.Contains("\"CouponCodeActive\":[\"i\",\"1\"]", Prefs());
 		Assert.Contains("PopupOptions(Clone)/GuiElements/rBtnNews: radio on", shows[2]);
 		Assert.Contains("PopupOptions(Clone)/GuiElements/pageNews/btnFacebook", shows[2]);
 		Assert.DoesNotContain("pnlKikoNews", shows[2]);
@@ -191,9 +167,7 @@ public class JobsOptionsTests : JobTest
 	public void ManualTestsFindsAddsLikesAndRemovesAFriend()
 	{
 		Server(false);
-		JsonElement bea;
-		using (HttpClient http = new HttpClient())
-			bea = JsonDocument.Parse(http.PostAsync(ServerUrl + "register", new StringContent("{\"nik\":\"Bea\",\"dev\":\"d\"}")).Result.Content.ReadAsStringAsync().Result).RootElement;
+		JsonElement bea = Register("Bea");
 		SetPrefs("Player0Uid", "u1", "Player0Secret", "s1", "Player0Nick", "Ann");
 		string[] shows = Shows(PlayFrom("ManualTests", "tap Local", "wait 0.1", "tap FRIENDS", "wait 1", "type x Bea", "tap Search", "wait 1", "tap Add", "wait 1", "show",
 			"tap Bea", "tap Like", "wait 1", "tap SCORES", "wait 1", "show", "tap FRIENDS", "tap Remove", "wait 1", "show"));
@@ -234,23 +208,12 @@ public class JobsOptionsTests : JobTest
 // scenes), and the inspector flags the shipped scenes leave off: tried by the test's own calls.
 public class DebugEntryTests : GameTest
 {
-	// The scene as the table builds it, then the test's own change before the objects wake.
-	static void Load(string scene, Action change)
-	{
-		PlayerPrefs.SetString("playermanager16", JobsOptionsTests.Save);
-		Scenes.Register();
-		Action build = Host.Scenes[scene];
-		Host.Scenes[scene] = () => { build(); change(); };
-		Host.LoadScene(scene);
-		Host.Frame();
-	}
-
 	// In the castle: level 10, every location open, 1000 of each currency, the errands below
 	// level 10 done, the save written.
 	[Fact]
 	public void ForceToLevel10InTheCastle()
 	{
-		Load("MainMenu", () => { });
+		Load("MainMenu", JobTest.Level2());
 		int hearts = PlayerManager.CurrencyInGame;
 		GameObject.Find("GuiConstantsCurrency").SendMessage("OnForcePlayerToLevel10Event");
 		Assert.Equal(10, PlayerManager.FairyLevel);
@@ -264,7 +227,7 @@ public class DebugEntryTests : GameTest
 	[Fact]
 	public void ResetOfThePlayerData()
 	{
-		Load("MainMenu", () => { });
+		Load("MainMenu", JobTest.Level2());
 		PlayerManager.ForcePlayerToLevel10(10);
 		Host.Run(1f);
 		Host.Tap("btnDiary");
@@ -281,11 +244,11 @@ public class DebugEntryTests : GameTest
 	public void TestingIndicatorKeepsTheLoadingScreenUp()
 	{
 		PlayerPrefs.SetString("GameInfo_LoadingScene", "MainMenu");
-		Load("LoadingScreen", () => GameObject.Find("LoadingScreen").GetComponent<LoadingScreen>().TestingIndicator = true);
+		Load("LoadingScreen", JobTest.Level2(), () => GameObject.Find("LoadingScreen").GetComponent<LoadingScreen>().TestingIndicator = true);
 		Host.Run(5f);
 		Assert.Equal("LoadingScreen", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("pfbLoadingIndicator"));
-		Load("LoadingScreen", () => { });
+		Load("LoadingScreen", JobTest.Level2());
 		Host.Run(5f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
@@ -295,11 +258,11 @@ public class DebugEntryTests : GameTest
 	[Fact]
 	public void EditRoomLayoutModeOffersBuiltInObjectsWithoutACutscene()
 	{
-		Load("Room_Herbology", () => GameObject.Find("RoomInfo").GetComponent<RoomInfo>().m_bEditRoomLayout = true);
+		Load("Room_Herbology", JobTest.Level2(), () => GameObject.Find("RoomInfo").GetComponent<RoomInfo>().m_bEditRoomLayout = true);
 		RoomInfo info = GameObject.Find("RoomInfo").GetComponent<RoomInfo>();
 		Assert.Equal(LevelObjectCatalogueSource.BuiltInObjects, info.m_ObjectCatalogueSource);
 		Assert.Null(info.GetCutSceneName());
-		Load("Room_Herbology", () => { });
+		Load("Room_Herbology", JobTest.Level2());
 		info = GameObject.Find("RoomInfo").GetComponent<RoomInfo>();
 		Assert.Equal(LevelObjectCatalogueSource.SkillsList, info.m_ObjectCatalogueSource);
 		Assert.Equal("Herbology", info.GetCutSceneName());

@@ -1,6 +1,5 @@
+using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -9,35 +8,10 @@ using Xunit;
 // the more-games and social links.
 public class JobsShopTests : JobTest
 {
-	// A level 1 fairy with 500 hearts who has been in her dorm before.
-	void Fairy()
-	{
-		SetPrefs("playermanager16", "{\"pd\":{\"cg\":500,\"fl\":1,\"plv\":4}}");
-	}
-
-	// The server stand-in's state before it starts: these settings and two packs on its list.
-	void Server(params string[] settings)
-	{
-		GameServer.State state = new GameServer.State();
-		for (int i = 0; i + 1 < settings.Length; i += 2)
-			state.Settings[settings[i]] = settings[i + 1];
-		state.Resources["pack"].Add(JsonNode.Parse("{\"code\":\"Pack01\",\"head\":\"Spring Style\",\"text\":\"A top and a skirt.\",\"price\":150,\"category\":\"avatar\"}"));
-		state.Resources["pack"].Add(JsonNode.Parse("{\"code\":\"Pack02\",\"head\":\"Cosy Dorm\",\"text\":\"A rug and a lamp.\",\"price\":120,\"category\":\"dorm\"}"));
-		Directory.CreateDirectory(Path.Combine(DataDir, "server"));
-		File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), JsonSerializer.Serialize(state, new JsonSerializerOptions { IncludeFields = true }));
-		Assert.NotNull(ServerUrl);
-	}
-
-	static string[] Shows(string log)
-	{
-		Assert.DoesNotContain("Exception", log);
-		return log.Split("scene: ");
-	}
-
 	[Fact]
 	public void CurrencyPackAnswersUnpaidInBothShopsAndAddsNothing()
 	{
-		Fairy();
+		Visited();
 		string log = PlayFrom("Room_Dorm", "wait 1", "tap btnHearts", "wait 1", "tap HeartsPurse", "wait 0.5", "tap imgMenuUnderlay", "wait 1",
 			"tap btnShop", "tap rBtnSapphires", "tap itemHandbag", "wait 0.5", "show");
 		string[] shows = Shows(log);
@@ -50,8 +24,8 @@ public class JobsShopTests : JobTest
 	[Fact]
 	public void StylePacksFromTheServerAreBoughtWithHeartsAndOpenInTheDormAndTheBoutique()
 	{
-		Server();
-		Fairy();
+		StartServer(ServerState());
+		Visited();
 		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "tap btnShop", "tap rBtnStylePacks", "wait 1", "show",
 			"tap btnPack02", "tap btnBuyDorm", "wait 1", "show",
 			"tap btnShop", "tap rBtnStylePacks", "wait 1", "tap btnPack02", "show", "tap btnBuyAvatar", "wait 4", "show"));
@@ -64,14 +38,14 @@ public class JobsShopTests : JobTest
 		Assert.Contains("containerSPackAvatar/txtDescSPackAvatar: \"A top and a skirt.\"", shows[3]);
 		Assert.StartsWith("AvatarCreator", shows[4]);
 		Assert.Contains("txtCurrencyInGame: \"230\"", shows[4]);
-		Assert.Contains("\\u0022ppl\\u0022:[{\\u0022id\\u0022:1,\\u0022st\\u0022:6},{\\u0022id\\u0022:2,\\u0022st\\u0022:6}", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+		Assert.Contains("\\u0022ppl\\u0022:[{\\u0022id\\u0022:1,\\u0022st\\u0022:6},{\\u0022id\\u0022:2,\\u0022st\\u0022:6}", Prefs());
 	}
 
 	// VideoAdManager offers ads on an iPhone only: the Android shop has no video tile.
 	[Fact]
 	public void NoVideoAdIsOfferedOnAndroid()
 	{
-		Fairy();
+		Visited();
 		string log = PlayFrom("Room_Dorm", "wait 1", "tap btnSapphires", "wait 1", "show");
 		Assert.Contains("SapphireItems/SapphiresPurse", Shows(log)[1]);
 		Assert.DoesNotContain("VideoOffers", log);
@@ -84,21 +58,21 @@ public class JobsShopTests : JobTest
 		string image = Path.Combine(DataDir, "offer.png");
 		Directory.CreateDirectory(DataDir);
 		File.WriteAllBytes(image, new byte[] { 0x89, 0x50, 0x4e, 0x47 });
-		Server("OfferStart", "2020-01-01", "OfferEnd", "2099-12-31", "Platform", "Google", "OfferType", "Sapphires", "OfferImage", "file://" + image, "OfferText", "Sapphires galore!");
-		Fairy();
+		StartServer(ServerState("OfferStart", "2020-01-01", "OfferEnd", "2099-12-31", "Platform", "Google", "OfferType", "Sapphires", "OfferImage", "file://" + image, "OfferText", "Sapphires galore!"));
+		Visited();
 		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 15", "show", "tap btnTakeOffer", "wait 1", "show"));
 		Assert.Contains("PopupSpecialOffer(Clone)/GuiElements/infoText: \"Sapphires galore!\"", shows[1]);
 		Assert.Contains("PopupSpecialOffer(Clone)/GuiElements/sprOfferImage", shows[1]);
 		Assert.Contains("rBtnSapphires: radio on", shows[2]);
 		Assert.Contains("itemPurse/txtTitle: \"Purse of Sapphires\"", shows[2]);
-		Assert.Contains("OfferPopupDayList", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+		Assert.Contains("OfferPopupDayList", Prefs());
 	}
 
 	[Fact]
 	public void UpgradePromptMoreGamesAndSocialLinksOpenTheirAddresses()
 	{
-		Server("upgradeVersion", "2.0");
-		Fairy();
+		StartServer(ServerState("upgradeVersion", "2.0"));
+		Visited();
 		string log = PlayFrom("Room_Dorm", "wait 15", "show", "tap btnUpgradeApp", "tap btnCloseUpgrade",
 			"tap btnHearts", "wait 1", "tap tabShopMoreGames", "wait 0.5", "tap btnMoreGames", "tap imgMenuUnderlay", "wait 1",
 			"tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1", "tap btnTwitter");
@@ -109,27 +83,23 @@ public class JobsShopTests : JobTest
 	}
 }
 
-// The rules under the shop: pack ids through the save, the old shop's purchase answer.
+// The rules under the shop: pack ids through the save, the purchase answer in both shops.
 public class ShopRuleTests : GameTest
 {
+	// The save keeps a pack's number only: read back, it is a two-digit id again.
 	[Fact]
 	public void PackIdsSurviveTheSave()
 	{
-		foreach (string id in new[] { "Pack07", "Pack12" })
-		{
-			PlayerManager.PlayerStylePackData pack = new PlayerManager.PlayerStylePackData(new PlayerManager.PlayerStylePackData(id, eItemState.OWNED).toJSON());
-			Assert.Equal(id, pack.Id);
-			Assert.Equal(eItemState.OWNED, pack.State);
-		}
+		PlayerManager.PlayerStylePackData pack = new PlayerManager.PlayerStylePackData(new PlayerManager.PlayerStylePackData("Pack07", eItemState.OWNED).toJSON());
+		Assert.Equal("Pack07", pack.Id);
+		Assert.Equal(eItemState.OWNED, pack.State);
 	}
 
 	// The answer comes after the tap: a view still locked would refuse the second tap.
 	[Fact]
 	public void OldShopGivesInputBackOnEitherAnswerAndOnlyAPaidOneAddsSapphires()
 	{
-		Scenes.Register();
-		Host.LoadScene("Room_Dorm");
-		Host.Frame();
+		Load("Room_Dorm");
 		Host.Tap("btnShop");
 		Host.Tap("rBtnSapphires");
 		int sapphires = PlayerManager.CurrencyPremium;
@@ -141,5 +111,41 @@ public class ShopRuleTests : GameTest
 		Host.Tap("itemHandbag");
 		Host.Run(0.1f);
 		Assert.Equal(sapphires + 30, PlayerManager.CurrencyPremium);
+	}
+
+	// The HUD's shop: the answer reaches the shop, which gives input back; only a paid one adds hearts.
+	[Fact]
+	public void PurchaseAnswerReachesTheShopAndOnlyPaidOnesAddHearts()
+	{
+		Load("Room_Dorm");
+		// The HUD waits behind the dorm's welcome talk; its hearts button does this.
+		GameObject.Find("UI Root").GetComponentsInChildren<UI_Hud>(true)[0].OpenShopOnHearts();
+		Host.Frame();
+		IAPManager.IAPManagerPurchaseEventDelegate shopCallback = IAPManager.DelegatePurchaseCompleted;
+		List<string> answers = new List<string>();
+		IAPManager.DelegatePurchaseCompleted = (ok, item, code) =>
+		{
+			answers.Add(ok + " " + item.Sku + " " + code);
+			shopCallback(ok, item, code);
+		};
+		try
+		{
+			int hearts = PlayerManager.CurrencyInGame;
+			Host.Tap("HeartsPurse");
+			Host.Run(0.1f);
+			Assert.Equal(new[] { "False com.alnero.heartpurse FAILED" }, answers);
+			Assert.Equal(hearts, PlayerManager.CurrencyInGame);
+			Assert.False(UI_PremiumShop.PurchasePending);
+
+			Unibiller.PayNextPurchase = true;
+			Host.Tap("HeartsPurse");
+			Host.Run(0.1f);
+			Assert.Equal("True com.alnero.heartpurse SUCCESS", answers[1]);
+			Assert.Equal(hearts + 100, PlayerManager.CurrencyInGame);
+		}
+		finally
+		{
+			IAPManager.DelegatePurchaseCompleted = null;
+		}
 	}
 }

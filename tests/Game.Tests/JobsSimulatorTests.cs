@@ -16,16 +16,10 @@ public class JobsSimulatorTests : JobTest
 			"SimulatorNumSpells", 25, "SimulatorCostume", 0);
 	}
 
-	static string[] Shows(string log)
-	{
-		Assert.DoesNotContain("Exception", log);
-		return log.Split("scene: ");
-	}
-
-	// A new look from the club's profile, a graduation at the end of the level-up ceremony and a
-	// round's score are posted; the score also goes to VK's share page.
+	// A new look from the club's profile and a graduation at the end of the level-up ceremony are
+	// posted (a round's score: below).
 	[Fact]
-	public void NewLookGraduationAndScoreAreShared()
+	public void NewLookAndGraduationAreShared()
 	{
 		Save(11, 500);
 		string log = PlayFrom("Room_Dorm", "wait 1", "tap btnMenuRollout", "tap btnMyClub", "wait 1", "tap btnShare", "tap btnShareFacebook", "wait 1", "show");
@@ -35,12 +29,6 @@ public class JobsSimulatorTests : JobTest
 		log = PlayFrom("Room_LevelUp", "wait 5", "tap Bubble1", "wait 3", "tap Bubble2", "wait 3", "tap btnPage1", "tap btnPage3", "wait 2", "tap Bubble3", "wait 3", "show", "tap btnShareTwitter", "wait 1");
 		Assert.Contains("txtMessage: \"Congratulations Ann on your graduation!\"", Shows(log)[1]);
 		Assert.Contains("Twitter status update: Congratulations Ann http://share.example/app?x=d (image " + Path.Combine(PlayerDir, "twitterCeremony.png") + ")", log);
-
-		log = PlayFrom("Room_SimulatorRoom", "wait 10", Throw, "wait 60", "tap btnScoreFacebook", "wait 1", "tap btnScoreTwitter", "wait 1", "tap btnScoreVK", "show");
-		Assert.Contains("description=I scored 10 as a Believix fairy!", log);
-		Assert.Contains("Twitter status update: I scored 10 as a Believix fairy!. Ann http://share.example/game?x=d", log);
-		Assert.Contains("OpenURL: http://vk.com/share.php?url=http%3A%2F%2Fshare.example%2Fgame%3Fx%3De&title=You+just+scored+10+Believix+fairy", log);
-		Assert.Contains("pfbPopupMessage(Clone)/lblText: \"Score shared!\"", Shows(log)[1]);
 	}
 
 	// Below level 11 the map and the dorm's portal open the locked panel, not the spell panel.
@@ -76,17 +64,23 @@ public class JobsSimulatorTests : JobTest
 	}
 
 	// A swipe throws a spell that hits the enemy (10 points); the round ends after its 60 s and its
-	// score, a new best, is saved.
+	// score, a new best, is saved and posted; it also goes to VK's share page.
 	[Fact]
-	public void SwipesThrowSpellsThatScoreUntilTheTimeIsUp()
+	public void SwipesThrowSpellsThatScoreUntilTheTimeIsUpAndTheScoreIsShared()
 	{
 		Save(11, 500, ",\"shs\":5");
-		string[] shows = Shows(PlayFrom("Room_SimulatorRoom", "wait 10", Throw, "wait 1", "show", "wait 60", "show"));
+		string log = PlayFrom("Room_SimulatorRoom", "wait 10", Throw, "wait 1", "show", "wait 60", "show",
+			"tap btnScoreFacebook", "wait 1", "tap btnScoreTwitter", "wait 1", "tap btnScoreVK", "show");
+		string[] shows = Shows(log);
 		Assert.Contains("m_lblCurrentScore: \"10\"", shows[1]);
 		Assert.Contains("m_lblCurrentSpells: \"24\"", shows[1]);
 		Assert.Contains("lblGameState: \"Time's up!\"", shows[2]);
 		Assert.Contains("pnlHighScore/m_lblScore: \"10\"", shows[2]);
-		Assert.Contains("\\u0022shs\\u0022:10", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+		Assert.Contains("\\u0022shs\\u0022:10", Prefs());
+		Assert.Contains("description=I scored 10 as a Believix fairy!", log);
+		Assert.Contains("Twitter status update: I scored 10 as a Believix fairy!. Ann http://share.example/game?x=d", log);
+		Assert.Contains("OpenURL: http://vk.com/share.php?url=http%3A%2F%2Fshare.example%2Fgame%3Fx%3De&title=You+just+scored+10+Believix+fairy", log);
+		Assert.Contains("pfbPopupMessage(Clone)/lblText: \"Score shared!\"", shows[3]);
 	}
 
 	// A round below the best keeps it; Next offers the packs again: Play pays and starts a new round,
@@ -130,10 +124,7 @@ public class JobsSimulatorLoginTests : GameTest
 	[Fact]
 	public void FailedLoginGivesItsMessageAndTheNextTryPosts()
 	{
-		PlayerPrefs.SetString("playermanager16", "{\"pd\":{\"na\":\"Ann\",\"ho\":3,\"fl\":11,\"plv\":4,\"lu\":39}}");
-		PlayerManager.LoadPlayerData();
-		Scenes.Register();
-		Host.LoadScene("Room_SimulatorRoom");
+		Load("Room_SimulatorRoom", "{\"pd\":{\"na\":\"Ann\",\"ho\":3,\"fl\":11,\"plv\":4,\"lu\":39}}");
 		Host.Run(70f);
 		Fails("btnScoreFacebook", () => FacebookCombo.FailNextLogin = true, "lblText: \"Sharing on Facebook failed.\"", "lblText: \"Score shared!\"");
 		Fails("btnScoreTwitter", () => TwitterCombo.FailNextLogin = true, "lblText: \"Sharing on Twitter failed.\"", "lblText: \"Score shared!\"");

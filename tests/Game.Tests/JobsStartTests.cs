@@ -1,7 +1,5 @@
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using Xunit;
 
@@ -11,22 +9,17 @@ public class JobsStartTests : JobTest
 	// Splash and letter skipped with taps, then the castle intro up to the registration page.
 	static readonly string[] ToNameEntry = { "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 46" };
 
-	static string[] With(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
-
-	// The test's own call to the server stand-in: a POST with a JSON body; gives the answer.
-	JsonElement Post(string path, string json)
-	{
-		using (HttpClient c = new HttpClient())
-			return JsonDocument.Parse(c.PostAsync(ServerUrl + path, new StringContent(json)).Result.Content.ReadAsStringAsync().Result).RootElement;
-	}
-
+	// The start job: the splash and the letter (watched here; the other tests skip them with taps),
+	// then LoadingScreen, then the castle.
 	[Fact]
-	public void WatchedSplashAndLetterLeadToTheCastle()
+	public void WatchedSplashAndLetterLeadThroughTheLoadingScreenToTheCastle()
 	{
-		string[] shows = Play("wait 2", "show", "wait 8", "show", "wait 18", "show").Split("scene: ");
+		string[] shows = Shows(Play("wait 2", "show", "wait 8", "show", "wait 15.4", "show", "wait 1", "show"));
+		Assert.StartsWith("Intro", shows[1]);
 		Assert.Contains("EMScreen: texture", shows[1]);
 		Assert.Contains("IntroLetter: texture", shows[2]);
-		Assert.StartsWith("MainMenu", shows[3]);
+		Assert.StartsWith("LoadingScreen", shows[3]);
+		Assert.StartsWith("MainMenu", shows[4]);
 	}
 
 	// 13 sheets, one in a sub-folder, land flat in the data folder and switch the game to them;
@@ -44,7 +37,7 @@ public class JobsStartTests : JobTest
 		Assert.Contains("Unpacking zip file entry: sheets/Sheet0.txt", log);
 		Assert.Equal("row0", File.ReadAllText(Path.Combine(PlayerDir, "Sheet0.txt")));
 		Assert.False(File.Exists(zip));
-		Assert.Contains("\"UseLocalSpreadsheets\":[\"i\",\"1\"]", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+		Assert.Contains("\"UseLocalSpreadsheets\":[\"i\",\"1\"]", Prefs());
 
 		File.WriteAllText(zip, "damaged");
 		Assert.Contains("Zip file error!", Play("wait 0.1"));
@@ -55,21 +48,20 @@ public class JobsStartTests : JobTest
 	public void RegisteringANewFairySavesNameAndHouseThenFaragondaWelcomesHer()
 	{
 		_ = ServerUrl;
-		string[] shows = Play(With(ToNameEntry, "type tiName Willow", "tap btnLight", "tap btnConfirm", "wait 2", "show", "wait 40", "show")).Split("scene: ");
+		string[] shows = Play(Cmds(ToNameEntry, "type tiName Willow", "tap btnLight", "tap btnConfirm", "wait 2", "show", "wait 27", "show")).Split("scene: ");
 		Assert.Contains("\"Your fairy is registered!\"", shows[1]);
 		Assert.StartsWith("Room_Faragonda", shows[2]);
 		Assert.Contains("Willow", shows[2]);
-		string prefs = File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json"));
-		Assert.Contains("\"PlayerName\":[\"s\",\"Willow\"]", prefs);
-		Assert.Contains("\"PlayerHouse\":[\"i\",\"3\"]", prefs);
+		Assert.Contains("\"PlayerName\":[\"s\",\"Willow\"]", Prefs());
+		Assert.Contains("\"PlayerHouse\":[\"i\",\"3\"]", Prefs());
 	}
 
 	// No power or a short name keep Confirm disabled; the server refuses a rude or a taken name.
 	[Fact]
 	public void ShortNameNoPowerRudeNameAndTakenNameEachGiveTheirMessage()
 	{
-		Post("register", "{\"nik\":\"Willow\",\"dev\":\"another\"}");
-		string[] shows = Play(With(ToNameEntry, "type tiName Rosalind", "show", "type tiName Ro", "tap btnFire", "show",
+		Register("Willow");
+		string[] shows = Play(Cmds(ToNameEntry, "type tiName Rosalind", "show", "type tiName Ro", "tap btnFire", "show",
 			"type tiName Bitchy", "tap btnConfirm", "wait 1", "show", "tap btnOk", "type tiName Willow", "tap btnConfirm", "wait 1", "show")).Split("scene: ");
 		Assert.Contains("btnConfirm: button disabled", shows[1]);
 		Assert.Contains("btnConfirm: button disabled", shows[2]);
@@ -83,7 +75,7 @@ public class JobsStartTests : JobTest
 	public void RetryAfterNoInternetGoesOnToTheNameEntry()
 	{
 		_ = ServerUrl;
-		string[] shows = Play(With(new[] { "net off" }.Concat(ToNameEntry).ToArray(), "show", "net on", "tap btnOk", "wait 1", "show")).Split("scene: ");
+		string[] shows = Play(Cmds("net off", ToNameEntry, "show", "net on", "tap btnOk", "wait 1", "show")).Split("scene: ");
 		Assert.Contains("\"No internet connection. Please try again later.\"", shows[1]);
 		Assert.DoesNotContain("tiName", shows[1]);
 		Assert.Contains("Page2/tiName", shows[2]);
@@ -96,7 +88,7 @@ public class JobsStartTests : JobTest
 	{
 		JsonElement me = Post("register", "{\"nik\":\"Willow\",\"dev\":\"" + UnityEngine.SystemInfo.deviceUniqueIdentifier + "\"}");
 		Post("data/playerManager16?uid=" + me.GetProperty("uid") + "&secret=" + me.GetProperty("secret"), "{\"pd\":{\"na\":\"Willow\",\"ho\":3,\"fl\":3,\"cg\":250,\"cgs\":6}}");
-		string[] shows = Play(With(new[] { "net off" }.Concat(ToNameEntry).ToArray(), "net on", "tap btnOk", "wait 1", "show", "tap btnOldFairy(Clone)", "wait 3", "show")).Split("scene: ");
+		string[] shows = Play(Cmds("net off", ToNameEntry, "net on", "tap btnOk", "wait 1", "show", "tap btnOldFairy(Clone)", "wait 3", "show")).Split("scene: ");
 		Assert.Contains("btnOldFairy(Clone)/Label: \"Willow\"", shows[1]);
 		Assert.StartsWith("MainMenu", shows[2]);
 		Assert.Contains("m_lblPlayerName: \"Willow\"", shows[2]);
@@ -114,6 +106,6 @@ public class JobsStartTests : JobTest
 		Assert.Contains("GuiSkipIntro/btnSkipIntro: button", shows[1]);
 		Assert.DoesNotContain("btnSkipIntro", shows[2]);
 		Assert.Contains("GuiCastle/locationGuiContainer/guiDorm", shows[2]);
-		Assert.Contains("\"PlayerName\":[\"s\",\"Player\"]", File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")));
+		Assert.Contains("\"PlayerName\":[\"s\",\"Player\"]", Prefs());
 	}
 }

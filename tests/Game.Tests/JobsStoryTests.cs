@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json;
 using Xunit;
 
@@ -114,7 +113,7 @@ public class JobsStoryTests : JobTest
 		Assert.DoesNotContain("pnlSellItem", shows[2]);
 		Assert.Contains("m_lblHearts: \"64\"", shows[3]);
 		Assert.DoesNotContain("pfbBagItem", shows[3]);
-		string saved = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(Path.Combine(PlayerDir, "PlayerPrefs.json")))["playermanager16"][1];
+		string saved = JsonSerializer.Deserialize<Dictionary<string, string[]>>(Prefs())["playermanager16"][1];
 		Assert.Contains("\"inv\":[]", saved);
 		Assert.Contains("\"cg\":64,", saved);
 	}
