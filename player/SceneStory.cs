@@ -1,5 +1,6 @@
 // The start's scene table: the old GUI diary's tabs (errands, treasure, story, inventory) with their
-// new-item badges, the treasure, story and inventory pages, and the video-failed panel's close button.
+// new-item badges, the treasure page (a treasure replays its ceremony), the story and inventory
+// pages, and the video-failed panel's close button.
 using UnityEngine;
 
 public static partial class Scenes
@@ -24,7 +25,10 @@ public static partial class Scenes
 		diary.popupTreasure = diary.guiTreasure.AddComponent<PopupTreasure>();
 		diary.popupTreasure.treasures = new PackedSprite[9];
 		for (int i = 0; i < 9; i++)
+		{
 			diary.popupTreasure.treasures[i] = Add<PackedSprite>("sprTreasure" + (i + 1), diary.guiTreasure);
+			EzBtn(diary.popupTreasure.treasures[i].gameObject, "btnReplay", diary.popupTreasure, "OnTreasurePressed", i + 1);
+		}
 
 		diary.guiMyStory = Go("guiMyStory", c, false);
 		PopupMyStory story = diary.popupMyStory = diary.guiMyStory.AddComponent<PopupMyStory>();

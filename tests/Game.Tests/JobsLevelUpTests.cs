@@ -108,6 +108,8 @@ public class JobsLevelUpTests : JobTest
 	}
 
 	// Level 3's first trophy replays the ceremony of level 2: no popup or rewards, back to the castle.
+	// The old diary's first treasure does the same; at level 11 the dorm's wings replay the Believix
+	// ceremony once their hint bubble has gone.
 	[Fact]
 	public void APastGraduationIsReplayedWithoutRewards()
 	{
@@ -120,5 +122,9 @@ public class JobsLevelUpTests : JobTest
 		Assert.StartsWith("MainMenu", shows[3]);
 		Assert.Contains("m_lblLvlText: \"3\"", shows[3]);
 		Assert.Contains("m_lblHearts: \"100\"", shows[3]);
+		shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnDiary", "wait 1", "tap rBtnTreasure", "tap sprTreasure1/btnReplay", "wait 6", "show"));
+		Assert.Contains("lblBubble: \"Congratulations, Ann! You are now a level 2 fairy.\"", shows[1]);
+		Save(11, 0);
+		Assert.Contains("scene: Room_BelievixCeremony", PlayFrom("Room_Dorm", "wait 18", "tap Wings", "wait 3", "show"));
 	}
 }
