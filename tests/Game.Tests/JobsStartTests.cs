@@ -9,8 +9,8 @@ public class JobsStartTests : JobTest
 	// Splash and letter skipped with taps, then the castle intro up to the registration page.
 	static readonly string[] ToNameEntry = { "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 46" };
 
-	// The start job: the splash and the letter (watched here; the other tests skip them with taps),
-	// then LoadingScreen, then the castle.
+	// The start job: the splash and the letter, watched, then LoadingScreen, then the castle; two
+	// taps skip them (as the other tests do).
 	[Fact]
 	public void WatchedSplashAndLetterLeadThroughTheLoadingScreenToTheCastle()
 	{
@@ -20,6 +20,7 @@ public class JobsStartTests : JobTest
 		Assert.Contains("IntroLetter: texture", shows[2]);
 		Assert.StartsWith("LoadingScreen", shows[3]);
 		Assert.StartsWith("MainMenu", shows[4]);
+		Assert.Contains("scene: MainMenu", Play("wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 1", "show"));
 	}
 
 	// 13 sheets, one in a sub-folder, land flat in the data folder and switch the game to them;
