@@ -1246,7 +1246,10 @@ public class RoomEditor : MonoBehaviour
 
     private void OnTreasureMadeAvailableEvent()
     {
-        CreateTreasurePickup();
+        if (PlayerManager.IsTreasureAvailable)
+        {
+            CreateTreasurePickup();
+        }
     }
     
     private void CreateLights()

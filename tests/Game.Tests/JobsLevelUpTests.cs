@@ -97,7 +97,9 @@ public class JobsLevelUpTests : JobTest
 	}
 
 	// From level 2 the treasure waits for the device check (CurrentTheme unset); past it in a save
-	// of the test's own, it is there in the Potions Lab (11).
+	// of the test's own, it is there in the Potions Lab (11). The narrative errand collected in the
+	// room where the new spot falls asks the same: none in Palladium's lab (12) at level 2, but at
+	// level 1 in Herbology (8).
 	[Fact]
 	public void FromLevelTwoTheTreasureIsBehindTheDeviceCheck()
 	{
@@ -105,6 +107,16 @@ public class JobsLevelUpTests : JobTest
 		Assert.DoesNotContain("Chest", Shows(PlayFrom("Room_PotionsLab", "wait 3", "show"))[1]);
 		SetPrefs("CurrentTheme", 0);
 		Assert.Contains("Treasure/Chest: mesh", Shows(PlayFrom("Room_PotionsLab", "wait 3", "show"))[1]);
+
+		string[] collect = { "wait 2", "tap btnMenu", "wait 1", "tap btnQuestAction", "wait 1", "tap btnCollect", "wait 3", "show" };
+		SetPrefs("CurrentTheme", 5, "playermanager16", "{\"inv\":[{\"id\":103,\"no\":1}],\"pd\":{\"na\":\"Ann\",\"ho\":1,\"fl\":2,\"plv\":6,\"lu\":16423,\"sk\":[]}}",
+			"errandmanager16", ErrandsDone("13", "14"));
+		Assert.DoesNotContain("Chest", Shows(PlayFrom("Room_PalladiumLab", collect))[1]);
+		Assert.Contains("ctl\\u0022:12", Prefs());
+		SetPrefs("playermanager16", "{\"inv\":[{\"id\":101,\"no\":1}],\"psl\":[{\"id\":1,\"lvl\":1}],\"pd\":{\"na\":\"Ann\",\"ho\":1,\"fl\":1,\"plv\":6,\"lu\":16423,\"sk\":[]}}",
+			"errandmanager16", ErrandsDone("5", "6"));
+		Assert.Contains("Treasure/Chest: mesh", Shows(PlayFrom("Room_Herbology", collect))[1]);
+		Assert.Contains("ctl\\u0022:8", Prefs());
 	}
 
 	// Level 3's first trophy replays the ceremony of level 2: no popup or rewards, back to the castle.
