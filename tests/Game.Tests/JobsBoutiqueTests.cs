@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -54,16 +56,14 @@ public class JobsBoutiqueTests : JobTest
 		Assert.Contains("shopItemFemaleTop10Style02/m_lblItemCount: \"1\"", next);
 	}
 
+	// The camera turns, zooms and pans about the fairy: where she stands on the screen after each.
 	[Fact]
 	public void TurnAndZoomTheFairy()
 	{
 		Fairy(0);
-		string log = PlayFrom("AvatarCreator", "wait 4", "tap btnRotateLeft", "wait 1", "pinch 512 384 100 300", "drag 500 300 600 300");
-		// CameraAvatar logs a turn as "OnPinchZoomEvent" with its direction too: 1 here, the
-		// spread's zoom in is -1.
-		Assert.Contains("OnPinchZoomEvent1", log);
-		Assert.Contains("OnPinchZoomEvent-1", log);
-		Assert.Contains("OnPanEvent(", log);
+		string[] shows = Shows(PlayFrom("AvatarCreator", "wait 4", "show", "tap btnRotateLeft", "wait 1", "show", "pinch 512 384 100 300", "show", "drag 500 300 600 300", "show"));
+		Assert.Equal(new[] { "(903, 823)", "(-839, 1136)", "(-901, 1148)", "(-904, 1145)" },
+			shows.Skip(1).Select(s => Regex.Match(s, "FemaleREye01: mesh .* on screen (.*)").Groups[1].Value));
 	}
 
 	[Fact]

@@ -12,10 +12,11 @@ public class JobsShopTests : JobTest
 	public void CurrencyPackAnswersUnpaidInBothShopsAndAddsNothing()
 	{
 		Visited();
+		// The old shop gives input back on the answer: the second tap asks again.
 		string log = PlayFrom("Room_Dorm", "wait 1", "tap btnHearts", "wait 1", "tap HeartsPurse", "wait 0.5", "tap imgMenuUnderlay", "wait 1",
-			"tap btnShop", "tap rBtnSapphires", "tap itemHandbag", "wait 0.5", "show");
+			"tap btnShop", "tap rBtnSapphires", "tap itemHandbag", "wait 0.5", "tap itemHandbag", "wait 0.5", "show");
 		string[] shows = Shows(log);
-		Assert.Equal(2, log.Split("Purchase failed!").Length - 1);
+		Assert.Equal(3, log.Split("Purchase failed!").Length - 1);
 		Assert.Contains("m_lblHearts: \"500\"", shows[1]);
 		Assert.Contains("m_lblSapphires: \"0\"", shows[1]);
 		Assert.Contains("itemHandbag/txtPriceInGame: \"30\"", shows[1]);
@@ -95,27 +96,23 @@ public class ShopRuleTests : GameTest
 		Assert.Equal(eItemState.OWNED, pack.State);
 	}
 
-	// The answer comes after the tap: a view still locked would refuse the second tap.
+	// The old shop's paid answer adds the sapphires.
 	[Fact]
-	public void OldShopGivesInputBackOnEitherAnswerAndOnlyAPaidOneAddsSapphires()
+	public void OldShopAddsSapphiresOnAPaidAnswer()
 	{
 		Load("Room_Dorm");
 		Host.Tap("btnShop");
 		Host.Tap("rBtnSapphires");
 		int sapphires = PlayerManager.CurrencyPremium;
-		Host.Tap("itemHandbag");
-		Host.Run(0.1f);
-		Assert.Equal(sapphires, PlayerManager.CurrencyPremium);
-
 		Unibiller.PayNextPurchase = true;
 		Host.Tap("itemHandbag");
 		Host.Run(0.1f);
 		Assert.Equal(sapphires + 30, PlayerManager.CurrencyPremium);
 	}
 
-	// The HUD's shop: the answer reaches the shop, which gives input back; only a paid one adds hearts.
+	// The HUD's shop: the paid answer reaches the shop, which gives input back and adds the hearts.
 	[Fact]
-	public void PurchaseAnswerReachesTheShopAndOnlyPaidOnesAddHearts()
+	public void PaidAnswerReachesTheShopAndAddsHearts()
 	{
 		Load("Room_Dorm");
 		// The HUD waits behind the dorm's welcome talk; its hearts button does this.
@@ -131,17 +128,12 @@ public class ShopRuleTests : GameTest
 		try
 		{
 			int hearts = PlayerManager.CurrencyInGame;
-			Host.Tap("HeartsPurse");
-			Host.Run(0.1f);
-			Assert.Equal(new[] { "False com.alnero.heartpurse FAILED" }, answers);
-			Assert.Equal(hearts, PlayerManager.CurrencyInGame);
-			Assert.False(UI_PremiumShop.PurchasePending);
-
 			Unibiller.PayNextPurchase = true;
 			Host.Tap("HeartsPurse");
 			Host.Run(0.1f);
-			Assert.Equal("True com.alnero.heartpurse SUCCESS", answers[1]);
+			Assert.Equal(new[] { "True com.alnero.heartpurse SUCCESS" }, answers);
 			Assert.Equal(hearts + 100, PlayerManager.CurrencyInGame);
+			Assert.False(UI_PremiumShop.PurchasePending);
 		}
 		finally
 		{
