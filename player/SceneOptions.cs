@@ -1,6 +1,6 @@
-// The start's scene table: the old GUI's options popup (options, news, credits, beta crew and coupon
-// pages) of the castle and the boutique, opened by the currency bar's options button; in the rooms
-// the room editor's prefab of it, opened from Kiko's news popup.
+// The start's scene table: the old GUI's options popup (options, news with its links, credits, beta
+// crew and coupon pages) of the castle and the boutique, opened by the currency bar's options
+// button; in the rooms the room editor's prefab of it, opened from Kiko's news popup.
 using UnityEngine;
 
 public static partial class Scenes
@@ -42,6 +42,9 @@ public static partial class Scenes
 		p.scrollListNews = Add<UIScrollList>("scrollListNews", n);
 		p.btnFacebook = EzBtn(n, "btnFacebook", p, "OnFacebookVKEvent").gameObject;
 		p.btnVK = EzBtn(n, "btnVK", p, "OnFacebookVKEvent").gameObject;
+		foreach (string link in new string[] { "btnClubSite:OnWinxClubEvent", "btnInstagram:OnInstagramEvent", "btnTwitter:OnTwitterEvent", "btnYouTube:OnYouTubeEvent",
+			"btnGooglePlus:OnGooglePlusEvent", "btnMoreGames:OnMoreGamesEvent", "btnRateGame:OnRateGameEvent" })
+			EzBtn(n, link.Split(':')[0], p, link.Split(':')[1]);
 
 		GameObject c = p.pageCouponCodes = Go("pageCouponCodes", gui);
 		p.txtfieldEnterCode = Add<UITextField>("txtfieldEnterCode", c);

@@ -60,12 +60,15 @@ public class JobsOptionsTests : JobTest
 		Assert.Contains("\"Option_PopupSpeed\":[\"i\",\"2\"],\"Option_PopupPos\":[\"i\",\"1\"]", Prefs());
 	}
 
-	// The credits list (large and medium lines), the beta crew's two pages, and the news page.
+	// The credits list (large and medium lines), the beta crew's two pages, and the news page with
+	// its links (club site, Instagram, Twitter, YouTube, Google+, more games, rating).
 	[Fact]
 	public void CreditsBetaCrewAndNewsPagesShowTheirTexts()
 	{
 		Fairy();
-		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnOptions", "tap rBtnCredits", "show", "tap rBtnBetaCrew", "show", "tap btnBetaNext", "show", "tap rBtnNews", "show"));
+		string log = PlayFrom("MainMenu", "wait 1", "tap btnOptions", "tap rBtnCredits", "show", "tap rBtnBetaCrew", "show", "tap btnBetaNext", "show", "tap rBtnNews", "show",
+			"tap pageNews/btnClubSite", "tap pageNews/btnInstagram", "tap pageNews/btnTwitter", "tap pageNews/btnYouTube", "tap pageNews/btnGooglePlus", "tap pageNews/btnMoreGames", "tap pageNews/btnRateGame");
+		string[] shows = Shows(log);
 		Assert.Contains("scrollListCredits/pfbScrollItemLargeText(Clone)/txtLine: \"Credits\"", shows[1]);
 		Assert.Contains("scrollListCredits/pfbScrollItemMediumText(Clone)/txtLine: \"Programming\"", shows[1]);
 		Assert.DoesNotContain("pageOptions", shows[1]);
@@ -73,6 +76,8 @@ public class JobsOptionsTests : JobTest
 		Assert.Contains("scrollListBetaCrew/pfbScrollItemMediumText(Clone)/txtLine: \"Beta crew\"", shows[3]);
 		Assert.Contains("pageNews/btnFacebook", shows[4]);
 		Assert.DoesNotContain("btnVK", shows[4]);
+		Assert.Contains("OpenURL: http://www.game-site.example\nOpenURL: http://instagram.com/examplegame\nOpenURL: https://twitter.com/examplegame\nOpenURL: http://www.youtube.com/user/examplegame\n"
+			+ "OpenURL: https://plus.google.com/examplegame/posts\nOpenURL: https://play.google.com/store/apps/developer?id=example+developer\nOpenURL: market://details?id=example.game", log);
 	}
 
 	// The settings poll (after 10 s in a room) keeps the system texts and the coupon switch and
