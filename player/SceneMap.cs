@@ -41,13 +41,14 @@ public static partial class Scenes
 	}
 
 	// The currency bar's options button with the options popup, its room-info button (hidden until
-	// the scene shows it), and the Alfea and
+	// the scene shows it), its level-up button (shown while a level-up is ready), and the Alfea and
 	// boutique intros it opens: panels under the popup manager's parent, brought in by their names;
 	// OK steps or closes them.
 	static void IntroPanels(PopupManager pm)
 	{
 		GuiConstantsCurrency bar = Add<GuiConstantsCurrency>("GuiConstantsCurrency", null);
 		bar.btnRoomInfo = EzBtn(bar.gameObject, "btnRoomInfo", bar, "OnOpenRoomInfoEvent").gameObject;
+		bar.btnLevelUp = EzBtn(bar.gameObject, "btnLevelUp", bar, "OnLevelUpLevelEvent").gameObject;
 		EzBtn(bar.gameObject, "btnOptions", bar, "OnOpenOptionsEvent");
 		OptionsPopup();
 		UIPanelManager panels = pm.popupParentObject.AddComponent<UIPanelManager>();

@@ -51,12 +51,12 @@ public class JobsLevelUpTests : JobTest
 	}
 
 	// LEVELUP_CEREMONY_TYPE (BloomixWings at 19) names the scene, whose ceremony ends at the top
-	// level in Faragonda's room.
+	// level in Faragonda's room; here the old HUD's level-up button starts it.
 	[Fact]
 	public void TheCeremonyTypeNamesTheSceneAndTheTopLevelEndsAtFaragonda()
 	{
 		Save(19, 1000);
-		string[] shows = Shows(PlayFrom("AvatarCreator", "wait 3", "tap btnLevelUp", "wait 6", "show", "tap Bubble1", "wait 5", "tap Bubble2",
+		string[] shows = Shows(PlayFrom("AvatarCreator", "wait 3", "tap GuiConstantsCurrency/btnLevelUp", "wait 6", "show", "tap Bubble1", "wait 5", "tap Bubble2",
 			"wait 3", "tap Bubble3", "wait 8", "touch 500 300", "wait 1", "tap btnShareClose", "wait 5", "show"));
 		Assert.StartsWith("Room_BloomixCeremony", shows[1]);
 		Assert.Contains("lblBubble: \"This is the greatest day of all, Ann.\"", shows[1]);
