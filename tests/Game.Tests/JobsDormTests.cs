@@ -43,21 +43,23 @@ public class JobsDormTests : JobTest
 		Assert.DoesNotContain("Bloom", shows[5]);
 	}
 
-	// Bought with hearts, an item is placed; boxed, it waits in the bag and is placed from there.
+	// Bought with hearts, an item is placed; boxed, it waits in the bag (buying it again asks for
+	// another) and is placed from there.
 	[Fact]
 	public void ItemBoughtWithHeartsIsPlacedAndComesBackFromTheBag()
 	{
 		Visited();
-		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "tap btnOpenCustomisation", "wait 0.5", "tap CategoryMisc", "wait 0.3",
-			"tap Items/shopItemLamp01/btnBuyItem", "wait 0.3", "show", "tap btnBuyConfirm", "wait 0.5", "show", "tap btnBoxItem", "wait 0.3",
-			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show", "tap Items/pfbCustomiseObject(Clone)", "wait 0.5", "show"));
+		string[] buyLamp = { "tap btnOpenCustomisation", "wait 0.5", "tap CategoryMisc", "wait 0.3", "tap Items/shopItemLamp01/btnBuyItem", "wait 0.3", "show" };
+		string[] shows = Shows(PlayFrom("Room_Dorm", Cmds("wait 1", buyLamp, "tap btnBuyConfirm", "wait 0.5", "show", "tap btnBoxItem", "wait 0.3", buyLamp, "tap btnBuyCancel", "wait 0.3",
+			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show", "tap Items/pfbCustomiseObject(Clone)", "wait 0.5", "show")));
 		Assert.Contains("m_lblBuyMessage: \"Would you like to buy this?\"", shows[1]);
 		Assert.Contains("DynamicObjects/Lamp01: mesh Lamp01", shows[2]);
 		Assert.Contains("m_lblHearts: \"465\"", shows[2]);
-		Assert.DoesNotContain("Lamp01: mesh", shows[3]);
-		Assert.Contains("m_iconTexture: texture Lamp01", shows[3]);
-		Assert.Contains("DynamicObjects/Lamp01: mesh Lamp01", shows[4]);
-		Assert.Contains("m_lblHearts: \"465\"", shows[4]);
+		Assert.Contains("m_lblBuyMessage: \"You already have this. Would you like to buy another?\"", shows[3]);
+		Assert.DoesNotContain("Lamp01: mesh", shows[4]);
+		Assert.Contains("m_iconTexture: texture Lamp01", shows[4]);
+		Assert.Contains("DynamicObjects/Lamp01: mesh Lamp01", shows[5]);
+		Assert.Contains("m_lblHearts: \"465\"", shows[5]);
 	}
 
 	// A touch selects the bed; the turn button turns it, the old GUI's buttons change its colour,
