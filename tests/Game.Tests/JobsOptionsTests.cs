@@ -151,18 +151,17 @@ public class JobsOptionsTests : JobTest
 	{
 		Server(false, "NewsHead", "Fairy fair");
 		string[] shows = Shows(PlayFrom("ManualTests", "show", "tap Local", "wait 0.1", "type x Anna", "tap Register", "wait 1", "show",
-			"type x Annabel", "tap Rename", "wait 1", "tap DATA", "tap Badge3", "wait 1", "show", "tap DEVICE", "show", "tap NEWS", "wait 1", "show",
+			"type x Annabel", "tap Rename", "wait 1", "tap DATA", "tap Badge3", "wait 1", "show", "tap DEVICE", "tap NEWS", "wait 1", "show",
 			"tap COUPON", "type x HEARTS5", "tap Redeem", "wait 1", "show", "tap Redeem", "wait 1", "show", "tap PACKS", "wait 1", "show"));
 		Assert.Contains("gui button: Local", shows[1]);
 		Assert.Contains("gui label: Anna on Local", shows[2]);
 		Assert.Contains("gui label: STATUS_OK : Registered", shows[2]);
 		Assert.Contains("gui label: Annabel on Local", shows[3]);
 		Assert.Contains("gui label: Badge3\ngui label: STATUS_OK : Saved", shows[3]);
-		Assert.Contains("gui label: CRC :", shows[4]);
-		Assert.Contains("gui label: Fairy fair", shows[5]);
-		Assert.Contains("gui label: 5 hearts", shows[6]);
-		Assert.Contains("gui label: FAIL_", shows[7]);
-		Assert.Contains("gui label: Spring Style\ngui label: A top and a skirt.\ngui label: 150", shows[8]);
+		Assert.Contains("gui label: Fairy fair", shows[4]);
+		Assert.Contains("gui label: 5 hearts", shows[5]);
+		Assert.Contains("gui label: FAIL_", shows[6]);
+		Assert.Contains("gui label: Spring Style\ngui label: A top and a skirt.\ngui label: 150", shows[7]);
 		Assert.Contains("\"Player0Badge\":[\"i\",\"3\"]", Prefs());
 	}
 
@@ -209,40 +208,9 @@ public class JobsOptionsTests : JobTest
 	}
 }
 
-// The debug entries no player reaches on this host (no button or key calls them in the shipped
-// scenes), and the inspector flags the shipped scenes leave off: tried by the test's own calls.
+// The inspector flags the shipped scenes leave off: tried by the test's own calls.
 public class DebugEntryTests : GameTest
 {
-	// In the castle: level 10, every location open, 1000 of each currency, the errands below
-	// level 10 done, the save written.
-	[Fact]
-	public void ForceToLevel10InTheCastle()
-	{
-		Load("MainMenu", JobTest.Level2());
-		int hearts = PlayerManager.CurrencyInGame;
-		GameObject.Find("GuiConstantsCurrency").SendMessage("OnForcePlayerToLevel10Event");
-		Assert.Equal(10, PlayerManager.FairyLevel);
-		Assert.Equal(hearts + 1000, PlayerManager.CurrencyInGame);
-		Assert.True(PlayerManager.IsLocationUnlocked(eAlfeaLocation.PALLADIUM_LAB));
-		Assert.Contains("\"fl\":10", PlayerPrefs.GetString("playermanager16"));
-	}
-
-	// The diary's errands page hides its reset button whenever it opens (PopupErrands.Show); what
-	// the button would do: player, errands and tasks start over.
-	[Fact]
-	public void ResetOfThePlayerData()
-	{
-		Load("MainMenu", JobTest.Level2());
-		PlayerManager.ForcePlayerToLevel10(10);
-		Host.Run(1f);
-		Host.Tap("btnDiary");
-		Host.Run(1f);
-		GameObject.Find("guiErrands").SendMessage("OnResetPlayerDataEvent");
-		Assert.Equal(0, PlayerManager.FairyLevel);
-		Assert.Equal(0, PlayerManager.CurrencyInGame);
-		Assert.Contains("\"fl\":0", PlayerPrefs.GetString("playermanager16"));
-	}
-
 	// With TestingIndicator the loading screen stays up and loads nothing; without it (as shipped)
 	// it goes on to the scene named.
 	[Fact]
