@@ -16,26 +16,29 @@ public abstract class JobTest : IDisposable
 	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "jobtest-" + Guid.NewGuid().ToString("N"));
 	GameServer.Server server;
 
+	// The server stand-in, from the test's own state file where one is given; started once.
+	protected void StartServer(GameServer.State state = null)
+	{
+		if (state != null)
+		{
+			Directory.CreateDirectory(Path.Combine(DataDir, "server"));
+			File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), JsonSerializer.Serialize(state, new JsonSerializerOptions { IncludeFields = true }));
+		}
+		if (server == null)
+		{
+			server = new GameServer.Server();
+			server.Start(0, Path.Combine(DataDir, "server"));
+		}
+	}
+
 	// The server stand-in's address, started on first use.
 	protected string ServerUrl
 	{
 		get
 		{
-			if (server == null)
-			{
-				server = new GameServer.Server();
-				server.Start(0, Path.Combine(DataDir, "server"));
-			}
+			StartServer();
 			return "http://127.0.0.1:" + server.Port + "/";
 		}
-	}
-
-	// The server stand-in started from the test's own state file.
-	protected void StartServer(GameServer.State state)
-	{
-		Directory.CreateDirectory(Path.Combine(DataDir, "server"));
-		File.WriteAllText(Path.Combine(DataDir, "server", "state.json"), JsonSerializer.Serialize(state, new JsonSerializerOptions { IncludeFields = true }));
-		Assert.NotNull(ServerUrl);
 	}
 
 	// A server state with these settings (name, value, ...) and two packs on its list.

@@ -48,7 +48,7 @@ public class JobsStartTests : JobTest
 	[Fact]
 	public void RegisteringANewFairySavesNameAndHouseThenFaragondaWelcomesHer()
 	{
-		_ = ServerUrl;
+		StartServer();
 		string[] shows = Play(Cmds(ToNameEntry, "type tiName Willow", "tap btnLight", "tap btnConfirm", "wait 2", "show", "wait 27", "show")).Split("scene: ");
 		Assert.Contains("\"Your fairy is registered!\"", shows[1]);
 		Assert.StartsWith("Room_Faragonda", shows[2]);
@@ -75,7 +75,7 @@ public class JobsStartTests : JobTest
 	[Fact]
 	public void RetryAfterNoInternetGoesOnToTheNameEntry()
 	{
-		_ = ServerUrl;
+		StartServer();
 		string[] shows = Play(Cmds("net off", ToNameEntry, "show", "net on", "tap btnOk", "wait 1", "show")).Split("scene: ");
 		Assert.Contains("\"No internet connection. Please try again later.\"", shows[1]);
 		Assert.DoesNotContain("tiName", shows[1]);
