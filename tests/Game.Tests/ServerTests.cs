@@ -19,12 +19,8 @@ public class ServerTests : GameTest, IDisposable
 		File.WriteAllText(Path.Combine(dir, "state.json"), "{\"Coupons\":{\"GIFT\":{\"Gems\":5,\"Hearts\":10}}}");
 		server.Start(0, dir);
 		ServerManager.ServerUrl = "http://127.0.0.1:" + server.Port + "/";
-		// As a scene holds it: a ServerManagerCreator with the manager's prefab.
-		Scenes.Register();
-		GameObject creator = new GameObject("ServerManagerCreator");
-		creator.SetActive(false);
-		creator.AddComponent<ServerManagerCreator>().pfbServerManager = Resources.Load<GameObject>("Scenes/pfbServerManager");
-		creator.SetActive(true);
+		// The first scene's ServerManagerCreator makes the manager.
+		Load("Intro");
 	}
 
 	void IDisposable.Dispose()
