@@ -872,6 +872,7 @@ public class gizmomoverotate : gizmoinstance
 				else
 				{
 					LevelManager.instance.DeleteObject(m_SelectedObjectIdx);
+					RoomEditor.instance.TryToSaveLevel();
 					bDeletedObject = true;
 					bShouldResetLastKnownGoodPosition = false;
 				}
@@ -880,8 +881,8 @@ public class gizmomoverotate : gizmoinstance
 			// play sound for moving new object
 			if (m_bNewObject && bShouldResetLastKnownGoodPosition)
 			{
-				// Reached only when the object survived, so a deleted new object skips the update
-				// and the sound.
+				// Reached only when the object survived; a deleted one was counted and saved above
+				// and skips the sound.
 				Utils.DebugLog("Placing new object");
 				RoomEditor.instance.UpdatePlacedDormItems(false, false);
 				m_bNewObject = false;

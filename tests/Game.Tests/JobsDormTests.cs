@@ -44,13 +44,17 @@ public class JobsDormTests : JobTest
 	}
 
 	// Bought with hearts, an item is placed; boxed, it waits in the bag and is placed from there.
+	// A desk bought from the same view comes down on the lamp and is taken away when put down: it
+	// waits in the bag, and the next visit doesn't find it on the lamp.
 	[Fact]
 	public void ItemBoughtWithHeartsIsPlacedAndComesBackFromTheBag()
 	{
 		Visited();
 		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "tap btnOpenCustomisation", "wait 0.5", "tap CategoryMisc", "wait 0.3",
 			"tap Items/shopItemLamp01/btnBuyItem", "wait 0.3", "show", "tap btnBuyConfirm", "wait 0.5", "show", "tap btnBoxItem", "wait 0.3",
-			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show", "tap Items/pfbCustomiseObject(Clone)", "wait 0.5", "show"));
+			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show", "tap Items/pfbCustomiseObject(Clone)", "wait 0.5", "show",
+			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "tap CategoryDesks", "wait 0.3", "tap Items/shopItemDesk01/btnBuyItem", "wait 0.3",
+			"tap btnBuyConfirm", "wait 0.5", "touch 800 200", "wait 0.6", "tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show"));
 		Assert.Contains("m_lblBuyMessage: \"Would you like to buy this?\"", shows[1]);
 		Assert.Contains("DynamicObjects/Lamp01: mesh Lamp01", shows[2]);
 		Assert.Contains("m_lblHearts: \"465\"", shows[2]);
@@ -58,6 +62,10 @@ public class JobsDormTests : JobTest
 		Assert.Contains("m_iconTexture: texture Lamp01", shows[3]);
 		Assert.Contains("DynamicObjects/Lamp01: mesh Lamp01", shows[4]);
 		Assert.Contains("m_lblHearts: \"465\"", shows[4]);
+		Assert.Single(Regex.Matches(shows[5], "Desk01: mesh"));
+		Assert.Contains("m_lblHearts: \"385\"", shows[5]);
+		Assert.Contains("m_iconTexture: texture Desk01", shows[5]);
+		Assert.Single(Regex.Matches(PlayFrom("Room_Dorm", "wait 1", "show"), "Desk01: mesh"));
 	}
 
 	// A touch selects the bed; the turn button turns it, the old GUI's buttons change its colour,
