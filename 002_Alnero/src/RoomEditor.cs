@@ -250,6 +250,8 @@ public class RoomEditor : MonoBehaviour
 
 		// Register our gizmo's with the manager
 		gizmomanager.instance.RegisterGizmo("MoveRotate", gizmomoverotate.instance);
+		// Ready at once for this room's cameras: an item can be placed before editing input is on.
+		gizmomoverotate.instance.Init();
 
 		m_bItemsPanelActive = true;
 		m_ItemsPanelPosition = ePanelPosition.PP_CATEGORIES;

@@ -21,17 +21,19 @@ public class JobsDormTests : JobTest
 		return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
 	}
 
-	// A new fairy can't touch her room while Bloom speaks; then a bed from the catalogue is placed,
-	// held selected until a tap elsewhere puts it down. Bloom walks round the wardrobe (tiles 4-7 by
-	// 6-7, between her and the door) to the door, sees the bed, says goodbye there and leaves.
+	// A new fairy can't touch her room while Bloom speaks, but a bed tried from the catalogue during
+	// her first line is placed, held selected until Bloom lets her edit, and saved. Bloom walks round
+	// the wardrobe (tiles 4-7 by 6-7, between her and the door) to the door, sees the bed, says
+	// goodbye there and leaves.
 	[Fact]
 	public void BedFromTheCatalogueIsPlacedAndBloomWalksRoundTheWardrobeToTheDoor()
 	{
-		string[] shows = Shows(PlayFrom("Room_Dorm", Cmds("wait 1", "tap DynamicObjects/Desk01", "wait 0.3", "show", Welcome, "tap btnOpenCustomisation", "wait 0.5",
-			"tap btnTryItem", "wait 0.5", "show", "touch 800 200", "wait 0.6", "show", "wait 3", "show", "tap Talk", "wait 0.5", "show")));
+		string[] shows = Shows(PlayFrom("Room_Dorm", Cmds("wait 1", "tap DynamicObjects/Desk01", "wait 0.3", "show", "tap btnOpenCustomisation", "wait 0.5",
+			"tap btnTryItem", "wait 0.5", "show", Welcome, "show", "wait 3", "show", "tap Talk", "wait 0.5", "show")));
 		Assert.DoesNotContain("btnTurnItem", shows[1]);
 		Assert.Contains("DynamicObjects/Bed01: mesh Bed01Pink", shows[2]);
 		Assert.Contains("ObjectControls/btnTurnItem", shows[2]);
+		Assert.Contains("I'm Bloom! This is your very own dorm room.", shows[2]);
 		Assert.Contains("Bloom: mesh Default-Material at (2, 0.25, -2)", shows[2]);
 		// Beside the wardrobe (x 1 to 2, z -1.5 to -2), where the straight way would cross it.
 		Match beside = Regex.Match(shows[3], "Bloom: mesh Default-Material at \\(([\\d.]+), [\\d.]+, (-[\\d.]+)\\)");
@@ -41,6 +43,7 @@ public class JobsDormTests : JobTest
 		Assert.Contains("Bloom: mesh Default-Material at (1, 0.25, -1)", shows[4]);
 		Assert.Contains("lblBubble: \"What a lovely bed!", shows[4]);
 		Assert.DoesNotContain("Bloom", shows[5]);
+		Assert.Contains("DynamicObjects/Bed01: mesh Bed01Pink", PlayFrom("Room_Dorm", "wait 1", "show"));
 	}
 
 	// Bought with hearts, an item is placed; boxed, it waits in the bag and is placed from there.
