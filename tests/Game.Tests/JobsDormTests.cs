@@ -21,17 +21,19 @@ public class JobsDormTests : JobTest
 		return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
 	}
 
-	// A new fairy can't touch her room while Bloom speaks; then a bed from the catalogue is placed,
-	// held selected until a tap elsewhere puts it down. Bloom walks round the wardrobe (tiles 4-7 by
-	// 6-7, between her and the door) to the door, sees the bed, says goodbye there and leaves.
+	// A new fairy can't touch her room while Bloom speaks, but a bed tried from the catalogue during
+	// her first line is placed, held selected until Bloom lets her edit, and saved. Bloom walks round
+	// the wardrobe (tiles 4-7 by 6-7, between her and the door) to the door, sees the bed, says
+	// goodbye there and leaves.
 	[Fact]
 	public void BedFromTheCatalogueIsPlacedAndBloomWalksRoundTheWardrobeToTheDoor()
 	{
-		string[] shows = Shows(PlayFrom("Room_Dorm", Cmds("wait 1", "tap DynamicObjects/Desk01", "wait 0.3", "show", Welcome, "tap btnOpenCustomisation", "wait 0.5",
-			"tap btnTryItem", "wait 0.5", "show", "touch 800 200", "wait 0.6", "show", "wait 3", "show", "tap Talk", "wait 0.5", "show")));
+		string[] shows = Shows(PlayFrom("Room_Dorm", Cmds("wait 1", "tap DynamicObjects/Desk01", "wait 0.3", "show", "tap btnOpenCustomisation", "wait 0.5",
+			"tap btnTryItem", "wait 0.5", "show", Welcome, "show", "wait 3", "show", "tap Talk", "wait 0.5", "show")));
 		Assert.DoesNotContain("btnTurnItem", shows[1]);
 		Assert.Contains("DynamicObjects/Bed01: mesh Bed01Pink", shows[2]);
 		Assert.Contains("ObjectControls/btnTurnItem", shows[2]);
+		Assert.Contains("I'm Bloom! This is your very own dorm room.", shows[2]);
 		Assert.Contains("Bloom: mesh Default-Material at (2, 0.25, -2)", shows[2]);
 		// Beside the wardrobe (x 1 to 2, z -1.5 to -2), where the straight way would cross it.
 		Match beside = Regex.Match(shows[3], "Bloom: mesh Default-Material at \\(([\\d.]+), [\\d.]+, (-[\\d.]+)\\)");
@@ -41,17 +43,21 @@ public class JobsDormTests : JobTest
 		Assert.Contains("Bloom: mesh Default-Material at (1, 0.25, -1)", shows[4]);
 		Assert.Contains("lblBubble: \"What a lovely bed!", shows[4]);
 		Assert.DoesNotContain("Bloom", shows[5]);
+		Assert.Contains("DynamicObjects/Bed01: mesh Bed01Pink", PlayFrom("Room_Dorm", "wait 1", "show"));
 	}
 
 	// Bought with hearts, an item is placed; boxed, it waits in the bag (buying it again asks for
-	// another) and is placed from there.
+	// another) and is placed from there. A desk bought from the same view comes down on the lamp and
+	// is taken away when put down: it waits in the bag, and the next visit doesn't find it on the lamp.
 	[Fact]
 	public void ItemBoughtWithHeartsIsPlacedAndComesBackFromTheBag()
 	{
 		Visited();
 		string[] buyLamp = { "tap btnOpenCustomisation", "wait 0.5", "tap CategoryMisc", "wait 0.3", "tap Items/shopItemLamp01/btnBuyItem", "wait 0.3", "show" };
 		string[] shows = Shows(PlayFrom("Room_Dorm", Cmds("wait 1", buyLamp, "tap btnBuyConfirm", "wait 0.5", "show", "tap btnBoxItem", "wait 0.3", buyLamp, "tap btnBuyCancel", "wait 0.3",
-			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show", "tap Items/pfbCustomiseObject(Clone)", "wait 0.5", "show")));
+			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show", "tap Items/pfbCustomiseObject(Clone)", "wait 0.5", "show",
+			"tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "tap CategoryDesks", "wait 0.3", "tap Items/shopItemDesk01/btnBuyItem", "wait 0.3",
+			"tap btnBuyConfirm", "wait 0.5", "touch 800 200", "wait 0.6", "tap btnOpenCustomisation", "wait 0.5", "tap btnToggleShopCustomisation", "wait 0.3", "show")));
 		Assert.Contains("m_lblBuyMessage: \"Would you like to buy this?\"", shows[1]);
 		Assert.Contains("DynamicObjects/Lamp01: mesh Lamp01", shows[2]);
 		Assert.Contains("m_lblHearts: \"465\"", shows[2]);
@@ -60,6 +66,10 @@ public class JobsDormTests : JobTest
 		Assert.Contains("m_iconTexture: texture Lamp01", shows[4]);
 		Assert.Contains("DynamicObjects/Lamp01: mesh Lamp01", shows[5]);
 		Assert.Contains("m_lblHearts: \"465\"", shows[5]);
+		Assert.Single(Regex.Matches(shows[6], "Desk01: mesh"));
+		Assert.Contains("m_lblHearts: \"385\"", shows[6]);
+		Assert.Contains("m_iconTexture: texture Desk01", shows[6]);
+		Assert.Single(Regex.Matches(PlayFrom("Room_Dorm", "wait 1", "show"), "Desk01: mesh"));
 	}
 
 	// A touch selects the bed; the turn button turns it, the old GUI's buttons change its colour,
