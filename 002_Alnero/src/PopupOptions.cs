@@ -71,6 +71,7 @@ public class PopupOptions : MonoBehaviour
 	public SpriteText txtErrorMsg;
 	public SpriteText txtReward;
 	private bool isTxtfieldFocused = false;
+	private bool isCouponPending = false;
 	
 	public static event System.Action<bool> BlockInputEvent;
 #endregion
@@ -211,6 +212,7 @@ public class PopupOptions : MonoBehaviour
 		if(checkPass && ServerManager.instance != null)
 		{
 			ServerManager.instance.RedeemCouponCode(txtfieldEnterCode.Text);
+			isCouponPending = true;
 
 			//Play Sound FX
 			if (SoundFXManager.instance != null)
@@ -323,6 +325,12 @@ public class PopupOptions : MonoBehaviour
 	
 	private void OnRedeemCouponSuccessEvent(long couponGems, long couponHearts)
 	{
+		// Only the answer to this popup's own request (the HUD's settings page pays its own).
+		if(!isCouponPending)
+		{
+			return;
+		}
+		isCouponPending = false;
 		bool isAnyRewardRedeemed = false;
 		txtErrorMsg.SetColor(Color.white);
 		if(couponGems > 0){
@@ -370,6 +378,7 @@ public class PopupOptions : MonoBehaviour
 	
 	private void OnRedeemCouponFailEvent()
 	{
+		isCouponPending = false;
 		sprRewardIcon.gameObject.SetActive(false);
 		txtErrorMsg.SetCharacterSize(34.0f);
 		txtReward.Text = string.Empty;

@@ -214,6 +214,10 @@ public class UI_MenuSettings : MonoBehaviour, IMenuTabPage {
     /// </summary>
     void OnRedeemCouponSuccessEvent(long couponGems, long couponHearts)
     {
+        // Only the answer to this page's own request (the old options popup pays its own).
+        if (string.IsNullOrEmpty(submittedCode)) {
+            return;
+        }
         bool success = false;
         if (couponGems > 0) {
             string congrats = TextManager.GetText("POPUP_SHOP_SAPHIRES");

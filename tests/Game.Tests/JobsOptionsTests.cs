@@ -105,14 +105,15 @@ public class JobsOptionsTests : JobTest
 		Assert.Contains("OpenURL: http://www.game-site.example/privacy", log);
 	}
 
-	// The HUD's settings page: a code (any case) the server knows adds its sapphires once; the
-	// same code again is refused here, an unknown one by the server.
+	// The HUD's settings page in the castle (where the old options popup listens too): a code (any
+	// case) the server knows adds its sapphires once; the same code again is refused here, an
+	// unknown one by the server.
 	[Fact]
 	public void CouponOnTheSettingsPageIsRedeemedOnceAndAnUnknownOneRefused()
 	{
 		Server(false);
 		Fairy(true);
-		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1",
+		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1",
 			"type tiCode gems10", "tap btnSubmitCode", "wait 1", "show", "tap btnOk", "tap btnSubmitCode", "wait 1", "show", "tap btnOk",
 			"type tiCode nope", "tap btnSubmitCode", "wait 1", "show"));
 		Assert.Contains("pfbPopupMessage(Clone)/lblTitle: \"You got sapphires:\"", shows[1]);
@@ -123,21 +124,22 @@ public class JobsOptionsTests : JobTest
 		Assert.Contains("\"CouponCodesUsed\":[\"s\",\"GEMS10\"]", Prefs());
 	}
 
-	// The old options' coupon page: hearts for a code; a code the server has seen this player use
-	// (on another device) is refused by it.
+	// The old options' coupon page (the HUD's settings page left open): hearts for a code, once; a
+	// code the server has seen this player use (on another device) is refused by it.
 	[Fact]
 	public void CouponOnTheOldOptionsAddsHeartsAndTheServerRefusesAUsedOne()
 	{
 		Server(true);
 		Fairy(true);
-		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnOptions", "tap btnCouponCodes", "show", "type txtfieldEnterCode hearts5", "tap btnSubmitCoupon", "wait 1.5", "show",
-			"type txtfieldEnterCode gems10", "tap btnSubmitCoupon", "wait 1", "show"));
+		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1", "tap btnOptions", "tap btnCouponCodes", "show",
+			"type txtfieldEnterCode hearts5", "tap btnSubmitCoupon", "wait 1.5", "show", "type txtfieldEnterCode gems10", "tap btnSubmitCoupon", "wait 1", "show"));
 		Assert.Contains("txtfieldEnterCode: field \"Enter code\"", shows[1]);
 		Assert.Contains("pageCouponCodes/txtReward: \"5\"", shows[2]);
 		Assert.Contains("sprRewardIcon: anim 0", shows[2]);
 		Assert.Contains("txtCurrencyInGame: \"505\"", shows[2]);
 		Assert.Contains("pageCouponCodes/txtErrorMsg: \"That code is not valid.\"", shows[3]);
 		Assert.Contains("txtCurrencyPremium: \"0\"", shows[3]);
+		Assert.Contains("\"CouponCodesUsed\":[\"s\",\"HEARTS5\"]", Prefs());
 	}
 
 	// The harness on its own: register, rename, a badge, the device, news, a coupon and the packs.
