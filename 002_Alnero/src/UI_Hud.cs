@@ -642,6 +642,7 @@ public class UI_Hud : MonoBehaviour
 	/// </summary>
 	private void FullReset()
 	{
+		PlayerManager.CurrentGameStage = eGameStageWelcome.INVALID;
 		PlayerManager.Reset();
 		ErrandManager.Reset();
 		Unibiller.clearTransactions();

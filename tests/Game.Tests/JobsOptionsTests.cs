@@ -182,14 +182,18 @@ public class JobsOptionsTests : JobTest
 		Assert.Contains("gui label: Ann likes you", PlayFrom("ManualTests", "tap Local", "wait 0.1", "tap MESSAGES", "wait 6", "show"));
 	}
 
-	// Alt+R in any scene with the HUD: the save and the server identity are gone, the game starts over.
+	// Alt+R in any scene with the HUD: the save and the server identity are gone, the game starts
+	// over with the letter and the registration, and the new save holds the first stage.
 	[Fact]
 	public void AltRResetsEverythingAndStartsOver()
 	{
 		Fairy(true);
-		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "key LeftAlt R", "wait 0.5", "show"));
+		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "key LeftAlt R", "wait 0.5", "show", "touch 500 300", "wait 1", "show", "touch 500 300", "wait 46", "show"));
 		Assert.StartsWith("Intro", shows[1]);
-		Assert.DoesNotContain("playermanager16", Prefs());
+		Assert.Contains("IntroLetter: texture", shows[2]);
+		Assert.Contains("Page2/tiName", shows[3]);
+		Assert.DoesNotContain("Ann", Prefs());
+		Assert.Contains("cgs\\u0022:2,", Prefs());
 		Assert.DoesNotContain("ServerUid", Prefs());
 	}
 
