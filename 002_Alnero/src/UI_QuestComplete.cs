@@ -72,10 +72,13 @@ public class UI_QuestComplete : UnityEngine.MonoBehaviour
     /// </summary>
     internal void QuestComplete()
     {
+        // Fire an event so everything asplode
+        ErrandManager.OnErrandCompletedEvent(m_completedErrand.id);
+
         if (m_completedErrand.category == eErrandCategory.NARRATIVE)
         {
-            // For narrative errands the progress flag is set and the errand state is pushed to the
-            // server before the completion event fires, so listeners see the flag already set.
+            // For narrative errands the progress flag is set and the errand state, completed by
+            // the event above, is pushed to the server.
             PlayerManager.IsNarrativeErrandCompleted = true;
 
             if (ServerManager.instance != null)
@@ -87,9 +90,6 @@ public class UI_QuestComplete : UnityEngine.MonoBehaviour
                 ServerManager.instance.SavePlayerData("errandManager16", ErrandManager.GetJSON());
             }
         }
-        
-        // Fire an event so everything asplode
-        ErrandManager.OnErrandCompletedEvent(m_completedErrand.id);
     }
 
     /// <summary>

@@ -103,8 +103,8 @@ public class JobsErrandTests : JobTest
 		Assert.DoesNotContain("Exception", log);
 	}
 
-	// Completing a narrative errand, in the menu and in the diary, stores the errands on the
-	// server under the name the game downloads them by.
+	// Completing a narrative errand, in the menu and in the diary, stores the errands on the server
+	// (that one completed) under the name the game downloads them by.
 	[Fact]
 	public void NarrativeRewardsStoreTheErrandsOnTheServer()
 	{
@@ -115,6 +115,7 @@ public class JobsErrandTests : JobTest
 		string state = ServerFile();
 		Assert.Contains("\"errandManager16\"", state);
 		Assert.DoesNotContain("\"errandManager\"", state);
+		Assert.Contains("\"id\":5,\"st\":4", state.Replace(" ", "").Replace("\n", ""));
 
 		log = PlayFrom("MainMenu", "wait 1", "tap btnDiary", "wait 1", "tap btnErrand", "wait 1", "show", "tap btnCollectStory", "wait 2");
 		Assert.Contains("containerNarrativeReward/txtTitle: \"Chapter 3 completed!\"", log);
