@@ -35,7 +35,11 @@ public class UI_TreasureButton : MonoBehaviour
 
 	public void ButtonPressed()
 	{
-		OnReplayCeremony(m_treasureID);
+		// Only an earned trophy (as Start shows it) replays its ceremony.
+		if (PlayerManager.FairyLevel > m_treasureID)
+		{
+			OnReplayCeremony(m_treasureID);
+		}
 	}
 
 	private static void OnReplayCeremony(int ReplayFairyLevel)

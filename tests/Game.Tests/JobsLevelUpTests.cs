@@ -119,14 +119,14 @@ public class JobsLevelUpTests : JobTest
 		Assert.Contains("ctl\\u0022:8", Prefs());
 	}
 
-	// Level 3's first trophy replays the ceremony of level 2: no popup or rewards, back to the castle.
-	// The old diary's first treasure does the same; at level 11 the dorm's wings replay the Believix
-	// ceremony once their hint bubble has gone.
+	// Level 3's first trophy replays the ceremony of level 2 (the unearned fifth replays nothing): no
+	// popup or rewards, back to the castle. The old diary's first treasure does the same; at level 11
+	// the dorm's wings replay the Believix ceremony once their hint bubble has gone.
 	[Fact]
 	public void APastGraduationIsReplayedWithoutRewards()
 	{
 		Save(3, 200);
-		string[] shows = Shows(PlayFrom("MainMenu", Cmds("wait 3", "tap btnTreasure", "wait 1", "tap btnTreasure1", "wait 6", "show", Speeches,
+		string[] shows = Shows(PlayFrom("MainMenu", Cmds("wait 3", "tap btnTreasure", "wait 1", "tap btnTreasure5", "wait 6", "tap btnTreasure1", "wait 6", "show", Speeches,
 			"wait 2", "show", "tap Bubble3", "wait 3", "tap btnShareClose", "wait 5", "show")));
 		Assert.StartsWith("Room_LevelUp", shows[1]);
 		Assert.Contains("lblBubble: \"Congratulations, Ann! You are now a level 2 fairy.\"", shows[1]);
