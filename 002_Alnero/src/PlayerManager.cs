@@ -1265,6 +1265,11 @@ public class PlayerManager
 						return 1;
 					}
 				}	
+				// Bought in the new clothes panel, the item is in the bag instead.
+				if( PlayerManager.PlayerInventory.getQuantityByName( itemId ) > 0 )
+				{
+					return 1;
+				}
 			}
 			break;
 			case eErrandGoalCategory.DORM_ITEM:

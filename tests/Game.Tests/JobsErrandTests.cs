@@ -74,7 +74,8 @@ public class JobsErrandTests : JobTest
 	}
 
 	// Each goal category met in the save (bed and desk placed, avatar item owned, herbs, skill,
-	// clothes changed, friend added, treasure found) turns its errand ready to collect.
+	// clothes changed, friend added, treasure found) turns its errand ready to collect; so does the
+	// avatar item bought in the boutique's clothes panel.
 	[Fact]
 	public void ErrandsOfEveryGoalCategoryBecomeReadyToCollect()
 	{
@@ -84,6 +85,12 @@ public class JobsErrandTests : JobTest
 		foreach (string title in new[] { "A Bed of Your Own", "A Place to Study", "Star Jacket", "Moonpetals for Flora", "Plant Lore", "New Look", "Make a Friend", "Hidden Treasure" })
 			Assert.Contains("btn_collect", Entry(log, title));
 		Assert.Contains("btn_go", Entry(log, "New Walls"));
+
+		Save(2, "", ",\"cg\":300", "7:2," + Done);
+		log = PlayFrom("AvatarCreator", "wait 4", "tap btnOpenCustomisation", "tap shopItemFemaleTop11Style01/btnBuyItem", "tap btnBuyConfirm", "wait 1",
+			"tap btnMenu", "wait 1", "show");
+		Assert.Contains("m_lblHearts: \"180\"", log);
+		Assert.Contains("btn_collect", Entry(log, "Star Jacket"));
 	}
 
 	// A ready errand is collected in the menu (the complete popup) and in the diary (the reward
