@@ -74,7 +74,8 @@ public class JobsErrandTests : JobTest
 	}
 
 	// Each goal category met in the save (bed and desk placed, avatar item owned, herbs, skill,
-	// clothes changed, friend added, treasure found) turns its errand ready to collect.
+	// clothes changed, friend added, treasure found) turns its errand ready to collect; so does the
+	// avatar item bought in the boutique's clothes panel.
 	[Fact]
 	public void ErrandsOfEveryGoalCategoryBecomeReadyToCollect()
 	{
@@ -84,6 +85,12 @@ public class JobsErrandTests : JobTest
 		foreach (string title in new[] { "A Bed of Your Own", "A Place to Study", "Star Jacket", "Moonpetals for Flora", "Plant Lore", "New Look", "Make a Friend", "Hidden Treasure" })
 			Assert.Contains("btn_collect", Entry(log, title));
 		Assert.Contains("btn_go", Entry(log, "New Walls"));
+
+		Save(2, "", ",\"cg\":300", "7:2," + Done);
+		log = PlayFrom("AvatarCreator", "wait 4", "tap btnOpenCustomisation", "tap shopItemFemaleTop11Style01/btnBuyItem", "tap btnBuyConfirm", "wait 1",
+			"tap btnMenu", "wait 1", "show");
+		Assert.Contains("m_lblHearts: \"180\"", log);
+		Assert.Contains("btn_collect", Entry(log, "Star Jacket"));
 	}
 
 	// A ready errand is collected in the menu (the complete popup) and in the diary (the reward
@@ -103,8 +110,8 @@ public class JobsErrandTests : JobTest
 		Assert.DoesNotContain("Exception", log);
 	}
 
-	// Completing a narrative errand, in the menu and in the diary, stores the errands on the
-	// server under the name the game downloads them by.
+	// Completing a narrative errand, in the menu and in the diary, stores the errands on the server
+	// (that one completed) under the name the game downloads them by.
 	[Fact]
 	public void NarrativeRewardsStoreTheErrandsOnTheServer()
 	{
@@ -115,6 +122,7 @@ public class JobsErrandTests : JobTest
 		string state = ServerFile();
 		Assert.Contains("\"errandManager16\"", state);
 		Assert.DoesNotContain("\"errandManager\"", state);
+		Assert.Contains("\"id\":5,\"st\":4", state.Replace(" ", "").Replace("\n", ""));
 
 		log = PlayFrom("MainMenu", "wait 1", "tap btnDiary", "wait 1", "tap btnErrand", "wait 1", "show", "tap btnCollectStory", "wait 2");
 		Assert.Contains("containerNarrativeReward/txtTitle: \"Chapter 3 completed!\"", log);
