@@ -149,7 +149,8 @@ public class ServerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Succeeds when the search ran; AddNewFriend then adds the one player of that exact name.
+	/// Succeeds when one other player has that exact name, whom AddNewFriend then adds; fails when
+	/// nobody, or only the player, matched.
 	/// </summary>
 	public void SearchForFriend(string name)
 	{
@@ -157,9 +158,10 @@ public class ServerManager : MonoBehaviour
 		Call(ws.SearchPlayerExact(name), r =>
 		{
 			List<object> niks = r["niks"] as List<object>;
-			if (niks.Count == 1)
+			if (niks.Count == 1 && (niks[0] as JSON).ToString("uid") != ws.PlayerUid)
 				foundFriendUid = (niks[0] as JSON).ToString("uid");
-			SearchForFriendSuccessEvent?.Invoke();
+			if (null != foundFriendUid && null != SearchForFriendSuccessEvent) { SearchForFriendSuccessEvent(); }
+			if (null == foundFriendUid && null != SearchForFriendFailEvent) { SearchForFriendFailEvent("FAIL_NOT_FOUND"); }
 		}, e => SearchForFriendFailEvent?.Invoke(e));
 	}
 

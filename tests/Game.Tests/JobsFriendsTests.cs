@@ -58,8 +58,9 @@ public class JobsFriendsTests : JobTest
 		Assert.DoesNotContain("Exception", shows[2]);
 	}
 
-	// Her own name, a character's, a rude one never reach the server; an unknown one is not found;
-	// Bob is added: a sapphire, a message each side, and he is on the list.
+	// Her own name, a character's, a rude one never reach the server; an unknown one, or her own in
+	// small letters, is not found; Bob is added: a sapphire, a message each side, he is on the list
+	// and the one friend counted as added. The NGUI panel tells an unknown name too.
 	[Fact]
 	public void AddingAFriendByNameRefusesOwnCharacterRudeAndUnknownNames()
 	{
@@ -67,16 +68,21 @@ public class JobsFriendsTests : JobTest
 		Player("Bob");
 		string log = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnNewFriend",
 			"type txtfieldFriendName Ann", "wait 0.5", "show", "type txtfieldFriendName bloom", "wait 0.5", "type txtfieldFriendName Bitchy", "wait 0.5",
-			"type txtfieldFriendName Nobody", "wait 1", "show", "type txtfieldFriendName Bob", "wait 2", "show");
+			"type txtfieldFriendName Nobody", "wait 1", "show", "type txtfieldFriendName ann", "wait 1", "show", "type txtfieldFriendName Bob", "wait 2", "show",
+			"tap btnCloseMyClub", "tap btnSocial", "wait 1", "tap btnAddFriends", "type tiFriendName Nobody", "tap btnAddFriend", "wait 1", "show",
+			"tap imgMenuUnderlay", "tap btnMenuRollout", "tap btnToCastle", "wait 2");
 		string[] shows = log.Split("scene: ");
 		Assert.Contains("guiAddFriends/txtErrorMsg: \"That name cannot be used. Please choose another.\"", shows[1]);
 		Assert.Contains("guiAddFriends/txtErrorMsg: \"No fairy with that name was found.\"", shows[2]);
-		Assert.Equal(2, Regex.Matches(log, "OnSearchForFriendSuccessEvent").Count);
+		Assert.Contains("guiAddFriends/txtErrorMsg: \"No fairy with that name was found.\"", shows[3]);
+		Assert.Single(Regex.Matches(log, "OnSearchForFriendSuccessEvent"));
 		Assert.Contains("m_lblSapphires: \"0\"", shows[2]);
-		Assert.Contains("m_lblSapphires: \"1\"", shows[3]);
-		Assert.Contains("txtName: \"Bob\"", shows[3]);
+		Assert.Contains("m_lblSapphires: \"1\"", shows[4]);
+		Assert.Contains("txtName: \"Bob\"", shows[4]);
+		Assert.Contains("pgFriends/pfbPopupMessage(Clone)/lblText: \"No fairy with that name was found.\"", shows[5]);
 		Assert.Contains("\"Msg\": \"AddedFriend\"", ServerFile());
 		Assert.Contains("POPUP_YOU_ADDED_THIS_FRIEND", Prefs());
+		Assert.Contains("'nfatfl':1,", Prefs().Replace("\\u0022", "'"));
 	}
 
 	// From Bob's profile in the NGUI panel, from Cat's in the club: each drops off the list.
