@@ -59,19 +59,19 @@ public class UI_CreateMail : MonoBehaviour, IMenuTabPage {
 				m_KikoIconsPanel.SetActive(true);
 		        m_MillyIconsPanel.SetActive(false);
 		        m_CocoIconsPanel.SetActive(false);
-				m_selectedPet = 1;
+				m_selectedPet = 0;
 				break;
 			case "Milly":
 				m_KikoIconsPanel.SetActive(false);
 		        m_MillyIconsPanel.SetActive(true);
 		        m_CocoIconsPanel.SetActive(false);
-				m_selectedPet = 2;
+				m_selectedPet = 1;
 				break;
 			case "Coco":
 				m_KikoIconsPanel.SetActive(false);
 		        m_MillyIconsPanel.SetActive(false);
 		        m_CocoIconsPanel.SetActive(true);
-				m_selectedPet = 3;
+				m_selectedPet = 2;
 				break;
 		}
 		// Icons belong to a pet, so changing pet clears the icon; the message choice is kept.

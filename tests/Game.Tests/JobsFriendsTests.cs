@@ -157,7 +157,7 @@ public class JobsFriendsTests : JobTest
 		Assert.Contains("OnSendMessageSuccessEvent: 4", log);
 		string msgs = OnServer(bob).GetProperty("Messages").ToString();
 		Assert.Contains("Message{0,1,MSG_FRIEND_02}", msgs);
-		Assert.Contains("Message{2,3,MSG_FRIEND_04}", msgs);
+		Assert.Contains("Message{1,3,MSG_FRIEND_04}", msgs);
 	}
 
 	// Bob's like, message and friend notice come with the room's first poll: after the errand
