@@ -104,8 +104,8 @@ public class PopupMyFriendsList : MonoBehaviour
     }
 
     /// <summary>
-    /// Index -1 is the Bloom row. It fails the range check here, so the block flag stays set until
-    /// a list failure clears it.
+    /// Index -1 is the Bloom row. It fails the range check here, so it sends no request and sets
+    /// no block.
     /// </summary>
     public void OnViewFriendProfileEvent(int index)
     {
@@ -113,7 +113,7 @@ public class PopupMyFriendsList : MonoBehaviour
         {
             return;
         }
-        isFriendSelectBlocked = true;
+        isFriendSelectBlocked = index >= 0 && index < friendsList.Count;
 
         if (null != SoundFXManager.instance)
         {

@@ -102,8 +102,9 @@ public class JobsFriendsTests : JobTest
 		Assert.Equal(0, OnServer(ann).GetProperty("Links").GetArrayLength());
 	}
 
-	// Bob plays first (his room sends his badge and dorm); Ann sees his profile with his boutique
-	// and dorm shares, visits his dorm as he left it, and Bloom's from there.
+	// Bob plays first (his room sends his badge and dorm); Ann, after tapping Bloom's profile, sees
+	// his profile with his boutique and dorm shares, visits his dorm as he left it, and Bloom's from
+	// there.
 	[Fact]
 	public void AFriendsProfileAndDormAndBloomsDormAreVisited()
 	{
@@ -113,7 +114,7 @@ public class JobsFriendsTests : JobTest
 		Assert.Matches("\"numAvatarItems\": [1-9]", ServerFile());
 		Directory.Delete(PlayerDir, true);
 		Link(Ann(), bob);
-		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
+		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#1", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
 			"tap guiMyProfile/btnVisitFriend", "wait 4", "show", "tap btnSocial", "wait 1", "tap btnViewProfile#1", "wait 1", "tap btnVisitDorm", "wait 4", "show").Split("scene: ");
 		Assert.Contains("guiMyProfile/txtPlayerName: \"Bob\"", shows[1]);
 		Assert.Contains("guiMyProfile/txtFairyLevel: \"Level 2 fairy\"", shows[1]);
