@@ -29,6 +29,7 @@ public class JobsSimulatorTests : JobTest
 		log = PlayFrom("Room_LevelUp", "wait 5", "tap Bubble1", "wait 3", "tap Bubble2", "wait 3", "tap btnPage1", "tap btnPage3", "wait 2", "tap Bubble3", "wait 3", "show", "tap btnShareTwitter", "wait 1");
 		Assert.Contains("txtMessage: \"Congratulations Ann on your graduation!\"", Shows(log)[1]);
 		Assert.Contains("Twitter status update: Congratulations Ann http://share.example/app?x=d (image " + Path.Combine(PlayerDir, "twitterCeremony.png") + ")", log);
+		Assert.True(File.Exists(Path.Combine(PlayerDir, "twitterCeremony.png")));
 	}
 
 	// Below level 11 the map and the dorm's portal open the locked panel, not the spell panel.
@@ -79,6 +80,7 @@ public class JobsSimulatorTests : JobTest
 		Assert.Contains("\\u0022shs\\u0022:10", Prefs());
 		Assert.Contains("description=I scored 10 as a Believix fairy!", log);
 		Assert.Contains("Twitter status update: I scored 10 as a Believix fairy!. Ann http://share.example/game?x=d", log);
+		Assert.True(File.Exists(Path.Combine(PlayerDir, "twitterAvatar.png")));
 		Assert.Contains("OpenURL: http://vk.com/share.php?url=http%3A%2F%2Fshare.example%2Fgame%3Fx%3De&title=You+just+scored+10+Believix+fairy", log);
 		Assert.Contains("pfbPopupMessage(Clone)/lblText: \"Score shared!\"", shows[3]);
 	}
