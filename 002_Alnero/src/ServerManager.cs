@@ -126,12 +126,11 @@ public class ServerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The friend's dorm layout (needed) and avatar, kept for the friend's dorm as FriendDorm16 and
-	/// FriendFairyAvatar16.
+	/// The friend's dorm layout, kept for the friend's dorm as FriendDorm16.
 	/// </summary>
 	public void LoadFriendData(string uid)
 	{
-		StartCoroutine(Download(uid, new string[] { "dormLayout16", "fairyAvatar16" }, new string[] { "FriendDorm16", "FriendFairyAvatar16" }, () => DownloadFriendDataSuccessEvent?.Invoke(), () => DownloadFriendDataFailEvent?.Invoke()));
+		StartCoroutine(Download(uid, new string[] { "dormLayout16" }, new string[] { "FriendDorm16" }, () => DownloadFriendDataSuccessEvent?.Invoke(), () => DownloadFriendDataFailEvent?.Invoke()));
 	}
 
 	/// <summary>

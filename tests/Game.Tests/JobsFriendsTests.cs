@@ -102,9 +102,9 @@ public class JobsFriendsTests : JobTest
 		Assert.Equal(0, OnServer(ann).GetProperty("Links").GetArrayLength());
 	}
 
-	// Bob plays first (his room sends his badge and dorm); Ann, after tapping Bloom's profile, sees
-	// his profile with his boutique and dorm shares, visits his dorm as he left it, and Bloom's from
-	// there.
+	// Bob plays first (his room sends his badge and dorm; his look is stored too); Ann, after tapping
+	// Bloom's profile, sees his profile with his boutique and dorm shares, visits his dorm as he left
+	// it (his look isn't fetched), and Bloom's from there.
 	[Fact]
 	public void AFriendsProfileAndDormAndBloomsDormAreVisited()
 	{
@@ -113,6 +113,7 @@ public class JobsFriendsTests : JobTest
 		PlayFrom("Room_Dorm", "wait 2", "tap btnMenuRollout", "tap btnToCastle", "wait 2");
 		Assert.Matches("\"numAvatarItems\": [1-9]", ServerFile());
 		Directory.Delete(PlayerDir, true);
+		Post("data/fairyAvatar16" + Auth(bob), "{}");
 		Link(Ann(), bob);
 		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#1", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
 			"tap guiMyProfile/btnVisitFriend", "wait 4", "show", "tap btnSocial", "wait 1", "tap btnViewProfile#1", "wait 1", "tap btnVisitDorm", "wait 4", "show").Split("scene: ");
@@ -125,6 +126,7 @@ public class JobsFriendsTests : JobTest
 		Assert.Contains("DynamicObjects/Desk01", shows[2]);
 		Assert.StartsWith("Room_Bloom", shows[3]);
 		Assert.Contains("lblBubble: \"Welcome to my room, Ann! Tap the heart if you like it.\"", shows[3]);
+		Assert.DoesNotContain("FriendFairyAvatar16", Prefs());
 	}
 
 	// In Bob's dorm: a sticker reaches him as a like and counts on his ratings; the heart marks his
