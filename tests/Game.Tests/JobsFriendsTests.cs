@@ -58,8 +58,9 @@ public class JobsFriendsTests : JobTest
 		Assert.DoesNotContain("Exception", shows[2]);
 	}
 
-	// Her own name, a character's, a rude one never reach the server; an unknown one is not found;
-	// Bob is added: a sapphire, a message each side, and he is on the list.
+	// Her own name, a character's, a rude one never reach the server; an unknown one, or her own in
+	// small letters, is not found; Bob is added: a sapphire, a message each side, he is on the list
+	// and the one friend counted as added. The NGUI panel tells an unknown name too.
 	[Fact]
 	public void AddingAFriendByNameRefusesOwnCharacterRudeAndUnknownNames()
 	{
@@ -67,16 +68,21 @@ public class JobsFriendsTests : JobTest
 		Player("Bob");
 		string log = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnNewFriend",
 			"type txtfieldFriendName Ann", "wait 0.5", "show", "type txtfieldFriendName bloom", "wait 0.5", "type txtfieldFriendName Bitchy", "wait 0.5",
-			"type txtfieldFriendName Nobody", "wait 1", "show", "type txtfieldFriendName Bob", "wait 2", "show");
+			"type txtfieldFriendName Nobody", "wait 1", "show", "type txtfieldFriendName ann", "wait 1", "show", "type txtfieldFriendName Bob", "wait 2", "show",
+			"tap btnCloseMyClub", "tap btnSocial", "wait 1", "tap btnAddFriends", "type tiFriendName Nobody", "tap btnAddFriend", "wait 1", "show",
+			"tap imgMenuUnderlay", "tap btnMenuRollout", "tap btnToCastle", "wait 2");
 		string[] shows = log.Split("scene: ");
 		Assert.Contains("guiAddFriends/txtErrorMsg: \"That name cannot be used. Please choose another.\"", shows[1]);
 		Assert.Contains("guiAddFriends/txtErrorMsg: \"No fairy with that name was found.\"", shows[2]);
-		Assert.Equal(2, Regex.Matches(log, "OnSearchForFriendSuccessEvent").Count);
+		Assert.Contains("guiAddFriends/txtErrorMsg: \"No fairy with that name was found.\"", shows[3]);
+		Assert.Single(Regex.Matches(log, "OnSearchForFriendSuccessEvent"));
 		Assert.Contains("m_lblSapphires: \"0\"", shows[2]);
-		Assert.Contains("m_lblSapphires: \"1\"", shows[3]);
-		Assert.Contains("txtName: \"Bob\"", shows[3]);
+		Assert.Contains("m_lblSapphires: \"1\"", shows[4]);
+		Assert.Contains("txtName: \"Bob\"", shows[4]);
+		Assert.Contains("pgFriends/pfbPopupMessage(Clone)/lblText: \"No fairy with that name was found.\"", shows[5]);
 		Assert.Contains("\"Msg\": \"AddedFriend\"", ServerFile());
 		Assert.Contains("POPUP_YOU_ADDED_THIS_FRIEND", Prefs());
+		Assert.Contains("'nfatfl':1,", Prefs().Replace("\\u0022", "'"));
 	}
 
 	// From Bob's profile in the NGUI panel, from Cat's in the club: each drops off the list.
@@ -96,8 +102,9 @@ public class JobsFriendsTests : JobTest
 		Assert.Equal(0, OnServer(ann).GetProperty("Links").GetArrayLength());
 	}
 
-	// Bob plays first (his room sends his badge and dorm); Ann sees his profile with his boutique
-	// and dorm shares, visits his dorm as he left it, and Bloom's from there.
+	// Bob plays first (his room sends his badge and dorm; his look is stored too); Ann, after tapping
+	// Bloom's profile, sees his profile with his boutique and dorm shares, visits his dorm as he left
+	// it (his look isn't fetched), and Bloom's from there.
 	[Fact]
 	public void AFriendsProfileAndDormAndBloomsDormAreVisited()
 	{
@@ -106,8 +113,9 @@ public class JobsFriendsTests : JobTest
 		PlayFrom("Room_Dorm", "wait 2", "tap btnMenuRollout", "tap btnToCastle", "wait 2");
 		Assert.Matches("\"numAvatarItems\": [1-9]", ServerFile());
 		Directory.Delete(PlayerDir, true);
+		Post("data/fairyAvatar16" + Auth(bob), "{}");
 		Link(Ann(), bob);
-		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
+		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#1", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
 			"tap guiMyProfile/btnVisitFriend", "wait 4", "show", "tap btnSocial", "wait 1", "tap btnViewProfile#1", "wait 1", "tap btnVisitDorm", "wait 4", "show").Split("scene: ");
 		Assert.Contains("guiMyProfile/txtPlayerName: \"Bob\"", shows[1]);
 		Assert.Contains("guiMyProfile/txtFairyLevel: \"Level 2 fairy\"", shows[1]);
@@ -118,6 +126,7 @@ public class JobsFriendsTests : JobTest
 		Assert.Contains("DynamicObjects/Desk01", shows[2]);
 		Assert.StartsWith("Room_Bloom", shows[3]);
 		Assert.Contains("lblBubble: \"Welcome to my room, Ann! Tap the heart if you like it.\"", shows[3]);
+		Assert.DoesNotContain("FriendFairyAvatar16", Prefs());
 	}
 
 	// In Bob's dorm: a sticker reaches him as a like and counts on his ratings; the heart marks his
@@ -151,7 +160,7 @@ public class JobsFriendsTests : JobTest
 		Assert.Contains("OnSendMessageSuccessEvent: 4", log);
 		string msgs = OnServer(bob).GetProperty("Messages").ToString();
 		Assert.Contains("Message{0,1,MSG_FRIEND_02}", msgs);
-		Assert.Contains("Message{2,3,MSG_FRIEND_04}", msgs);
+		Assert.Contains("Message{1,3,MSG_FRIEND_04}", msgs);
 	}
 
 	// Bob's like, message and friend notice come with the room's first poll: after the errand
