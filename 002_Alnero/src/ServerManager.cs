@@ -72,7 +72,7 @@ public class ServerManager : MonoBehaviour
 
 	public void RegisterPlayerName(string name)
 	{
-		Call(ws.RegisterPlayer(name, Lang), r => { KeepIdentity(); RegistrationSuccessEvent?.Invoke(); }, e => RegistrationFailEvent?.Invoke(e));
+		Call(ws.RegisterPlayer(name, Lang), r => { KeepIdentity(); if (null != RegistrationSuccessEvent) { RegistrationSuccessEvent(); } }, e => { if (null != RegistrationFailEvent) { RegistrationFailEvent(e); } });
 	}
 
 	/// <summary>
@@ -82,13 +82,13 @@ public class ServerManager : MonoBehaviour
 	{
 		if (!ws.Registered)
 			return false;
-		Call(ws.StorePlayerData("Badge", WebData.QuickDict("badge", house)), r => ChangeBadgeSuccessEvent?.Invoke(), e => ChangeBadgeFailEvent?.Invoke(e));
+		Call(ws.StorePlayerData("Badge", WebData.QuickDict("badge", house)), r => { if (null != ChangeBadgeSuccessEvent) { ChangeBadgeSuccessEvent(); } }, e => { if (null != ChangeBadgeFailEvent) { ChangeBadgeFailEvent(e); } });
 		return true;
 	}
 
 	public void ReRegisterPlayerName(string name)
 	{
-		Call(ws.ReRegisterPlayer(name, Lang), r => { KeepIdentity(); ReRegistrationSuccessEvent?.Invoke(); }, e => ReRegistrationFailEvent?.Invoke(e));
+		Call(ws.ReRegisterPlayer(name, Lang), r => { KeepIdentity(); if (null != ReRegistrationSuccessEvent) { ReRegistrationSuccessEvent(); } }, e => { if (null != ReRegistrationFailEvent) { ReRegistrationFailEvent(e); } });
 	}
 
 	/// <summary>
@@ -96,7 +96,7 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void SearchForPreviousPlayers()
 	{
-		Call(ws.GetDevicePlayers(), r => SearchPreviousPlayersSuccessEvent?.Invoke((r["players"] as List<object>).ConvertAll(p => (string)p)), e => SearchPreviousPlayersFailEvent?.Invoke(e));
+		Call(ws.GetDevicePlayers(), r => { if (null != SearchPreviousPlayersSuccessEvent) { SearchPreviousPlayersSuccessEvent((r["players"] as List<object>).ConvertAll(p => (string)p)); } }, e => { if (null != SearchPreviousPlayersFailEvent) { SearchPreviousPlayersFailEvent(e); } });
 	}
 
 	/// <summary>
@@ -117,12 +117,12 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void LoadPlayerData()
 	{
-		StartCoroutine(Download(null, new string[] { "playerManager16", "errandManager16", "fairyAvatar16", "dormLayout16" }, new string[] { "playermanager16", "errandmanager16", "MyFairyAvatar16", "PlayerDorm16" }, () => DownloadPlayerDataSuccessEvent?.Invoke(), () => DownloadPlayerDataFailEvent?.Invoke()));
+		StartCoroutine(Download(null, new string[] { "playerManager16", "errandManager16", "fairyAvatar16", "dormLayout16" }, new string[] { "playermanager16", "errandmanager16", "MyFairyAvatar16", "PlayerDorm16" }, () => { if (null != DownloadPlayerDataSuccessEvent) { DownloadPlayerDataSuccessEvent(); } }, () => { if (null != DownloadPlayerDataFailEvent) { DownloadPlayerDataFailEvent(); } }));
 	}
 
 	public void LoadPlayerDormData()
 	{
-		StartCoroutine(Download(null, new string[] { "dormLayout16" }, new string[] { "PlayerDorm16" }, () => DownloadPlayerDataSuccessEvent?.Invoke(), () => DownloadPlayerDataFailEvent?.Invoke()));
+		StartCoroutine(Download(null, new string[] { "dormLayout16" }, new string[] { "PlayerDorm16" }, () => { if (null != DownloadPlayerDataSuccessEvent) { DownloadPlayerDataSuccessEvent(); } }, () => { if (null != DownloadPlayerDataFailEvent) { DownloadPlayerDataFailEvent(); } }));
 	}
 
 	/// <summary>
@@ -130,7 +130,7 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void LoadFriendData(string uid)
 	{
-		StartCoroutine(Download(uid, new string[] { "dormLayout16" }, new string[] { "FriendDorm16" }, () => DownloadFriendDataSuccessEvent?.Invoke(), () => DownloadFriendDataFailEvent?.Invoke()));
+		StartCoroutine(Download(uid, new string[] { "dormLayout16" }, new string[] { "FriendDorm16" }, () => { if (null != DownloadFriendDataSuccessEvent) { DownloadFriendDataSuccessEvent(); } }, () => { if (null != DownloadFriendDataFailEvent) { DownloadFriendDataFailEvent(); } }));
 	}
 
 	/// <summary>
@@ -139,12 +139,12 @@ public class ServerManager : MonoBehaviour
 	public void SavePlayerData(string key, object value)
 	{
 		IDictionary<string, object> data = value as IDictionary<string, object> ?? WebData.DictFromBytes(Encoding.UTF8.GetBytes((string)value));
-		Call(ws.StorePlayerData(key, data), r => SavePlayerDataSuccessEvent?.Invoke(key), e => SavePlayerDataFailEvent?.Invoke());
+		Call(ws.StorePlayerData(key, data), r => { if (null != SavePlayerDataSuccessEvent) { SavePlayerDataSuccessEvent(key); } }, e => { if (null != SavePlayerDataFailEvent) { SavePlayerDataFailEvent(); } });
 	}
 
 	public void FetchFriendsList()
 	{
-		Call(ws.GetLinkedData("Badge"), r => DownloadFriendListSuccessEvent?.Invoke((r["link"] as List<object>).ConvertAll(f => new UIFriendSummary(f as JSON))), e => DownloadFriendListFailEvent?.Invoke(e));
+		Call(ws.GetLinkedData("Badge"), r => { if (null != DownloadFriendListSuccessEvent) { DownloadFriendListSuccessEvent((r["link"] as List<object>).ConvertAll(f => new UIFriendSummary(f as JSON))); } }, e => { if (null != DownloadFriendListFailEvent) { DownloadFriendListFailEvent(e); } });
 	}
 
 	/// <summary>
@@ -161,7 +161,7 @@ public class ServerManager : MonoBehaviour
 				foundFriendUid = (niks[0] as JSON).ToString("uid");
 			if (null != foundFriendUid && null != SearchForFriendSuccessEvent) { SearchForFriendSuccessEvent(); }
 			if (null == foundFriendUid && null != SearchForFriendFailEvent) { SearchForFriendFailEvent("FAIL_NOT_FOUND"); }
-		}, e => SearchForFriendFailEvent?.Invoke(e));
+		}, e => { if (null != SearchForFriendFailEvent) { SearchForFriendFailEvent(e); } });
 	}
 
 	/// <summary>
@@ -172,18 +172,18 @@ public class ServerManager : MonoBehaviour
 		string uid = foundFriendUid;
 		if (uid == null)
 			return false;
-		Call(ws.LinkPlayer(uid), r => AddFriendSuccessEvent?.Invoke(uid, WebData.Get<int>(r, "gems", 0)), e => AddFriendFailEvent?.Invoke(e));
+		Call(ws.LinkPlayer(uid), r => { if (null != AddFriendSuccessEvent) { AddFriendSuccessEvent(uid, WebData.Get<int>(r, "gems", 0)); } }, e => { if (null != AddFriendFailEvent) { AddFriendFailEvent(e); } });
 		return true;
 	}
 
 	public void SendAddFriendNotification(string uid)
 	{
-		Call(ws.SendMessage(uid, "AddedFriend"), r => AddedFriendNotificationSuccessEvent?.Invoke(), e => AddedFriendNotificationFailEvent?.Invoke());
+		Call(ws.SendMessage(uid, "AddedFriend"), r => { if (null != AddedFriendNotificationSuccessEvent) { AddedFriendNotificationSuccessEvent(); } }, e => { if (null != AddedFriendNotificationFailEvent) { AddedFriendNotificationFailEvent(); } });
 	}
 
 	public void RemoveExistingFriend(string uid)
 	{
-		Call(ws.UnlinkPlayer(uid), r => RemoveFriendSuccessEvent?.Invoke(), e => RemoveFriendFailEvent?.Invoke(e));
+		Call(ws.UnlinkPlayer(uid), r => { if (null != RemoveFriendSuccessEvent) { RemoveFriendSuccessEvent(); } }, e => { if (null != RemoveFriendFailEvent) { RemoveFriendFailEvent(e); } });
 	}
 
 	/// <summary>
@@ -191,7 +191,7 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void SendMessageToFriend(string uid, int stickerCategory, int sticker, string messageKey)
 	{
-		Call(ws.SendMessage(uid, "Message{" + stickerCategory + "," + sticker + "," + messageKey + "}"), r => SendMessageSuccessEvent?.Invoke(), e => SendMessageFailEvent?.Invoke(e));
+		Call(ws.SendMessage(uid, "Message{" + stickerCategory + "," + sticker + "," + messageKey + "}"), r => { if (null != SendMessageSuccessEvent) { SendMessageSuccessEvent(); } }, e => { if (null != SendMessageFailEvent) { SendMessageFailEvent(e); } });
 	}
 
 	/// <summary>
@@ -207,12 +207,12 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void GetPlayerMessages()
 	{
-		Call(ws.RecvMessages(20), r => FetchMessagesSuccessEvent?.Invoke(r["mss"] as List<object>, r["who"] as JSON), e => FetchMessagesFailEvent?.Invoke());
+		Call(ws.RecvMessages(20), r => { if (null != FetchMessagesSuccessEvent) { FetchMessagesSuccessEvent(r["mss"] as List<object>, r["who"] as JSON); } }, e => { if (null != FetchMessagesFailEvent) { FetchMessagesFailEvent(); } });
 	}
 
 	public void GetPlayerSettings()
 	{
-		Call(ws.GetSettings(Lang), r => FetchSettingsSuccessEvent?.Invoke(r["strings"] as JSON), e => FetchSettingsFailEvent?.Invoke());
+		Call(ws.GetSettings(Lang), r => { if (null != FetchSettingsSuccessEvent) { FetchSettingsSuccessEvent(r["strings"] as JSON); } }, e => { if (null != FetchSettingsFailEvent) { FetchSettingsFailEvent(); } });
 	}
 
 	/// <summary>
@@ -220,17 +220,17 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void LoadThemeData()
 	{
-		Call(ws.GetThemeData(), r => DownloadThemeDataSuccessEvent?.Invoke(r["theme"] as JSON), e => DownloadThemeDataFailEvent?.Invoke());
+		Call(ws.GetThemeData(), r => { if (null != DownloadThemeDataSuccessEvent) { DownloadThemeDataSuccessEvent(r["theme"] as JSON); } }, e => { if (null != DownloadThemeDataFailEvent) { DownloadThemeDataFailEvent(); } });
 	}
 
 	public void FetchStylePacksList()
 	{
-		Call(ws.GetResourceList(Lang, "pack"), r => FetchPacksSuccessEvent?.Invoke(r["pages"] as List<object>), e => FetchPacksFailEvent?.Invoke());
+		Call(ws.GetResourceList(Lang, "pack"), r => { if (null != FetchPacksSuccessEvent) { FetchPacksSuccessEvent(r["pages"] as List<object>); } }, e => { if (null != FetchPacksFailEvent) { FetchPacksFailEvent(); } });
 	}
 
 	public void RedeemCouponCode(string code)
 	{
-		Call(ws.RedeemCoupon(code), r => RedeemCouponSuccessEvent?.Invoke(WebData.Get<long>(r, "gems", 0), WebData.Get<long>(r, "hearts", 0)), e => RedeemCouponFailEvent?.Invoke());
+		Call(ws.RedeemCoupon(code), r => { if (null != RedeemCouponSuccessEvent) { RedeemCouponSuccessEvent(WebData.Get<long>(r, "gems", 0), WebData.Get<long>(r, "hearts", 0)); } }, e => { if (null != RedeemCouponFailEvent) { RedeemCouponFailEvent(); } });
 	}
 
 	void KeepIdentity()
