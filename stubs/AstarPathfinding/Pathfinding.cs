@@ -6,22 +6,12 @@ using UnityEngine;
 
 namespace Pathfinding
 {
-	/// <summary>A position in A*'s fixed point: world units times Precision, as ints.</summary>
+	/// <summary>A position in A*'s fixed point. No path search runs, so nothing reads it.</summary>
 	public struct Int3
 	{
-		public const int Precision = 1000;
-		public int x, y, z;
-
-		public Int3(int x, int y, int z)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
-
 		public static explicit operator Int3(Vector3 v)
 		{
-			return new Int3(Mathf.RoundToInt(v.x * Precision), Mathf.RoundToInt(v.y * Precision), Mathf.RoundToInt(v.z * Precision));
+			return new Int3();
 		}
 	}
 
@@ -47,14 +37,11 @@ namespace Pathfinding
 
 	public class PointGraph : NavGraph
 	{
-		/// <summary>Nodes taken by one CustomScan call.</summary>
-		public int scanBatch = 50;
-
-		/// <summary>Takes the nodes from startIndex on, a batch of scanBatch. Returns the index to go
+		/// <summary>Takes the nodes from startIndex on, a batch of 50. Returns the index to go
 		/// on from, -1 once all are done.</summary>
 		public int CustomScan(int startIndex)
 		{
-			int end = Math.Min(startIndex + scanBatch, nodes.Length);
+			int end = Math.Min(startIndex + 50, nodes.Length);
 			return end >= nodes.Length ? -1 : end;
 		}
 	}

@@ -9,7 +9,6 @@ public struct POINTER_INFO
 	public enum INPUT_EVENT { PRESS, RELEASE, TAP, DRAG, RELEASE_OFF }
 
 	public INPUT_EVENT evt;
-	public Vector3 inputDelta;
 }
 
 public class AutoSpriteControlBase : SpriteRoot
@@ -18,7 +17,7 @@ public class AutoSpriteControlBase : SpriteRoot
 	public string methodToInvoke = "";
 	public int invokationParameter1;
 	protected bool m_controlIsEnabled = true;
-	[HideInInspector] public MonoBehaviour scriptWithMethodToInvoke;
+	public MonoBehaviour scriptWithMethodToInvoke;
 	EZInputDelegate inputDelegate;
 
 	public string Text { get { return text; } set { text = value; } }
@@ -45,19 +44,18 @@ public class AutoSpriteControlBase : SpriteRoot
 	{
 		if (!m_controlIsEnabled || hidden || !gameObject.activeInHierarchy)
 			return false;
-		UIScrollList list = GetComponentInParent<UIScrollList>();
+		UIScrollList list = gameObject.GetComponentInParent<UIScrollList>();
 		if (list != null && !list.controlIsEnabled)
 			return false;
 		return !UIManager.Exists() || UIManager.instance.Accepts(gameObject.layer);
 	}
 
-	internal void Send(POINTER_INFO.INPUT_EVENT evt, Vector3 delta)
+	internal void Send(POINTER_INFO.INPUT_EVENT evt)
 	{
 		if (!CanInput())
 			return;
 		POINTER_INFO ptr = new POINTER_INFO();
 		ptr.evt = evt;
-		ptr.inputDelta = delta;
 		OnInput(ref ptr);
 	}
 
@@ -123,12 +121,12 @@ public class UIRadioBtn : AutoSpriteControlBase
 
 public class UIStateToggleBtn : AutoSpriteControlBase
 {
-	public int stateCount = 2;
 	public int stateNum;
 
 	public int StateNum { get { return stateNum; } }
 	public void SetToggleState(int s) { stateNum = s; }
-	protected override void Tapped() { stateNum = (stateNum + 1) % stateCount; }
+	// Two states: a tap turns to the other.
+	protected override void Tapped() { stateNum = (stateNum + 1) % 2; }
 
 	internal override string HostDescribe() { return hidden ? null : Shown("toggle") + " state " + stateNum; }
 }

@@ -7,7 +7,7 @@ public class SpriteRoot : MonoBehaviour
 	public Color color = Color.white;
 	public bool hidden;
 
-	[HideInInspector] public Camera renderCamera;
+	public Camera renderCamera;
 	public Color Color { get { return color; } set { color = value; } }
 	public void SetColor(Color c) { color = c; }
 	public void SetSize(float w, float h) { width = w; height = h; }

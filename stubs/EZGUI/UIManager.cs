@@ -29,7 +29,7 @@ public class UIManager : MonoBehaviour
 		get
 		{
 			if (s_instance == null)
-				s_instance = FindObjectOfType<UIManager>();
+				s_instance = (UIManager)FindObjectOfType(typeof(UIManager));
 			if (s_instance == null)
 				s_instance = new GameObject("UIManager").AddComponent<UIManager>();
 			return s_instance;
@@ -106,7 +106,7 @@ public class UIManager : MonoBehaviour
 			lastPos = pos;
 			moved = false;
 			if (pressed != null)
-				pressed.Send(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero);
+				pressed.Send(POINTER_INFO.INPUT_EVENT.PRESS);
 		}
 		else if (Input.GetMouseButton(0) && pos != lastPos && (pressed != null || pressedList != null))
 		{
@@ -115,18 +115,17 @@ public class UIManager : MonoBehaviour
 			{
 				POINTER_INFO ptr = new POINTER_INFO();
 				ptr.evt = POINTER_INFO.INPUT_EVENT.DRAG;
-				ptr.inputDelta = pos - lastPos;
 				pressedList.OnInput(ptr);
 			}
 			else if (pressed != null)
-				pressed.Send(POINTER_INFO.INPUT_EVENT.DRAG, pos - lastPos);
+				pressed.Send(POINTER_INFO.INPUT_EVENT.DRAG);
 			lastPos = pos;
 		}
 		if (Input.GetMouseButtonUp(0) && pressed != null)
 		{
 			GameObject go = Hit(pos);
 			bool over = go != null && go.GetComponentInParent<AutoSpriteControlBase>() == pressed;
-			pressed.Send(!over ? POINTER_INFO.INPUT_EVENT.RELEASE_OFF : moved ? POINTER_INFO.INPUT_EVENT.RELEASE : POINTER_INFO.INPUT_EVENT.TAP, Vector3.zero);
+			pressed.Send(!over ? POINTER_INFO.INPUT_EVENT.RELEASE_OFF : moved ? POINTER_INFO.INPUT_EVENT.RELEASE : POINTER_INFO.INPUT_EVENT.TAP);
 			pressed = null;
 			pressedList = null;
 		}
@@ -141,8 +140,8 @@ public class UIManager : MonoBehaviour
 			AutoSpriteControlBase c = go.GetComponent<AutoSpriteControlBase>();
 			if (c == null)
 				return false;
-			c.Send(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero);
-			c.Send(POINTER_INFO.INPUT_EVENT.TAP, Vector3.zero);
+			c.Send(POINTER_INFO.INPUT_EVENT.PRESS);
+			c.Send(POINTER_INFO.INPUT_EVENT.TAP);
 			return true;
 		});
 		Host.TypeHandlers.Add((go, s) =>
@@ -158,7 +157,7 @@ public class UIManager : MonoBehaviour
 
 public class EZScreenPlacement : MonoBehaviour
 {
-	[HideInInspector] public Camera renderCamera;
+	public Camera renderCamera;
 }
 
 // Panels are the manager's descendants, found by name; one is brought in at a time.

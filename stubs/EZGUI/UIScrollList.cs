@@ -1,4 +1,4 @@
-// Stand-in for EZ GUI's UIScrollList, UIListItemContainer and UIListItem: the list instantiates, parents and keeps its items and scrolls between 0 and 1; no layout.
+// Stand-in for EZ GUI's UIScrollList, UIListItemContainer and UIListItem: the list instantiates, parents and keeps its items; nothing is drawn, so there is no layout and no scroll position.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,11 +7,10 @@ public class UIScrollList : MonoBehaviour
 	public Vector2 viewableArea;
 	public GameObject[] sceneItems = new GameObject[0];
 	readonly List<UIListItemContainer> items = new List<UIListItemContainer>();
-	float pos, target, speed;
 
 	public bool controlIsEnabled { get; set; } = true;
 	public int Count { get { return items.Count; } }
-	public float ScrollPosition { get { return pos; } set { pos = target = Mathf.Clamp01(value); } }
+	public float ScrollPosition { set { } }
 
 	public UIListItemContainer CreateItem(GameObject prefab) { return CreateItem(prefab, null); }
 
@@ -44,25 +43,11 @@ public class UIScrollList : MonoBehaviour
 			RemoveItem(items.Count - 1, destroy);
 	}
 
-	// Item i of n sits at i / (n - 1); the list gets there in the given time.
-	public void ScrollToItem(int index, float time)
-	{
-		target = items.Count > 1 ? Mathf.Clamp01((float)index / (items.Count - 1)) : 0f;
-		speed = time > 0f ? Mathf.Abs(target - pos) / time : 0f;
-		if (time <= 0f)
-			pos = target;
-	}
+	public void ScrollToItem(int index, float time) { }
+	public void ScrollToItem(UIListItemContainer item, float time) { }
 
-	public void ScrollToItem(UIListItemContainer item, float time) { ScrollToItem(items.IndexOf(item), time); }
-
-	protected virtual void Update() { pos = Mathf.MoveTowards(pos, target, speed * Time.deltaTime); }
-
-	// A drag the height of the viewable area scrolls the whole list.
-	public virtual void OnInput(POINTER_INFO ptr)
-	{
-		if (controlIsEnabled && ptr.evt == POINTER_INFO.INPUT_EVENT.DRAG && viewableArea.y > 0f)
-			ScrollPosition = pos + ptr.inputDelta.y / viewableArea.y;
-	}
+	// Drags reach here (UIManager), and so reach the game's lists that override it.
+	public virtual void OnInput(POINTER_INFO ptr) { }
 }
 
 // Text set on the container goes to its first SpriteText, if it has one.

@@ -104,7 +104,8 @@ internal class LeanTweenRunner : MonoBehaviour
 			tweens.Remove(tween);
 			GameObject target = tween.onCompleteTarget != null ? tween.onCompleteTarget : tween.gameObject;
 			if (tween.onComplete != null)
-				target.BroadcastMessage(tween.onComplete, SendMessageOptions.DontRequireReceiver);
+				foreach (GameObject go in Engine.Subtree(target))
+					Engine.Message(go, tween.onComplete);
 		}
 	}
 

@@ -33,11 +33,9 @@ public class UIRoot : MonoBehaviour
 	public static List<UIRoot> list = new List<UIRoot>();
 
 	// The UI's height in its own units, whatever the screen's.
-	public int manualHeight = 720;
-
 	public int activeHeight
 	{
-		get { return manualHeight; }
+		get { return 720; }
 	}
 
 	void OnEnable()
@@ -57,13 +55,12 @@ public class UICamera : MonoBehaviour
 	public static GameObject hoveredObject;
 }
 
-// Plays forward while enabled: moves the local position from `from` to `to` over duration
-// seconds, then disables itself.
+// Plays forward while enabled: moves the local position from `from` to `to` over a second, then
+// disables itself.
 public class TweenPosition : MonoBehaviour
 {
 	public Vector3 from;
 	public Vector3 to;
-	public float duration = 1f;
 
 	float mFactor;
 
@@ -75,7 +72,7 @@ public class TweenPosition : MonoBehaviour
 
 	void Update()
 	{
-		mFactor = duration > 0f ? Mathf.Clamp01(mFactor + Time.deltaTime / duration) : 1f;
+		mFactor = Mathf.Clamp01(mFactor + Time.deltaTime);
 		transform.localPosition = from + (to - from) * mFactor;
 		if (mFactor >= 1f)
 		{

@@ -163,8 +163,6 @@ public class UIButton : UIButtonColor
 
 public class UIToggle : MonoBehaviour
 {
-	public static UIToggle current;
-
 	// The enabled toggles, for groups.
 	static readonly List<UIToggle> list = new List<UIToggle>();
 
@@ -233,10 +231,7 @@ public class UIToggle : MonoBehaviour
 		}
 		mIsActive = state;
 		Show();
-		UIToggle prev = current;
-		current = this;
 		EventDelegate.Execute(onChange);
-		current = prev;
 	}
 
 	void Show()

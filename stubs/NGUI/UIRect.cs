@@ -59,10 +59,9 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopRight, Right }
 
 	public Color color = Color.white;
-	public Pivot pivot = Pivot.Center;
 	public int depth;
 	public int width = 100;
 	public int height = 100;
@@ -78,33 +77,26 @@ public class UIWidget : UIRect
 	{
 	}
 
-	// The pivot as a fraction of the size from the lower-left corner.
-	static Vector2 Offset(Pivot p)
-	{
-		return new Vector2((int)p % 3 * 0.5f, 1f - (int)p / 3 * 0.5f);
-	}
-
+	// The widget's position is its centre.
 	internal override void GetCorners(out Vector3 min, out Vector3 max)
 	{
-		Vector2 o = Offset(pivot);
-		min = transform.TransformPoint(new Vector3(-o.x * width, -o.y * height, 0f));
-		max = transform.TransformPoint(new Vector3((1f - o.x) * width, (1f - o.y) * height, 0f));
+		min = transform.TransformPoint(new Vector3(-0.5f * width, -0.5f * height, 0f));
+		max = transform.TransformPoint(new Vector3(0.5f * width, 0.5f * height, 0f));
 	}
 
 	protected override void SetSpan(int axis, float lo, float hi)
 	{
-		Vector2 o = Offset(pivot);
 		Vector3 pos = transform.localPosition;
 		int size = Mathf.RoundToInt(hi - lo);
 		if (axis == 0)
 		{
 			width = size;
-			pos.x = lo + o.x * size;
+			pos.x = lo + 0.5f * size;
 		}
 		else
 		{
 			height = size;
-			pos.y = lo + o.y * size;
+			pos.y = lo + 0.5f * size;
 		}
 		transform.localPosition = pos;
 	}

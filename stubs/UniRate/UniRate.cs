@@ -5,8 +5,6 @@ using UnityEngine;
 public class UniRate : MonoBehaviour
 {
 	static UniRate instance;
-	/// <summary>UniRate's store setting: the app's package name (a placeholder, as the game's own links use).</summary>
-	public string marketPackageName = "example.game";
 
 	public static UniRate Instance
 	{
@@ -18,8 +16,9 @@ public class UniRate : MonoBehaviour
 		}
 	}
 
+	// The app's package name is a placeholder, as the game's own links use.
 	public void OpenRatePage()
 	{
-		Application.OpenURL("market://details?id=" + marketPackageName);
+		Application.OpenURL("market://details?id=example.game");
 	}
 }

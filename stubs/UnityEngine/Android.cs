@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 
@@ -22,7 +22,6 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) { return Blank<T>(); }
 		public T Get<T>(string fieldName) { return Blank<T>(); }
 		public T GetStatic<T>(string fieldName) { return Blank<T>(); }
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

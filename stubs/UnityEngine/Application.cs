@@ -44,14 +44,12 @@ namespace UnityEngine
 		const float Step = 1f / 60f;
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = realtimeSinceStartup = 0f;
+			time = deltaTime = 0f;
 			timeScale = 1f;
 			frameCount = 0;
 		}
@@ -60,8 +58,6 @@ namespace UnityEngine
 			frameCount++;
 			deltaTime = Step * timeScale;
 			time += deltaTime;
-			unscaledTime += Step;
-			realtimeSinceStartup += Step;
 		}
 	}
 

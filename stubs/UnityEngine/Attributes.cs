@@ -1,14 +1,8 @@
-// Stand-in for Unity's script attributes: markers the engine stand-in reads (SerializeField, HideInInspector, RequireComponent).
+// Stand-in for Unity's script attributes: markers the engine stand-in reads (RequireComponent).
 using System;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{

@@ -30,7 +30,7 @@ namespace UnityEngine
 			{
 				Camera[] all = allCameras;
 				foreach (Camera c in all)
-					if (c.tag == "MainCamera")
+					if (c.gameObject.tag == "MainCamera")
 						return c;
 				return all.Length > 0 ? all[0] : null;
 			}
@@ -152,9 +152,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = new Vector3(1f, 1f, 1f);
-		public override Bounds bounds { get { return Box(center, size); } }
+		public override Bounds bounds { get { return Box(new Vector3(0f, 0f, 0f), size); } }
 	}
 
 	public struct LayerMask

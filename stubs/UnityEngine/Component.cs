@@ -10,7 +10,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_go; } }
 		public Transform transform { get { return m_go.m_tr; } }
 		public override string name { get { return m_go.name; } set { m_go.name = value; } }
-		public string tag { get { return m_go.tag; } }
 
 		// What this component shows, for Host.Show (null = nothing); UI stand-ins override it.
 		internal virtual string HostDescribe() { return null; }
@@ -19,11 +18,10 @@ namespace UnityEngine
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
 
 		public Renderer renderer { get { return m_go.renderer; } }
 		public Camera camera { get { return m_go.camera; } }
-		public AudioSource audio { get { return m_go.audio; } }
+		public AudioSource audio { get { return m_go.GetComponent<AudioSource>(); } }
 
 		public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }

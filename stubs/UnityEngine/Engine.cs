@@ -355,17 +355,11 @@ namespace UnityEngine
 					routines.Remove(r);
 				}
 		}
-		// phase 0: after Update, 1: after FixedUpdate, 2: end of frame.
-		static bool Ready(Coroutine r, int phase)
+		// After Update, from the frame after the yield.
+		static bool Ready(Coroutine r)
 		{
 			object w = r.m_wait;
-			if (phase == 2)
-				return w is WaitForEndOfFrame;
 			if (r.m_frame >= Time.frameCount)
-				return false;
-			if (phase == 1)
-				return w is WaitForFixedUpdate;
-			if (w is WaitForEndOfFrame || w is WaitForFixedUpdate)
 				return false;
 			if (w is WaitForSeconds)
 				return Time.time >= r.m_until;
@@ -377,10 +371,10 @@ namespace UnityEngine
 				return www.isDone;
 			return true;
 		}
-		static void RunRoutines(int phase)
+		static void RunRoutines()
 		{
 			foreach (Coroutine r in routines.ToArray())
-				if (!r.m_done && Ready(r, phase))
+				if (!r.m_done && Ready(r))
 					Step(r);
 		}
 
@@ -411,15 +405,13 @@ namespace UnityEngine
 			Time.Advance();
 			Each("Start", false);
 			Each("FixedUpdate", true);
-			RunRoutines(1);
 			Each("Update", true);
-			RunRoutines(0);
+			RunRoutines();
 			RunInvokes();
 			Each("LateUpdate", true);
 			Host.GuiBegin();
 			Each("OnGUI", true);
 			Host.GuiEnd();
-			RunRoutines(2);
 			foreach (KeyValuePair<Object, float> d in pendingDestroy.ToArray())
 				if (d.Value <= Time.time)
 				{
@@ -497,7 +489,7 @@ namespace UnityEngine
 
 		// ---- inspector fields ----
 		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
-		// Public (not [NonSerialized]) or [SerializeField] instance fields of a type Unity serializes; for stand-in components all their own fields.
+		// Public (not [NonSerialized]) instance fields of a type Unity serializes; for stand-in components all their own fields.
 		internal static FieldInfo[] SerializedFields(Type type)
 		{
 			if (!serialized.TryGetValue(type, out FieldInfo[] fs))
@@ -508,7 +500,7 @@ namespace UnityEngine
 				{
 					bool stub = comp && t.Assembly == typeof(Engine).Assembly;
 					foreach (FieldInfo f in t.GetFields(All))
-						if (!f.IsLiteral && !f.IsInitOnly && (stub || ((f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0) || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType)))
+						if (!f.IsLiteral && !f.IsInitOnly && (stub || (f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0 && Serializable(f.FieldType))))
 							l.Add(f);
 				}
 				serialized[type] = fs = l.ToArray();
@@ -533,7 +525,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
 			{
 				Type t = f.FieldType;
-				if (!GameType(f.DeclaringType) || f.GetValue(c) != null || f.IsDefined(typeof(HideInInspector), false))
+				if (!GameType(f.DeclaringType) || f.GetValue(c) != null)
 					continue;
 				if (t == typeof(string))
 					f.SetValue(c, "");

@@ -66,46 +66,37 @@ namespace UnityEngine
 					return c;
 			return null;
 		}
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> l = new List<Component>();
-			foreach (Component c in m_comps)
-				if (type.IsInstanceOfType(c) && !c.m_dead)
-					l.Add(c);
-			return l.ToArray();
-		}
 
-		public Component GetComponentInChildren(Type type)
+		public T GetComponentInChildren<T>()
 		{
-			Component[] all = GetComponentsInChildren(type, false);
-			return all.Length > 0 ? all[0] : null;
+			Component[] all = GetComponentsInChildren(typeof(T), false);
+			return all.Length > 0 ? (T)(object)all[0] : default(T);
 		}
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
 			List<Component> l = new List<Component>();
 			foreach (GameObject go in Engine.Subtree(this))
 				if (includeInactive || go.activeInHierarchy)
-					l.AddRange(go.GetComponents(type));
+					foreach (Component c in go.m_comps)
+						if (type.IsInstanceOfType(c) && !c.m_dead)
+							l.Add(c);
 			return l.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
 
-		public Component GetComponentInParent(Type type)
+		public T GetComponentInParent<T>()
 		{
 			for (Transform t = m_tr; t != null; t = t.m_parent)
 			{
-				Component c = t.m_go.GetComponent(type);
+				Component c = t.m_go.GetComponent(typeof(T));
 				if (c != null && t.m_go.activeInHierarchy)
-					return c;
+					return (T)(object)c;
 			}
-			return null;
+			return default(T);
 		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		// Find by name or by path ("a/b/c", "/root/child"), active objects only.
@@ -143,14 +134,6 @@ namespace UnityEngine
 		{
 			if (!Engine.Message(this, methodName) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (GameObject go in Engine.Subtree(this))
-				any |= Engine.Message(go, methodName);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 	}
 }

@@ -29,12 +29,12 @@ namespace UnityEngine
 		public Vector3 min { get { return m_Center - m_Extents; } }
 		public Vector3 max { get { return m_Center + m_Extents; } }
 
-		public void SetMinMax(Vector3 min, Vector3 max)
+		public void Encapsulate(Vector3 p)
 		{
-			m_Extents = (max - min) * 0.5f;
-			m_Center = min + m_Extents;
+			Vector3 lo = Vector3.Min(min, p);
+			m_Extents = (Vector3.Max(max, p) - lo) * 0.5f;
+			m_Center = lo + m_Extents;
 		}
-		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
 		// Slab test; distance is where the ray enters the box (0 when its origin is inside).
 		public bool IntersectRay(Ray ray, out float distance)

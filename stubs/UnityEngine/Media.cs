@@ -1,6 +1,5 @@
 // Stand-in for Unity's Animation/AnimationState, Animator, AudioSource/AudioClip, Font and RuntimeAnimatorController: clips and sounds play in game time (1 s each); nothing is shown or heard.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,7 +70,7 @@ namespace UnityEngine
 	}
 
 	// Legacy animation: a state exists for every clip name asked for.
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		// Read-only so that a copy made by Instantiate starts with states of its own.
 		readonly List<AnimationState> states = new List<AnimationState>();
@@ -90,7 +89,6 @@ namespace UnityEngine
 				return s;
 			}
 		}
-		public IEnumerator GetEnumerator() { return new List<AnimationState>(states).GetEnumerator(); }
 
 		// Starts queued states once those they wait for have ended.
 		void Tick()

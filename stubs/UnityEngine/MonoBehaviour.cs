@@ -4,17 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float m_seconds;
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_owner;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
@@ -24,7 +20,7 @@ namespace UnityEngine
 		internal bool m_done;
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal string m_scene;
 		public bool isDone { get; internal set; }

@@ -1,9 +1,6 @@
 // Stand-in for Unity's renderers, materials, shaders, textures, meshes, particle systems, GL and Gizmos: they keep their state; nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -42,15 +39,13 @@ namespace UnityEngine
 		{
 			name = source.name;
 			shader = source.shader;
-			renderQueue = source.renderQueue;
 			colors = new Dictionary<string, Color>(source.colors);
 			textures = new Dictionary<string, Texture>(source.textures);
 		}
 
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { get { Texture t; textures.TryGetValue("_MainTex", out t); return t; } set { SetTexture("_MainTex", value); } }
 
 		public bool HasProperty(string prop)
 		{
@@ -58,7 +53,6 @@ namespace UnityEngine
 		}
 		public Color GetColor(string prop) { Color c; colors.TryGetValue(prop, out c); return c; }
 		public void SetColor(string prop, Color c) { colors[prop] = c; }
-		public Texture GetTexture(string prop) { Texture t; textures.TryGetValue(prop, out t); return t; }
 		public void SetTexture(string prop, Texture t) { textures[prop] = t; }
 		// Nothing is drawn, so an offset has nothing to move.
 		public void SetTextureOffset(string prop, Vector2 v) { }
@@ -73,11 +67,8 @@ namespace UnityEngine
 		Color[] pixels;
 		int m_width, m_height;
 
-		internal Texture2D() : this(2, 2) { }
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); }
-
-		void Resize(int width, int height)
+		internal Texture2D() : this(2, 2, TextureFormat.ARGB32, true) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			m_width = width;
 			m_height = height;
@@ -92,15 +83,8 @@ namespace UnityEngine
 		}
 		public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color c) { pixels[Index(x, y)] = c; }
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float fx = u * m_width - 0.5f, fy = v * m_height - 0.5f;
-			int x = (int)Math.Floor(fx), y = (int)Math.Floor(fy);
-			float tx = fx - x, ty = fy - y;
-			Color bottom = Color.Lerp(GetPixel(x, y), GetPixel(x + 1, y), tx);
-			Color top = Color.Lerp(GetPixel(x, y + 1), GetPixel(x + 1, y + 1), tx);
-			return Color.Lerp(bottom, top, ty);
-		}
+		// The nearest pixel: nothing is drawn, so there is nothing to blend.
+		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * m_width), (int)(v * m_height)); }
 		public Color[] GetPixels(int x, int y, int w, int h)
 		{
 			Color[] r = new Color[w * h];
@@ -112,93 +96,10 @@ namespace UnityEngine
 		public void SetPixels(Color[] colors, int miplevel = 0) { Array.Copy(colors, pixels, pixels.Length); }
 		public void Apply() { }
 
-		// Nothing is ever drawn, so the screen or render target reads back as clear pixels.
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-		{
-			for (int j = 0; j < (int)source.height; j++)
-				for (int i = 0; i < (int)source.width; i++)
-					if (destX + i < m_width && destY + j < m_height)
-						pixels[(destY + j) * m_width + destX + i] = Color.clear;
-		}
-
-		// A real PNG (8-bit RGBA, rows top first) of the pixels.
-		public byte[] EncodeToPNG()
-		{
-			MemoryStream raw = new MemoryStream();
-			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-				for (int y = m_height - 1; y >= 0; y--)
-				{
-					z.WriteByte(0);
-					for (int x = 0; x < m_width; x++)
-					{
-						Color32 c = pixels[y * m_width + x];
-						z.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4);
-					}
-				}
-			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-			byte[] ihdr = new byte[13];
-			BigEndian(ihdr, 0, m_width);
-			BigEndian(ihdr, 4, m_height);
-			ihdr[8] = 8;
-			ihdr[9] = 6;
-			Chunk(png, "IHDR", ihdr);
-			Chunk(png, "IDAT", raw.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-		static void BigEndian(byte[] b, int at, int v)
-		{
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
-		}
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			byte[] b = new byte[data.Length + 12];
-			BigEndian(b, 0, data.Length);
-			Encoding.ASCII.GetBytes(type, 0, 4, b, 4);
-			data.CopyTo(b, 8);
-			BigEndian(b, b.Length - 4, (int)Crc32.Of(b, 4, data.Length + 4));
-			s.Write(b, 0, b.Length);
-		}
-
-		// Takes the size of a PNG or JPEG; the pixels are not decoded and stay blank.
-		public bool LoadImage(byte[] data)
-		{
-			int w, h;
-			if (!ImageSize(data, out w, out h))
-				return false;
-			Resize(w, h);
-			return true;
-		}
-		static bool ImageSize(byte[] d, out int w, out int h)
-		{
-			w = h = 0;
-			if (d == null)
-				return false;
-			if (d.Length >= 24 && d[0] == 137 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
-			{
-				w = d[16] << 24 | d[17] << 16 | d[18] << 8 | d[19];
-				h = d[20] << 24 | d[21] << 16 | d[22] << 8 | d[23];
-				return true;
-			}
-			if (d.Length < 4 || d[0] != 0xFF || d[1] != 0xD8)
-				return false;
-			// JPEG: walk the segments to the first start-of-frame marker.
-			for (int i = 2; i + 8 < d.Length && d[i] == 0xFF; i += 2 + (d[i + 2] << 8 | d[i + 3]))
-			{
-				byte m = d[i + 1];
-				if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-				{
-					h = d[i + 5] << 8 | d[i + 6];
-					w = d[i + 7] << 8 | d[i + 8];
-					return true;
-				}
-			}
-			return false;
-		}
+		// Nothing is ever drawn, so there is nothing on the screen to read back.
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		// No image is encoded: the bytes are empty.
+		public byte[] EncodeToPNG() { return new byte[0]; }
 	}
 
 	// Nothing is drawn into it, so it has no pixels to keep.
@@ -212,51 +113,26 @@ namespace UnityEngine
 		public void DiscardContents(bool discardColor, bool discardDepth) { }
 	}
 
+	// A mesh stands in for art that isn't here: it has no vertices, normals or triangles.
 	public class Mesh : Object
 	{
-		Vector3[] m_vertices = new Vector3[0], m_normals = new Vector3[0];
-		Vector2[] m_uv = new Vector2[0];
-		int[] m_triangles = new int[0];
-
-		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-		public Vector3[] normals { get { return (Vector3[])m_normals.Clone(); } set { m_normals = (Vector3[])value.Clone(); } }
-		public Vector2[] uv { get { return (Vector2[])m_uv.Clone(); } set { m_uv = (Vector2[])value.Clone(); } }
-		public int[] triangles { get { return (int[])m_triangles.Clone(); } set { m_triangles = (int[])value.Clone(); } }
-		public Bounds bounds { get; set; }
-
-		public void RecalculateBounds()
-		{
-			Bounds b = new Bounds(m_vertices.Length > 0 ? m_vertices[0] : Vector3.zero, Vector3.zero);
-			foreach (Vector3 v in m_vertices)
-				b.Encapsulate(v);
-			bounds = b;
-		}
+		public Vector3[] vertices { get { return new Vector3[0]; } }
+		public Vector3[] normals { get { return new Vector3[0]; } }
+		public int[] triangles { get { return new int[0]; } }
 	}
 
 	public class MeshFilter : Component
 	{
-		Mesh m_mesh;
+		internal Mesh m_mesh;
 		// The mesh this filter made or was given as its own (read-only, so a copy made by Instantiate makes its own).
 		readonly Mesh[] own = new Mesh[1];
-		public Mesh sharedMesh { get { return m_mesh; } }
 		// The first read makes this filter's own copy, as Unity does.
 		public Mesh mesh
 		{
 			get
 			{
 				if (m_mesh == null || own[0] != m_mesh)
-				{
-					Mesh m = new Mesh { name = m_mesh == null ? "" : m_mesh.name + " Instance" };
-					if (m_mesh != null)
-					{
-						m.vertices = m_mesh.vertices;
-						m.normals = m_mesh.normals;
-						m.uv = m_mesh.uv;
-						m.triangles = m_mesh.triangles;
-						m.bounds = m_mesh.bounds;
-					}
-					m_mesh = own[0] = m;
-				}
+					m_mesh = own[0] = new Mesh { name = m_mesh == null ? "" : m_mesh.name + " Instance" };
 				return m_mesh;
 			}
 		}
@@ -305,10 +181,11 @@ namespace UnityEngine
 		}
 		public Material material { get { Material[] m = materials; return m.Length > 0 ? m[0] : null; } }
 
+		// A mesh has no vertices, so its box is empty, at its centre.
 		internal virtual Bounds LocalBounds()
 		{
 			MeshFilter f = GetComponent<MeshFilter>();
-			return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
+			return f != null && f.m_mesh != null ? new Bounds(Vector3.zero, Vector3.zero) : new Bounds(Vector3.zero, Vector3.one);
 		}
 		// The world box around the local box (the mesh's, or a unit cube) carried by the transform.
 		public Bounds bounds

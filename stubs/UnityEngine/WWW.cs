@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -14,7 +13,7 @@ namespace UnityEngine
 	// isDone turns true once the answer is in (checked when asked, e.g. once a frame). error is
 	// "<code> <reason>" for a failed status, or a connection message; responseHeaders hold the
 	// status line under "STATUS".
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
 		// Requests still under way; the host waits for them before a frame, so an answer lands
@@ -27,7 +26,6 @@ namespace UnityEngine
 			Task.WaitAll(pending.ToArray(), 10000);
 			pending.RemoveAll(t => t.IsCompleted);
 		}
-		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		Task<Tuple<byte[], Dictionary<string, string>, string>> task;
 		byte[] m_bytes;
 		Dictionary<string, string> m_headers = Headers();
@@ -52,7 +50,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				task = Send(url, postData, cancel.Token);
+				task = Send(url, postData);
 				pending.Add(task);
 			}
 		}
@@ -64,7 +62,7 @@ namespace UnityEngine
 			return Uri.TryCreate(url, UriKind.Absolute, out u) ? u.Host : url;
 		}
 
-		static async Task<Tuple<byte[], Dictionary<string, string>, string>> Send(string url, byte[] postData, CancellationToken token)
+		static async Task<Tuple<byte[], Dictionary<string, string>, string>> Send(string url, byte[] postData)
 		{
 			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
@@ -74,13 +72,13 @@ namespace UnityEngine
 			}
 			try
 			{
-				using (HttpResponseMessage res = await client.SendAsync(req, token).ConfigureAwait(false))
+				using (HttpResponseMessage res = await client.SendAsync(req).ConfigureAwait(false))
 				{
 					Dictionary<string, string> hs = Headers();
 					hs["STATUS"] = "HTTP/" + res.Version.ToString(2) + " " + (int)res.StatusCode + " " + res.ReasonPhrase;
 					foreach (var h in res.Headers.Concat(res.Content.Headers))
 						hs[h.Key] = string.Join(", ", h.Value);
-					byte[] body = await res.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
+					byte[] body = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					string error = (int)res.StatusCode >= 400 ? (int)res.StatusCode + " " + res.ReasonPhrase : null;
 					return Tuple.Create(body, hs, error);
 				}
@@ -122,18 +120,8 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
 			}
 		}
-		// A new texture each time: the image's size when the bytes are a PNG or JPEG, else 8x8.
-		public Texture2D texture
-		{
-			get
-			{
-				Texture2D t = new Texture2D(8, 8) { name = url };
-				t.LoadImage(bytes);
-				return t;
-			}
-		}
-
-		public void Dispose() { cancel.Cancel(); }
+		// A new blank texture each time: no image is decoded, and nothing reads its size.
+		public Texture2D texture { get { return new Texture2D { name = url }; } }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 	}
