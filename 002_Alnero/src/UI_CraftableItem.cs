@@ -115,13 +115,50 @@ public class UI_CraftableItem : MonoBehaviour
 
 
 
-		string bagColor = string.Empty;
 		string bagSprite = string.Empty;
 
-		Color fontCol = Color.black;
+		Color fontCol;
+		string bagColor = GetColourForCategory(skillCategory, out fontCol);
 
-		// Categories not listed leave bagColor empty, which gives the sprite name "dec_BagBG",
-		// along with black text.
+
+		bagSprite = "dec_" + bagColor + "BagBG";
+
+
+		this.m_itemBackground.spriteName = bagSprite;
+		this.m_itemBackground.MarkAsChanged();
+
+		m_lblItemName.color = fontCol;
+
+
+		//SetUI elements
+		if (unlockLevel > PlayerManager.FairyLevel)
+		{
+			m_fadeWidget.alpha = 0.5f;
+		
+			this.m_lblUnlockNum.text = unlockLevel.ToString();
+		
+			m_lockedSprite.gameObject.SetActive(true);
+		
+			m_itemButton.enabled = false;
+		}else
+		{
+			m_fadeWidget.alpha = 1.0f;
+				
+			m_lockedSprite.gameObject.SetActive(false);
+			
+			m_itemButton.enabled = true;
+		}
+	}
+
+	/// <summary>
+	/// The colour name of a crafting category's sprites and its text colour. Categories not listed
+	/// give an empty name, which gives the sprite name "dec_BagBG", along with black text.
+	/// </summary>
+	internal static string GetColourForCategory(Category skillCategory, out Color fontCol)
+	{
+		string bagColor = string.Empty;
+		fontCol = Color.black;
+
 		switch(skillCategory)
 		{
 			case(Category.Herb):
@@ -155,34 +192,7 @@ public class UI_CraftableItem : MonoBehaviour
 
 		}
 
-
-		bagSprite = "dec_" + bagColor + "BagBG";
-
-
-		this.m_itemBackground.spriteName = bagSprite;
-		this.m_itemBackground.MarkAsChanged();
-
-		m_lblItemName.color = fontCol;
-
-
-		//SetUI elements
-		if (unlockLevel > PlayerManager.FairyLevel)
-		{
-			m_fadeWidget.alpha = 0.5f;
-		
-			this.m_lblUnlockNum.text = unlockLevel.ToString();
-		
-			m_lockedSprite.gameObject.SetActive(true);
-		
-			m_itemButton.enabled = false;
-		}else
-		{
-			m_fadeWidget.alpha = 1.0f;
-				
-			m_lockedSprite.gameObject.SetActive(false);
-			
-			m_itemButton.enabled = true;
-		}
+		return bagColor;
 	}
 	
 	public void ItemPressed()

@@ -156,28 +156,32 @@ public class UI_CraftingList : MonoBehaviour, IHudManagedPanel, IMenuTabPage
         BuildBagItems();        
     }
 
+    internal static string GetStandardBackgroundForLocation(eAlfeaLocation itemCat)
+    {
+        return GetStandardBackgroundForCategory(GetCategoryForLocation(itemCat));
+    }
     /// <summary>
     /// Each category is shared by a craft location and a learning location. Any location not listed
-    /// falls back to the Misc background.
+    /// falls back to Misc.
     /// </summary>
-    internal static string GetStandardBackgroundForLocation(eAlfeaLocation itemCat)
+    internal static Category GetCategoryForLocation(eAlfeaLocation itemCat)
     {
         switch (itemCat)
         {
             case eAlfeaLocation.GREENHOUSE:
             case eAlfeaLocation.HERBOLOGY:
-                return GetStandardBackgroundForCategory(Category.Herb);
+                return Category.Herb;
             case eAlfeaLocation.POTIONS_LAB:
             case eAlfeaLocation.PALLADIUM_LAB:
-                return GetStandardBackgroundForCategory(Category.Potion);
+                return Category.Potion;
             case eAlfeaLocation.MAGIC_ARCHIVE:
             case eAlfeaLocation.ELEMENTAL_SPELLS:
-                return GetStandardBackgroundForCategory(Category.Spell);
+                return Category.Spell;
             case eAlfeaLocation.HISTORY_OF_MAGIC:
             case eAlfeaLocation.TECNA_LAB:
-                return GetStandardBackgroundForCategory(Category.Artifact);
+                return Category.Artifact;
             default:
-                return GetStandardBackgroundForCategory(Category.Misc);
+                return Category.Misc;
         }
     }
     internal static string GetStandardBackgroundForCategory(Category itemCat)

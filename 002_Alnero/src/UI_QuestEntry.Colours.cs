@@ -10,7 +10,7 @@ public partial class UI_QuestEntry
 	{
 		backgroundImage = GetBackgroundImageForLocation(location);
 		rewardBackgroundImage = GetRewardBackgroundImageForLocation(location);
-		UI_BagItem.GetColourForCategory(UI_CraftInfoPanel.GetCategoryForLocation(location), ref textColor);
+		UI_CraftableItem.GetColourForCategory(UI_CraftingList.GetCategoryForLocation(location), out textColor);
 		rewardColor = textColor;
 	}
 }
