@@ -28,22 +28,13 @@ public class PopupGeneralManager : MonoBehaviour
 	public void SetupInventoryItem(CraftTemplate Item, bool bNotEnoughUps, int LevelRequired)
 	{
 		sprIcon.SetTexture(Item.Item.IconTemplate.GetTexture(IconTemplate.IconTextureType.CRAFTING_ITEM_POPUP, Category.NA));
-		bool bHasItems = true;
-		for (int i = 0; i < Item.ItemRequired.Length; i++)
-		{
-			if (Item.ItemRequired[i] != null && PlayerManager.GetNumItems(eErrandGoalCategory.INVENTORY_ITEM, Item.ItemRequired[i].Name) < Item.NumberRequired[i])
-			{
-				bHasItems = false;
-			}
-		}
-		SetupButtons(bNotEnoughUps, bHasItems, LevelRequired, "POPUP_CRAFTING_NEED_ITEMS");
+		SetupButtons(bNotEnoughUps, UI_CraftInfoPanel.RequirementsForItemMet(Item), LevelRequired, "POPUP_CRAFTING_NEED_ITEMS");
 	}
 
 	public void SetupSkillItem(SkillTemplate Item, bool bNotEnoughUps, int LevelRequired)
 	{
 		sprIcon.SetTexture(Item.Icon.GetTexture(IconTemplate.IconTextureType.LEARNING_ITEM_POPUP, Category.NA));
-		bool bHasItems = Item.ItemRequired == null || PlayerManager.GetNumItems(eErrandGoalCategory.INVENTORY_ITEM, Item.ItemRequired.Name) >= Item.NumberItemsRequired;
-		SetupButtons(bNotEnoughUps, bHasItems, LevelRequired, "POPUP_LEARNING_NEED_ITEMS");
+		SetupButtons(bNotEnoughUps, UI_CraftInfoPanel.RequirementsForSkillMet(Item), LevelRequired, "POPUP_LEARNING_NEED_ITEMS");
 	}
 
 	public bool WasButtonPressed()
@@ -56,8 +47,9 @@ public class PopupGeneralManager : MonoBehaviour
 		return m_ButtonPressed;
 	}
 
-	// Below the fairy level needed only cancel is offered, with the level shown. Without the items
-	// needed, craft or learn is not offered: buy (the items with the task, in sapphires) or cancel.
+	// Below the fairy level needed only cancel is offered, with the level shown. Without the skills
+	// and items needed (the craft panel's rule), craft or learn is not offered: buy (the items with
+	// the task, in sapphires) or cancel.
 	private void SetupButtons(bool bNotEnoughUps, bool bHasItems, int LevelRequired, string NeedItemsKey)
 	{
 		btnBuy.SetActive(!bNotEnoughUps);

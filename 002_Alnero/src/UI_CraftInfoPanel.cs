@@ -771,7 +771,7 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 	/// Every requirement is checked without stopping early, so all the debug logs are printed.
 	/// Returns false if any skill level or item count falls short.
 	/// </summary>
-	private bool RequirementsForItemMet(CraftTemplate baseItem)
+	internal static bool RequirementsForItemMet(CraftTemplate baseItem)
 	{
 		bool canUse = true;
 		Utils.DebugLog("RequirementsForItemMet");
@@ -808,7 +808,7 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 		return canUse;
 	}
 	
-	private bool RequirementsForSkillMet(SkillTemplate baseSkill)
+	internal static bool RequirementsForSkillMet(SkillTemplate baseSkill)
 	{
 		bool canUse = true;
 		Utils.DebugLog("RequirementsForSkillMet");

@@ -50,6 +50,12 @@ public class JobsCraftTests : JobTest
 		Assert.Contains("txtRequired: \"Level 2\"", shows[2]);
 		Assert.DoesNotContain("btnGeneralCraft", shows[2]);
 		Assert.DoesNotContain("btnGeneralBuy", shows[2]);
+
+		// Herb02 needs Cultivating learnt: with its Moonpetals at hand the old GUI's popup, as the craft panel, doesn't offer it.
+		Save(2, 2);
+		shows = Shows(PlayFrom("Room_Greenhouse", "wait 1", "tap btnCatalogue1", "show"));
+		Assert.Contains("txtRequired: \"You need more items to make this.\"", shows[1]);
+		Assert.DoesNotContain("btnGeneralCraft", shows[1]);
 	}
 
 	[Fact]
