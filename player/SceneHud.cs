@@ -119,7 +119,7 @@ public static partial class Scenes
 	// The social panel: friends (list, add a friend, a friend's profile) and mail (list, writing).
 	static UI_Social Social(GameObject root)
 	{
-		UI_Social social = Add<UI_Social>("Social", root);
+		UI_Social social = Page<UI_Social>("Social", root);
 		GameObject so = social.gameObject;
 		// Its two tabs (wired by UI_Social itself) choose the friends or the mail page.
 		social.m_tabFriends = Tab(so, "tabFriends", 2, null);

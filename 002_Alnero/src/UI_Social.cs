@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The HUD's social panel: slides in and out as UI_Menu does and shows one page at a time, the
-/// friends list or the mail, chosen with its two tab toggles.
+/// The HUD's social panel: slides in and out as UI_Menu does (with MenuTabStatics' slide of a page)
+/// and shows one page at a time, the friends list or the mail, chosen with its two tab toggles.
 /// </summary>
-public class UI_Social : MonoBehaviour, IHudManagedPanel
+public class UI_Social : MonoBehaviour, IHudManagedPanel, IMenuTabPage
 {
 	public enum MenuPage
 	{
@@ -32,6 +32,7 @@ public class UI_Social : MonoBehaviour, IHudManagedPanel
 	float m_currentTransition = 0;
 	Vector3 m_menuOpenPos;
 	Vector3 m_menuClosedPos;
+	UIWidget m_pageWidget;
 	IMenuTabPage m_currentPage;
 
 	void Awake()
@@ -61,18 +62,12 @@ public class UI_Social : MonoBehaviour, IHudManagedPanel
 
 	void Update()
 	{
-		if (m_currentState != UI_Menu.MenuState.Opening && m_currentState != UI_Menu.MenuState.Closing)
-			return;
-
-		m_currentTransition += Time.deltaTime / MenuOpeningTime;
-		if (m_currentTransition >= 1)
-		{
-			SetState(m_currentState == UI_Menu.MenuState.Opening ? UI_Menu.MenuState.Open : UI_Menu.MenuState.Closed);
-			return;
-		}
-		float openFraction = m_currentState == UI_Menu.MenuState.Opening ? m_currentTransition : 1 - m_currentTransition;
-		transform.localPosition = Vector3.Lerp(m_menuClosedPos, m_menuOpenPos, openFraction);
+		MenuTabStatics.UpdateOpenStatePosition(this, ref m_currentState, ref m_pageWidget, ref m_currentTransition, false, true, m_menuOpenPos, m_menuClosedPos, MenuOpeningTime);
 	}
+
+	public UI_Menu.MenuState CurrentOpenState { get { return m_currentState; } }
+	public void SetOpenState(UI_Menu.MenuState newState) { SetState(newState); }
+	public GameObject PageObject { get { return gameObject; } }
 
 	/// <summary>
 	/// Closed deactivates the panel, any other state activates it; opening a closed panel shows the
@@ -82,24 +77,9 @@ public class UI_Social : MonoBehaviour, IHudManagedPanel
 	{
 		bool bWasClosed = m_currentState == UI_Menu.MenuState.Closed || m_currentState == UI_Menu.MenuState.None;
 		gameObject.SetActive(newState != UI_Menu.MenuState.Closed);
-
-		switch (newState)
-		{
-			case UI_Menu.MenuState.Opening:
-			case UI_Menu.MenuState.Closing:
-				// Turning back midway goes on from where the panel is.
-				bool bTurningBack = m_currentState == UI_Menu.MenuState.Opening || m_currentState == UI_Menu.MenuState.Closing;
-				m_currentTransition = bTurningBack ? 1 - m_currentTransition : 0;
-				break;
-			case UI_Menu.MenuState.Open:
-				transform.localPosition = m_menuOpenPos;
-				break;
-			case UI_Menu.MenuState.Closed:
-				transform.localPosition = m_menuClosedPos;
-				m_pageOnOpen = MenuPage.Friends;
-				break;
-		}
-		m_currentState = newState;
+		if (newState == UI_Menu.MenuState.Closed)
+			m_pageOnOpen = MenuPage.Friends;
+		MenuTabStatics.ChangeState(this, newState, ref m_currentState, ref m_pageWidget, ref m_currentTransition, false, true, m_menuOpenPos, m_menuClosedPos);
 
 		if (bWasClosed && (newState == UI_Menu.MenuState.Opening || newState == UI_Menu.MenuState.Open))
 		{
