@@ -35,7 +35,7 @@ public class SettingsAndTextTests : GameTest
 			+ "</Table>\n" + Row("AFTER", "1", "2"));
 		PlayerPrefs.SetInt("UseLocalSpreadsheets", 1);
 
-		List<string[]> rows = Read("Sheet", "DormItems/DormItems", 3);
+		List<string[]> rows = Read("Sheet", "Settings/Settings", 3);
 		Assert.Equal(2, rows.Count);
 		Assert.Equal(new[] { "K1", "", "x &lt; y\n\"z\" '>" }, rows[0]);
 		Assert.Equal(new[] { "K2", "2", "3" }, rows[1]);
@@ -45,13 +45,13 @@ public class SettingsAndTextTests : GameTest
 	public void SheetReaderTakesTheLocalFileOnlyWhileAskedAndFallsBackToResources()
 	{
 		File.WriteAllText(Path.Combine(DataDir, "Sheet.txt"), Head + Row("LOCAL", "1"));
-		Assert.Equal("Bed01", Read("Sheet", "DormItems/DormItems", 2)[0][0]);
+		Assert.Equal("CURRENT_VERSION", Read("Sheet", "Settings/Settings", 2)[0][0]);
 
 		PlayerPrefs.SetInt("UseLocalSpreadsheets", 1);
-		Assert.Equal("LOCAL", Read("Sheet", "DormItems/DormItems", 2)[0][0]);
+		Assert.Equal("LOCAL", Read("Sheet", "Settings/Settings", 2)[0][0]);
 
 		File.Delete(Path.Combine(DataDir, "Sheet.txt"));
-		Assert.Equal(new[] { "Bed01", "Beds" }, Read("Sheet", "DormItems/DormItems", 2)[0]);
+		Assert.Equal(new[] { "CURRENT_VERSION", "-1" }, Read("Sheet", "Settings/Settings", 2)[0]);
 		Assert.False(PlayerPrefs.HasKey("UseLocalSpreadsheets"));
 
 		Assert.Empty(Read("NoSuch", "NoSuch/NoSuch", 2));
