@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text.Json;
@@ -23,22 +24,28 @@ public class JobsStartTests : JobTest
 		Assert.Contains("scene: MainMenu", Play("wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 1", "show"));
 	}
 
-	// 13 sheets, one in a sub-folder, land flat in the data folder and switch the game to them;
-	// the zip is deleted, and a damaged one is dropped unread.
+	// The 13 sheets, one in a sub-folder, land flat in the data folder and switch the game to them:
+	// the castle's title comes from the new texts, decoded; the zip is deleted, and a damaged one
+	// is dropped unread.
 	[Fact]
 	public void ContentUpdateIsUnpackedAndDeletedAndADamagedOneDropped()
 	{
 		Directory.CreateDirectory(PlayerDir);
 		string zip = Path.Combine(PlayerDir, "fairyclub.zip");
 		using (ZipArchive z = ZipFile.Open(zip, ZipArchiveMode.Create))
-			for (int i = 0; i < 13; i++)
-				using (StreamWriter w = new StreamWriter(z.CreateEntry((i == 0 ? "sheets/" : "") + "Sheet" + i + ".txt").Open()))
-					w.Write("row" + i);
+			foreach (string sheet in new[] { "Localisations_EN", "AvatarItems", "DormItems", "InventoryItems", "Skills", "Errands", "Settings", "Localisations_RU", "Localisations_IT", "MyStory_EN", "MyStory_RU", "MyStory_IT", "Packs" })
+			{
+				string[] bundled = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), sheet + ".txt", SearchOption.AllDirectories);
+				using (StreamWriter w = new StreamWriter(z.CreateEntry((sheet == "Localisations_EN" ? "sheets/" : "") + sheet + ".txt").Open()))
+					w.Write(bundled.Length == 0 ? sheet : File.ReadAllText(bundled[0]).Replace(">Alfea<", ">Alfea &amp; co<"));
+			}
 		string log = Play("wait 0.1");
-		Assert.Contains("Unpacking zip file entry: sheets/Sheet0.txt", log);
-		Assert.Equal("row0", File.ReadAllText(Path.Combine(PlayerDir, "Sheet0.txt")));
+		Assert.Contains("Unpacking zip file entry: sheets/Localisations_EN.txt", log);
+		Assert.Equal("Skills", File.ReadAllText(Path.Combine(PlayerDir, "Skills.txt")));
 		Assert.False(File.Exists(zip));
 		Assert.Contains("\"UseLocalSpreadsheets\":[\"i\",\"1\"]", Prefs());
+		SetPrefs("playermanager16", Level2());
+		Assert.Contains("m_lblRoomTitle: \"Alfea & co\"", PlayFrom("MainMenu", "wait 1", "show"));
 
 		File.WriteAllText(zip, "damaged");
 		Assert.Contains("Zip file error!", Play("wait 0.1"));
