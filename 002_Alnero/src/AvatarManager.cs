@@ -376,6 +376,10 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 			{
 				Utils.DebugLog("Stella's an airhead");
 			}
+			else
+			{
+				GuiSpeechBubbles.instance.RequestSpeechBubble(stellaScript02.Head, text, true);
+			}
 			if (text == null)
 			{
 				Utils.DebugLog("Stella has nothing to say");
