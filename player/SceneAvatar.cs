@@ -10,13 +10,13 @@ public static partial class Scenes
 	{
 		Managers();
 		Go("Characters");
-		// The camera sits on a pivot and follows its target points.
+		// The camera and its target points sit on a pivot, which turns to orbit the fairy.
 		GameObject pivot = Go("CameraPivot");
 		Camera main = Cam("Main Camera", "MainCamera", pivot);
 		CameraAvatar cam = main.gameObject.AddComponent<CameraAvatar>();
-		cam.targetCamera = Pos(Go("targetCamera"), 0f, 1.2f, -3f).transform;
-		cam.targetCameraNormal = Pos(Go("targetCameraNormal"), 0f, 1.2f, -3f).transform;
-		cam.targetCameraZoomedOut = Pos(Go("targetCameraZoomedOut"), 0f, 1.2f, -5f).transform;
+		cam.targetCamera = Pos(Go("targetCamera", pivot), 0f, 1.2f, -3f).transform;
+		cam.targetCameraNormal = Pos(Go("targetCameraNormal", pivot), 0f, 1.2f, -3f).transform;
+		cam.targetCameraZoomedOut = Pos(Go("targetCameraZoomedOut", pivot), 0f, 1.2f, -5f).transform;
 		Cam("GuiCamera", "GuiCamera").cullingMask = 1 << LayerMask.NameToLayer("GUI");
 		Add<InputManagerAvatar>("InputManager", null);
 		Add<ResourcesAvatar>("ResourcesAvatar", null);

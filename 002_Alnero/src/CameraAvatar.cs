@@ -34,6 +34,7 @@ public class CameraAvatar : MonoBehaviour
 	
 	private Transform targetAvatar;
 	private Vector3 currentPanOrigin = Vector3.zero;
+	private Vector3 rotatePanOriginLocal = Vector3.zero;
 	
 	
 	private enum eState{
@@ -148,6 +149,7 @@ public class CameraAvatar : MonoBehaviour
 				break;
 		}
 		
+		rotatePanOriginLocal = cameraPivot.transform.InverseTransformPoint(currentPanOrigin);
 		LeanTween.rotateY(cameraPivot, destAngleY, 0.45f, hashRotateEaseOut );
 		
 		// Kept so OnTweenRotateCompleted can return to NORMAL or ZOOMED_OUT.
@@ -282,6 +284,7 @@ public class CameraAvatar : MonoBehaviour
 	
 	private void OnTweenRotateCompleted()
 	{
+		currentPanOrigin = cameraPivot.transform.TransformPoint(rotatePanOriginLocal);
 		currentState = previousState;
 	}
 }

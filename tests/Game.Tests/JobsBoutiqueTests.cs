@@ -57,12 +57,13 @@ public class JobsBoutiqueTests : JobTest
 	}
 
 	// The camera turns, zooms and pans about the fairy: where she stands on the screen after each.
+	// The turn orbits her, and the zoom and the pan after it keep the turned view.
 	[Fact]
 	public void TurnAndZoomTheFairy()
 	{
 		Fairy(0);
 		string[] shows = Shows(PlayFrom("AvatarCreator", "wait 4", "show", "tap btnRotateLeft", "wait 1", "show", "pinch 512 384 100 300", "show", "drag 500 300 600 300", "show"));
-		Assert.Equal(new[] { "(903, 823)", "(-839, 1136)", "(-901, 1148)", "(-904, 1145)" },
+		Assert.Equal(new[] { "(903, 823)", "(903, 823)", "(903, 823)", "(907, 824)" },
 			shows.Skip(1).Select(s => Regex.Match(s, "FemaleREye01: mesh .* on screen (.*)").Groups[1].Value));
 	}
 
