@@ -367,7 +367,7 @@ public class CameraMainMenu_old : MonoBehaviour
     void LateUpdate()
     {
         // ROTATE LEFT/RIGHT
-        if (isRotatingLeftRight)
+        if (isRotatingLeftRight && !isTweening)
         {
             // Re-aiming first keeps the orbit centred on currentLookAt even after a tween changed
             // it.
@@ -379,7 +379,7 @@ public class CameraMainMenu_old : MonoBehaviour
         }
 
         // PITCH UP/DOWN
-        if (isPitchingUpDown)
+        if (isPitchingUpDown && !isTweening)
         {
             thisTransform.LookAt(currentLookAt);
             thisTransform.RotateAround(currentLookAt, lookAtDefault.right, currentSpeedUpDown);
@@ -387,7 +387,7 @@ public class CameraMainMenu_old : MonoBehaviour
         }
 
         // ZOOM
-        if (isZoomingInOut)
+        if (isZoomingInOut && !isTweening)
         {
             Vector3 targetDir = (thisTransform.position - currentLookAt);
             float dir = targetDir.magnitude;
