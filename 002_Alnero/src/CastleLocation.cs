@@ -336,6 +336,7 @@ public class CastleLocation : MonoBehaviour
         // previous title in place.
         if(null == data) {
             data = new CastleLocationData();
+            data.location = currentLocation;
         }
 
         bool DEBUG = true;
