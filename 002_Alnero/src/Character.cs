@@ -148,6 +148,10 @@ public class Character : MonoBehaviour
 				// talking ends.
 				idleTimer = 0f;
 				isTalking = false;
+				if(0 == idleList.Count)
+				{
+					isPlayDefaultIdle = true;
+				}
 			}
 			return;
 		}
@@ -158,6 +162,10 @@ public class Character : MonoBehaviour
 			{
 				idleTimer = 0f;
 				isGesturing = false;
+				if(0 == idleList.Count)
+				{
+					isPlayDefaultIdle = true;
+				}
 			}
 			return;
 		}
