@@ -63,7 +63,7 @@ public class CutSceneAction {
 		{
 			string ParamValue = m_Parameters[ParamName];
 			// Throws if a present value is not a valid number. Only missing keys fall back to 0.
-			return float.Parse(ParamValue);
+			return float.Parse(ParamValue, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		return 0.0f;
