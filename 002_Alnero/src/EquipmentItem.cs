@@ -24,7 +24,7 @@ public class EquipmentItem
 		{
 			m_currentSlot = (Slot)jSON.ToInt("sl");
 		}
-		else
+		else if (m_template != null)
 		{
 			m_currentSlot = m_template.ItemSlot;
 			if(m_currentSlot == Slot.Wrist){

@@ -79,7 +79,7 @@ public class FairyAvatar : MonoBehaviour
 		if(currentState==eState.IDLE)
 		{
 			// Only starts from IDLE; Update returns to IDLE when the clip stops playing.
-			if(null==thisAnimation["TurnL"]) return;
+			if(null==thisAnimation || null==thisAnimation["TurnL"]) return;
 			thisAnimation["TurnL"].layer = 1;
 			thisAnimation.CrossFade("TurnL",0.5f);
 			thisAnimation["TurnL"].weight=1;
@@ -91,7 +91,7 @@ public class FairyAvatar : MonoBehaviour
 	{
 		if (currentState==eState.IDLE)
 		{
-			if(null==thisAnimation["TurnR"]) return;
+			if(null==thisAnimation || null==thisAnimation["TurnR"]) return;
 			thisAnimation["TurnR"].layer = 1;
 			thisAnimation.CrossFade("TurnR",0.5f);
 			thisAnimation["TurnR"].weight=1;
@@ -348,7 +348,7 @@ public class FairyAvatar : MonoBehaviour
 		EquipmentItem braceletLeftItem = data.addItem(inputJson.ToString("braceletLeft"), Slot.LeftWrist);
 		if (braceletLeftItem != null)
 		{
-			Model.AddAppearanceTemplate(braceletLeftItem.Template.AppearanceLeftHanded, -1, CharacterModel.WatchRightOffset, CharacterModel.WatchLeftRotation, Vector3.one*100f);
+			Model.AddAppearanceTemplate(braceletLeftItem.Template.AppearanceLeftHanded, -1, CharacterModel.WatchLeftOffset, CharacterModel.WatchLeftRotation, Vector3.one*100f);
 		}
 		
 		EquipmentItem watchLeftItem = data.addItem(inputJson.ToString("watchLeft"), Slot.LeftWrist);
@@ -366,7 +366,7 @@ public class FairyAvatar : MonoBehaviour
 		EquipmentItem watchRightItem = data.addItem(inputJson.ToString("watchRight"), Slot.RightWrist);
 		if (watchRightItem != null)
 		{
-			Model.AddAppearanceTemplate(watchRightItem.Template.AppearanceRightHanded, -1, CharacterModel.WatchLeftOffset, CharacterModel.WatchRightRotation, Vector3.one*100f);
+			Model.AddAppearanceTemplate(watchRightItem.Template.AppearanceRightHanded, -1, CharacterModel.WatchRightOffset, CharacterModel.WatchRightRotation, Vector3.one*100f);
 		}
 		
 		EquipmentItem glassesItem = data.addItem(inputJson.ToString("glasses"));
@@ -412,9 +412,13 @@ public class FairyAvatar : MonoBehaviour
 		
 		for (int i = 0; i < inputItems.Length; i++)
 		{
-			// A saved id with no matching template leaves Template null, and the log line just
-			// below dereferences it.
+			// A saved id with no matching template leaves Template null, and such an item is
+			// skipped.
 			EquipmentItem newItem = new EquipmentItem(inputItems[i]);
+			if (newItem.Template == null)
+			{
+				continue;
+			}
 			Utils.DebugLog("newItem.CurrentSlot : " + newItem.CurrentSlot.ToString() + "  " + newItem.Template.Name);
 			bool slotTaken = false;
 			for (int j = 0; j < data.EquipmentItems.Count; j++)
@@ -453,7 +457,7 @@ public class FairyAvatar : MonoBehaviour
 					Model.UpdateEyes(newItem.Template.Colour_id);
 					break;
 				default:
-					Model.AddAppearanceTemplate(newItem.Template.AppearanceRightHanded, -1, CharacterModel.NormalOffset, CharacterModel.NormalOffset, Vector3.one);
+					Model.AddAppearanceTemplate(newItem.Template.AppearanceRightHanded, -1, CharacterModel.NormalOffset, CharacterModel.NormalRotation, Vector3.one);
 					break;
 			}
 		}
@@ -472,6 +476,7 @@ public class FairyAvatar : MonoBehaviour
 		}
 		
 		currentState = eState.IDLE;
+		thisAnimation = GetComponentInChildren<Animation>();
 		if (Model == null)
 		{
 			Model = gameObject.AddComponent<CharacterModel>();

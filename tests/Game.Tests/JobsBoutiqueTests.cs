@@ -92,6 +92,12 @@ public class JobsBoutiqueTests : JobTest
 		Assert.Matches("\"fairyAvatar16\": \\{\\s*\"fairy\": \\[[^\\]]*\"id\": 202", ServerFile());
 
 		Assert.Contains("newItem.CurrentSlot : Skin  FemaleSkinStyle02", PlayFrom("AvatarCreator", "wait 1"));
+
+		// Items the catalogue no longer has (on a wrist or not) are left out; the rest still loads.
+		SetPrefs("MyFairyAvatar16", "{\"fairy\":[{\"id\":9999},{\"id\":9998,\"sl\":9},{\"id\":202}]}");
+		log = PlayFrom("AvatarCreator", "wait 1");
+		Assert.DoesNotContain("Exception", log);
+		Assert.Contains("newItem.CurrentSlot : Skin  FemaleSkinStyle02", log);
 	}
 }
 
