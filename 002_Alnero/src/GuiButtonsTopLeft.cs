@@ -235,7 +235,10 @@ public class GuiButtonsTopLeft : MonoBehaviour
         // Setting up runs before disabling, so the object is left in a prepared state when it is
         // hidden.
         if( m_disableOnStart )
+        {
+            m_disableOnStart = false;
             gameObject.SetActive(false);
+        }
 
     }
 

@@ -82,7 +82,7 @@ public class GuiConstantsCurrency : MonoBehaviour
         sprHighlightLevelUp.SetActive(false);
 
         // Runs after the subscriptions, so OnDisable removes them again straight away.
-        if (m_disableOnStart) { gameObject.SetActive(false); }
+        if (m_disableOnStart) { m_disableOnStart = false; gameObject.SetActive(false); }
     }
 
     private void OnDisable()
