@@ -281,11 +281,8 @@ public class GuiSpeechBubbles : GuiBase
             bubbleObj = item.transform.GetComponentInChildren<SpeechBubbleCastle>();
             if (null != bubbleObj)
                 bubbleObj.Hide();
-            else
-            {
-                item.dialogues.Clear();
-                this.bubblesQueue.Enqueue(item);
-            }
+            item.dialogues.Clear();
+            this.bubblesQueue.Enqueue(item);
         }
         this.bubblesList.Clear();
         this.currentBubble = null;
