@@ -149,13 +149,14 @@ public class InventoryManager
 			}
 			catch
 			{
-				// Removing the key makes the next load use the bundled table; this load still goes
-				// on with no file text.
+				// Removing the key makes the next load use the bundled table; this load also
+				// falls back to it.
 				PlayerPrefs.DeleteKey("UseLocalSpreadsheets");
 			}
-			reader = new System.IO.StringReader(fileText);
+			if (null != fileText)
+				reader = new System.IO.StringReader(fileText);
 		}
-		else
+		if (null == reader)
 		{
 			string resourcePath = "Inventory/InventoryItems";
 				
