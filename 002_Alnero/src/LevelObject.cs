@@ -836,6 +836,8 @@ public class LevelObject
 	/// </summary>
 	public static implicit operator JSON(LevelObject Value)
 	{
+		if (Value.Template == null)
+			return null;
 		JSON ret = new JSON();
 		ret["templateName"] = Value.Template.Name;
 		ret["gridPositionX"] = Value.m_GridPositionX;
