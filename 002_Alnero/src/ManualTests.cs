@@ -114,6 +114,12 @@ public class ManualTests : MonoBehaviour {
         BadgeNumber = -2;
         PlayerRank = -1;
         PlayerScore = 0;
+        FriendsRequest = null;
+        ScoresRequest = null;
+        SearchRequest = null;
+        MessagesRequest = null;
+        MyMessages.Clear ();
+        PackRequest = null;
     }
     /// <summary>
     /// IMGUI calls this several times per frame, so every tab must be safe to run repeatedly.

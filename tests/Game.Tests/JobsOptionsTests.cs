@@ -184,6 +184,14 @@ public class JobsOptionsTests : JobTest
 
 		SetPrefs("Player0Uid", bea.GetProperty("uid").GetString(), "Player0Secret", bea.GetProperty("secret").GetString(), "Player0Nick", "Bea");
 		Assert.Contains("gui label: Ann likes you", PlayFrom("ManualTests", "tap Local", "wait 0.1", "tap MESSAGES", "wait 6", "show"));
+
+		// Ann adds Bea again, forgets her identity and registers Cara: Cara's own (empty) list shows.
+		SetPrefs("Player0Uid", "u1", "Player0Secret", "s1", "Player0Nick", "Ann");
+		string shown = PlayFrom("ManualTests", "tap Local", "wait 0.1", "tap FRIENDS", "wait 1", "type x Bea", "tap Search", "wait 1", "tap Add", "wait 1",
+			"tap REGISTER", "tap Forget", "type x Cara", "tap Register", "wait 1", "tap FRIENDS", "wait 1", "show");
+		Assert.Contains("gui label: Cara on Local", shown);
+		Assert.Contains("gui label: STATUS_OK : Friends Found: 0", shown);
+		Assert.DoesNotContain("gui button: Bea", shown);
 	}
 
 	// Alt+R in any scene with the HUD: the save and the server identity are gone, the game starts
