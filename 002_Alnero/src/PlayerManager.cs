@@ -828,7 +828,7 @@ public class PlayerManager
 	public static string GetSkillNameKey(string skillId)
 	{
         SkillTemplate skillTemplate = SkillTemplateManager.GetTemplateByName(skillId);
-        return skillTemplate.NameKey;
+        return skillTemplate != null ? skillTemplate.NameKey : skillId;
 	}
 	
 	public static float GetSkillBonus(eInventoryItemType type)

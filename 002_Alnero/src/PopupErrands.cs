@@ -292,7 +292,7 @@ public class PopupErrands : MonoBehaviour
 				state = data.state;
 			}
 			
-			if(data.state == Errand.eState.AVAILABLE || data.state == Errand.eState.READY_TO_COLLECT)
+			if(state == Errand.eState.AVAILABLE || state == Errand.eState.READY_TO_COLLECT)
 			{
 				// Existing list items are reused by index, and new items are created only when the
 				// list is too short.
@@ -953,6 +953,7 @@ public class PopupErrands : MonoBehaviour
 							SetLearningIcon(sprCondition01Item, template.Icon.Filename);
 						}
 						
+						if(template != null)
 						switch(template.SkillCategory)
 						{
 						case Category.Artifact:
@@ -991,6 +992,7 @@ public class PopupErrands : MonoBehaviour
 							SetLearningIcon(sprCondition02Item, template.Icon.Filename);
 						}
 						
+						if(template != null)
 						switch(template.SkillCategory)
 						{
 						case Category.Artifact:
@@ -1029,6 +1031,7 @@ public class PopupErrands : MonoBehaviour
 							SetLearningIcon(sprCondition03Item, template.Icon.Filename);						
 						}
 						
+						if(template != null)
 						switch(template.SkillCategory)
 						{
 						case Category.Artifact:
@@ -1074,6 +1077,7 @@ public class PopupErrands : MonoBehaviour
 				}
 				
 				bool showIcon = false;
+				string fashionText = string.Empty;
 				
 				if(fashionId != eErrandFashionId.NULL)
 				{
@@ -1085,7 +1089,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_CLOTHES");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_CLOTHES");
 							showIcon = true;
 						}
 						break;
@@ -1133,7 +1137,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_TOP");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_TOP");
 							showIcon = true;
 						}
 						break;
@@ -1144,7 +1148,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_LEGS");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_LEGS");
 							showIcon = true;
 						}
 						break;
@@ -1155,7 +1159,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_SKIRT");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_SKIRT");
 							showIcon = true;
 						}
 						break;
@@ -1166,7 +1170,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_SHOES");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_SHOES");
 							showIcon = true;
 						}
 						break;
@@ -1177,7 +1181,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_EYES");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_EYES");
 							showIcon = true;
 						}
 						break;
@@ -1188,7 +1192,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_HAIR");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_HAIR");
 							showIcon = true;
 						}
 						break;
@@ -1199,7 +1203,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_BRACELET");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_BRACELET");
 							showIcon = true;
 						}
 						break;
@@ -1210,7 +1214,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_WATCH");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_WATCH");
 							showIcon = true;
 						}
 						break;
@@ -1221,7 +1225,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_NECKLACE");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_NECKLACE");
 							showIcon = true;
 						}
 						break;
@@ -1232,7 +1236,7 @@ public class PopupErrands : MonoBehaviour
 							{
 								isCompleted = true;
 							}
-							txtCondition01.Text = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_GLASSES");
+							fashionText = TextManager.GetText("POPUP_CHANGE")+" "+TextManager.GetText("POPUP_GLASSES");
 							showIcon = true;
 						}
 						break;
@@ -1241,28 +1245,35 @@ public class PopupErrands : MonoBehaviour
 					
 					if(showIcon == true)
 					{
-						txtCondition01Qty.Text = string.Empty;
 						
-						// The destination for fashion goals is always written to the first goal's
-						// slot, whatever conditionIndex is.
-						condition01Location = eAlfeaLocation.BOUTIQUE;
+						// The destination for fashion goals is the boutique, written to the goal's
+						// own slot.
 						
 						switch(conditionIndex)
 						{
 						case 0:
 							{
+								txtCondition01.Text = fashionText;
+								txtCondition01Qty.Text = string.Empty;
+								condition01Location = eAlfeaLocation.BOUTIQUE;
 								sprCondition01Target.gameObject.SetActive(false);
 								SetFashionCategoryIcon(sprCondition01Item, goalId);
 							}
 							break;
 						case 1:
 							{
+								txtCondition02.Text = fashionText;
+								txtCondition02Qty.Text = string.Empty;
+								condition02Location = eAlfeaLocation.BOUTIQUE;
 								sprCondition02Target.gameObject.SetActive(false);
 								SetFashionCategoryIcon(sprCondition02Item, goalId);
 							}
 							break;
 						case 2:
 							{
+								txtCondition03.Text = fashionText;
+								txtCondition03Qty.Text = string.Empty;
+								condition03Location = eAlfeaLocation.BOUTIQUE;
 								sprCondition03Target.gameObject.SetActive(false);
 								SetFashionCategoryIcon(sprCondition03Item, goalId);
 							}

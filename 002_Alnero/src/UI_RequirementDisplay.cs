@@ -259,8 +259,8 @@ public class UI_RequirementDisplay : MonoBehaviour {
 
                 // Get required skill template
                 SkillTemplate skillTemplate = SkillTemplateManager.GetTemplateByName(m_goalId);
-                // GetTemplateByName is not checked for null; skillTemplate is used below for the
-                // icon and category.
+                // GetTemplateByName gives null for an unknown skill; the icon and destination are
+                // then left unset.
                 int playerSkillLevel = PlayerManager.GetSkillLevel(skillTemplate);
 
                 // Evaluate condition of the task
@@ -275,6 +275,9 @@ public class UI_RequirementDisplay : MonoBehaviour {
                     m_quantity.text = TextManager.GetText("POPUP_LEVEL_SHORT") + ": " + m_goalAmount;
                 else
                     m_quantity.text = TextManager.GetText("POPUP_LEVEL_SHORT") + ": " + playerSkillLevel + " / " + m_goalAmount;
+
+                if (skillTemplate == null)
+                    break;
 
                 // Set up the icon
                 m_iconTex.mainTexture = (Texture)skillTemplate.Icon.GetTexture(IconTemplate.IconTextureType.LEARNING_ITEM_LIST, Category.NA);
