@@ -431,15 +431,15 @@ public class PopupLevelUp : MonoBehaviour
 	{
 		int FairyLevel = GetCurrentFairyLevel();
 		
-		// Levels up to 9 go to the costume page. Only levels up to 3 reset it to two sub-pages
-		// starting at 1; for 4 to 9 the counters keep their earlier values.
+		// Levels up to 9 go to the costume page, starting at sub-page 1. Only levels up to 3 set
+		// two sub-pages; for 4 to 9 the count keeps its earlier value.
 		if (FairyLevel <= 9)
 		{
 			if (FairyLevel <= 3)
 			{
 				m_costumeMaxSubPages = 2;
-				m_costumeSubPage = 1;
 			}
+			m_costumeSubPage = 1;
 			
 			SetCurrentPage(1);
 		}

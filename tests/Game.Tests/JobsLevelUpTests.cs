@@ -41,9 +41,10 @@ public class JobsLevelUpTests : JobTest
 	public void LargerDormAndNewPackPagesFollowTheRewards()
 	{
 		Save(4, 1000);
-		string[] shows = Shows(PlayFrom("Room_LevelUp", Cmds("wait 5", Speeches, "tap btnPage1", "tap btnPage2", "show")));
-		Assert.Contains("txtUnlock: \"Your dorm room is bigger!\"", shows[1]);
-		Assert.Contains("sprLocation: texture Location_Dorm01", shows[1]);
+		string[] shows = Shows(PlayFrom("Room_LevelUp", Cmds("wait 5", Speeches, "tap btnPage1", "show", "tap btnPage2", "show")));
+		Assert.Contains("sprCostume1: texture Costume1_Level5", shows[1]);
+		Assert.Contains("txtUnlock: \"Your dorm room is bigger!\"", shows[2]);
+		Assert.Contains("sprLocation: texture Location_Dorm01", shows[2]);
 		Save(11, 1000);
 		shows = Shows(PlayFrom("Room_LevelUp", Cmds("wait 5", Speeches, "tap btnPage1", "show")));
 		Assert.Contains("txtUnlock: \"A new dorm pack is ready for you!\"", shows[1]);
