@@ -69,6 +69,11 @@ public class PopupMyProfile : MonoBehaviour
 			game = 0;
 			
 			// BELIEVIX FAIRY
+			txtBoutiquePercent.Text = string.Empty;
+			SetBarScale(boutiquePercentBar, false, 0);
+			txtDormPercent.Text = string.Empty;
+			SetBarScale(dormPercentBar, false, 0);
+			
 			bel = Mathf.RoundToInt((float)PlayerManager.FairyLevel / (float)PlayerManager.MaxFairyLevel() * 100f);
 			txtBelievixPercent.Text = bel + "%";
 			game += bel;

@@ -116,16 +116,20 @@ public class JobsFriendsTests : JobTest
 		Post("data/fairyAvatar16" + Auth(bob), "{}");
 		Link(Ann(), bob);
 		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#1", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
+			"tap rBtnMe", "wait 1", "show", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "wait 1",
 			"tap guiMyProfile/btnVisitFriend", "wait 4", "show", "tap btnSocial", "wait 1", "tap btnViewProfile#1", "wait 1", "tap btnVisitDorm", "wait 4", "show").Split("scene: ");
 		Assert.Contains("guiMyProfile/txtPlayerName: \"Bob\"", shows[1]);
 		Assert.Contains("guiMyProfile/txtFairyLevel: \"Level 2 fairy\"", shows[1]);
 		Assert.Contains("guiMyProfile/txtDormPercent: \"38%\"", shows[1]);
 		Assert.Matches("guiMyProfile/txtBoutiquePercent: \"[1-9]\\d*%\"", shows[1]);
-		Assert.StartsWith("Room_FriendsDorm", shows[2]);
-		Assert.Contains("m_lblRoomTitle: \"Bob's Dorm\"", shows[2]);
-		Assert.Contains("DynamicObjects/Desk01", shows[2]);
-		Assert.StartsWith("Room_Bloom", shows[3]);
-		Assert.Contains("lblBubble: \"Welcome to my room, Ann! Tap the heart if you like it.\"", shows[3]);
+		Assert.Contains("guiMyProfile/txtPlayerName: \"Ann\"", shows[2]);
+		Assert.DoesNotContain("txtDormPercent", shows[2]);
+		Assert.DoesNotContain("txtBoutiquePercent", shows[2]);
+		Assert.StartsWith("Room_FriendsDorm", shows[3]);
+		Assert.Contains("m_lblRoomTitle: \"Bob's Dorm\"", shows[3]);
+		Assert.Contains("DynamicObjects/Desk01", shows[3]);
+		Assert.StartsWith("Room_Bloom", shows[4]);
+		Assert.Contains("lblBubble: \"Welcome to my room, Ann! Tap the heart if you like it.\"", shows[4]);
 		Assert.DoesNotContain("FriendFairyAvatar16", Prefs());
 	}
 
