@@ -120,6 +120,8 @@ public class PopupNameRegister : PopupMessagePanel
             {
                 ServerManager.RegistrationSuccessEvent -= OnRegistrationSuccessEvent;
                 ServerManager.RegistrationFailEvent -= OnRegistrationFailEvent;
+                ServerManager.ChangeBadgeSuccessEvent -= OnChangeBadgeSuccessEvent;
+                ServerManager.ChangeBadgeFailEvent -= OnChangeBadgeFailEvent;
                 SetMessage(TextManager.GetText("ERROR_NO_INTERNET_EXTENDED"));
                 pfbLoadingIndicator.SetActive(false);
                 isTestingInternet = false;
@@ -139,6 +141,9 @@ public class PopupNameRegister : PopupMessagePanel
         SetMessage(TextManager.GetText("POPUP_NAME_REGISTERED"));
         ServerManager.ChangeBadgeSuccessEvent += OnChangeBadgeSuccessEvent;
         ServerManager.ChangeBadgeFailEvent += OnChangeBadgeFailEvent;
+        // The timer is reset before the badge request, so the timeout also covers it and OK and
+        // Cancel stay ignored while it is pending.
+        timer = TIME_OUT_DURATION;
 
         // A false return means the badge request was not sent, so the fail path runs right away.
         if (!ServerManager.instance.RegisterPlayerBadge(PlayerPrefs.GetInt("PlayerHouse")))
@@ -146,10 +151,6 @@ public class PopupNameRegister : PopupMessagePanel
             UnityEngine.Debug.LogWarning("Player house registration failed - player not yet registered.");
             OnChangeBadgeFailEvent(TextManager.GetText("POPUP_BADGE_ERROR"));
         }
-        // The flag is cleared and the timer reset, so the timeout does not cover the badge request
-        // and OK works again while it is pending.
-        isTestingInternet = false;
-        timer = TIME_OUT_DURATION;
     }
 
 	/*
@@ -184,6 +185,7 @@ public class PopupNameRegister : PopupMessagePanel
         if (null != SoundFXManager.instance) {
             SoundFXManager.instance.PlaySound ("LoginSuccess");
         }
+        isTestingInternet = false;
 		// Only here does the popup close through the base OK behaviour.
 		base.OnOkEvent();
     }
