@@ -85,7 +85,7 @@ public class PopupNarrativeReward : MonoBehaviour
       
 
         // Check rewards.
-        txtRewardExperience.text = er.rewardExperience.ToString();
+        txtRewardExperience.Text = er.rewardExperience.ToString();
         // The message is built after the treasure check, because the scroll list layout depends on
         // whether the treasure panel is shown.
         BuildScrollListMsg(isTreasureAvailable, TextManager.GetText(er.textClosing));
