@@ -62,7 +62,7 @@ public class PopupPreviousPlayers : PopupMessagePanel
     public override void OnEnable()
     {
         sprLoadingIcon.SetActive(false);
-        players.Clear();
+        players = new List<string>();
         currentName = string.Empty;
         isPreviousNameBlocked = false;
         SetMessage(TextManager.GetText("POPUP_PLAY_PREVIOUS_PLAYER"));
