@@ -31,12 +31,12 @@ public class PopupSendMessage : MonoBehaviour
 	int 		curStickerCategory;
 	List<string> messages;
 	/// <summary>
-	/// -1 means no sticker picked; it is reset every time the category changes.
+	/// -1 means no sticker picked; it is reset every time the category changes or the popup opens.
 	/// </summary>
 	int curSticker = -1;
 	/// <summary>
-	/// Empty means no message picked; it is not reset when the popup reopens, so an earlier choice
-	/// carries over.
+	/// Empty means no message picked; it is reset when the popup opens, as the rebuilt list shows
+	/// none picked.
 	/// </summary>
 	string curMessage = string.Empty;
 	/// <summary>
@@ -65,6 +65,11 @@ public class PopupSendMessage : MonoBehaviour
 		
 		rBtnKiko.SetState(0);
 		rBtnKiko.ResetRadioButtonsInGroup();
+		curStickerCategory = 0;
+		curSticker = -1;
+		curMessage = string.Empty;
+		foreach(GameObject obj in scrollListKiko.sceneItems)
+			obj.GetComponentInChildren<UIRadioBtn>().Value = false;
 		
 		scrollListKiko.gameObject.SetActive(true);
 		scrollListPet1.gameObject.SetActive(false);

@@ -158,8 +158,12 @@ public class JobsFriendsTests : JobTest
 		Link(ann, bob);
 		string log = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "wait 1",
 			"tap guiMyProfile/btnSendMessage", "wait 1", "tap btnSendFriendMessage", "show", "tap stickerKiko1/rBtnSticker", "tap rBtnMessage#2", "tap btnSendFriendMessage", "wait 1",
+			"tap btnViewFriendsProfile#2", "wait 1", "tap guiMyProfile/btnSendMessage", "wait 1", "show", "tap stickerKiko2/rBtnSticker", "tap btnSendFriendMessage", "wait 1", "show",
 			"tap btnCloseMyClub", "tap btnSocial", "wait 1", "tap btnViewProfile#2", "wait 1", "tap btnMessageFriend", "wait 1", "tap btnMilly", "tap icon_3", "tap msg_4", "tap btnSendMessage", "wait 1");
 		Assert.Contains("guiSendMessage/txtInstruction: \"Choose a sticker.\"", log);
+		string[] shows = log.Split("scene: ");
+		Assert.DoesNotContain("rBtnSticker: radio on", shows[2]);
+		Assert.Contains("guiSendMessage/txtInstruction: \"Choose a message.\"", shows[3]);
 		Assert.Contains("OnSendMessageSuccessEvent: MSG_FRIEND_02", log);
 		Assert.Contains("OnSendMessageSuccessEvent: 4", log);
 		string msgs = OnServer(bob).GetProperty("Messages").ToString();
