@@ -167,8 +167,9 @@ public class PopupSimulatorShareScore : MonoBehaviour
        	bool found = TwitterCombo.isLoggedIn();
 		if (!found)
     	{
-    		// isWaitingForTwitterLogin is not set here. During the Twitter login dialog the
-    		// buttons stay usable and only the loading icon shows the wait.
+    		// isWaitingForTwitterLogin is set here. During the Twitter login dialog the
+    		// buttons are ignored and the loading icon shows the wait.
+    		isWaitingForTwitterLogin = true;
     		TwitterCombo.showLoginDialog();
     		loadingIcon.SetActive(true);    		
     		TwitterManager.loginSucceededEvent += OnTwitterLoginSucceeded;

@@ -186,6 +186,7 @@ public class PopupSocialSharing : MonoBehaviour
 		// post is actually sent.
 		if (false == bTwitterValid)
 		{
+			isWaitingForTwitterLogin = true;
 			TwitterCombo.showLoginDialog();
 
 			loadingIcon.SetActive(true);

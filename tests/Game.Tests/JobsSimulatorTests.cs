@@ -139,5 +139,14 @@ public class JobsSimulatorLoginTests : GameTest
 		Host.Tap("btnShare");
 		Fails("btnShareFacebook", () => FacebookCombo.FailNextLogin = true, "txtInstruction: \"Sharing on Facebook failed.\"", "txtInstruction: \"Message sent!\"");
 		Fails("btnShareTwitter", () => TwitterCombo.FailNextLogin = true, "txtInstruction: \"Sharing on Twitter failed.\"", "txtInstruction: \"Message sent!\"");
+
+		// A second tap while the login dialog is open is ignored: one login, one post, one reward.
+		TwitterCombo.init("", "");
+		int shared = PlayerManager.GetPlayerMessages().FindAll(m => m.Type == eMessageType.TWITTERPOST_NEWLOOK).Count;
+		PopupSocialSharing sharing = GameObject.Find("containerSocialSharing").GetComponent<PopupSocialSharing>();
+		sharing.OnTwitterEvent();
+		sharing.OnTwitterEvent();
+		Host.Run(0.5f);
+		Assert.Equal(shared + 1, PlayerManager.GetPlayerMessages().FindAll(m => m.Type == eMessageType.TWITTERPOST_NEWLOOK).Count);
 	}
 }
