@@ -526,7 +526,7 @@ class ResourceManager
         if (ret == null)
         {
             List<StringForID> assetNameList = GetAssetNameListForType(assetType);
-            StringForID fileToLoad = GetAssetDataForID(assetID, assetNameList);
+            StringForID fileToLoad = (assetNameList != null) ? GetAssetDataForID(assetID, assetNameList) : null;
             if (fileToLoad != null)
             {
                 // The entry is added even if Resources.Load failed, so a missing file still gets
