@@ -2847,7 +2847,7 @@ public class RoomEditor : MonoBehaviour
                         else
                         {
                             Utils.DebugLog("Received a system message - " + SystemMessage + " - that we don't have text for");
-                            break;
+                            continue;
                         }
                     }
                     else

@@ -237,14 +237,15 @@ public class FriendsRulesTests : GameTest
 	}
 
 	// A like without a number is dropped, one past 19 shows the last Umbrix, a message with no
-	// sender or text is a like from Somebody; each like gives 5 hearts.
+	// sender or text is a like from Somebody; each like gives 5 hearts. A system message whose
+	// text isn't stored is skipped, and the rest of the batch is still read.
 	[Fact]
 	public void LikesAreReadWithinTheirBoundsAndDefaults()
 	{
 		Load("Room_Dorm");
 		ToastManager.RemoveAllToasts(false);
 		int hearts = PlayerManager.CurrencyInGame;
-		RoomEditor.instance.OnFetchMessagesSuccessEvent(new System.Collections.Generic.List<object> { Message("Bob", "Like{x}"), Message("Bob", "Like{40}"), Message(null, null) }, null);
+		RoomEditor.instance.OnFetchMessagesSuccessEvent(new System.Collections.Generic.List<object> { Message("Alfea", "Message{0,0,MSG_SYS_UNKNOWN}"), Message("Bob", "Like{x}"), Message("Bob", "Like{40}"), Message(null, null) }, null);
 		Assert.Equal(hearts + 10, PlayerManager.CurrencyInGame);
 		Assert.Equal(eAlfeaCharacter.UMBRIXHUMAN1 + 19, ToastManager.GetActiveToast().m_Character);
 		Assert.Equal("Bob liked your dorm room!", ToastManager.GetActiveToast().m_Text);
