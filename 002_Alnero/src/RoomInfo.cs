@@ -91,7 +91,8 @@ public class RoomInfo : MonoBehaviour
 			return 4;
 		
 		case "BloomDorm":
-			PlayerManager.CurrentGameStage = eGameStageWelcome.VISITED_BLOOM;
+			if(welcomeState < eGameStageWelcome.VISITED_BLOOM)
+				PlayerManager.CurrentGameStage = eGameStageWelcome.VISITED_BLOOM;
 			return 0;
 		
 		case "PlayerGreenhouse":

@@ -168,11 +168,12 @@ public class JobsErrandTests : JobTest
 public class JobsErrandCutsceneTests : GameTest
 {
 	// Bloom's walk runs in a thread of its own (Label, GoTo, Wait) while the main thread waits for
-	// the room to be liked.
+	// the room to be liked. A fairy past the intro keeps her later stage.
 	[Fact]
 	public void AThreadWalksBloomWhileTheMainThreadWaits()
 	{
-		Load("Room_Bloom", "{\"pd\":{\"na\":\"Ann\",\"ho\":1,\"fl\":1,\"plv\":6,\"lu\":16423,\"sk\":[]}}");
+		Load("Room_Bloom", "{\"pd\":{\"na\":\"Ann\",\"ho\":1,\"fl\":1,\"cgs\":10,\"plv\":6,\"lu\":16423,\"sk\":[]}}");
+		Assert.Equal(eGameStageWelcome.VISITED_DORM_4, PlayerManager.CurrentGameStage);
 		Host.Run(3f);
 		Transform bloom = GameObject.Find("Bloom").transform;
 		Assert.True(Vector3.Distance(bloom.position, new Vector3(1f, 0.25f, -1f)) < 0.1f);
