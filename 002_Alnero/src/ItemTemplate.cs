@@ -89,9 +89,7 @@ public class ItemTemplate
         m_dormHeight = System.Int32.Parse(terms[21]);
         m_dormLevel = System.Int32.Parse(terms[22]);
         m_dormWallAttach = bool.Parse(terms[23]);
-        // float.Parse follows the current culture, so a decimal-comma locale reads "0.5"
-        // differently or throws.
-        m_dormHeightOffset = float.Parse(terms[24]);
+        m_dormHeightOffset = float.Parse(terms[24], System.Globalization.CultureInfo.InvariantCulture);
 
         m_objectType = (LevelObjectType)(System.Int32.Parse(terms[25]));
 

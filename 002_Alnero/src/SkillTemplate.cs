@@ -38,7 +38,7 @@ public class SkillTemplate
         m_descriptionKey = terms[4];
 		m_icon = IconTemplateManager.getTemplate(System.Int32.Parse(terms[5]));
 		m_duration = System.Int32.Parse(terms[6]);
-		m_bonus_upgrade = System.Single.Parse(terms[7]);
+		m_bonus_upgrade = System.Single.Parse(terms[7], System.Globalization.CultureInfo.InvariantCulture);
 		m_maxLevel = System.Int32.Parse(terms[8]);
 		m_skillRequired = System.Int32.Parse(terms[9]);
 		m_skillLevel = System.Int32.Parse(terms[10]);

@@ -165,6 +165,10 @@ public class ServerTests : GameTest, IDisposable
 			back.serialized = written.serialized;
 			Assert.Equal(written.serialized, back.serialized);
 			Assert.Equal(new[] { 3, 4 }, back.ToArray<int>("i"));
+
+			// The tables' dot decimals too: Shelf01's height offset, a skill's upgrade bonus.
+			Assert.Equal(1.5f, new ItemTemplate("307,Shelf01,ITEM_307,ITEMDESC_DORM,25,0,307,-1,-1,0,False,False,50,1,5,0,Shelf01,2,1,4,1,2,1,True,1.5,0,False,False,").DormHeightOffset);
+			Assert.Equal(0.5f, new SkillTemplate("1,Cultivating,10,SKILL_1_NAME,SKILL_1_DESC,501,10,0.5,10,-1,0,-1,0,10,0,20").Bonus_upgrade);
 		}
 		finally
 		{
