@@ -39,7 +39,7 @@ public class SpeechBubbleCastle : MonoBehaviour
             m_TimeRemaining = Text.Length / 12.0f;
         }
 
-        m_TimeRemaining = 15.0f;	// default to 15 seconds
+        if (Duration <= 0.0f) m_TimeRemaining = 15.0f;	// default to 15 seconds
         m_TimeDuration = m_TimeRemaining;	// keep the full duration for the fade, since Update counts down the main timer
         m_IsActive = true;
     }
