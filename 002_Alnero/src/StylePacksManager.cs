@@ -380,7 +380,7 @@ public class StylePacksManager
 	    // Try local file first...
         StringReader strReader = null;
         // The key selects a downloaded Packs.txt in Helpers.GetFileFolderPath(); a read failure
-        // deletes the key so the next load uses the bundled asset.
+        // deletes the key and this load falls back to the bundled asset.
         if (PlayerPrefs.HasKey("UseLocalSpreadsheets"))
         {
             string fileFolderPath = Helpers.GetFileFolderPath();
@@ -397,6 +397,8 @@ public class StylePacksManager
                 // Unable to read from local file.
                 // No internet connection, local files not in sync and an update is required.
                 PlayerPrefs.DeleteKey("UseLocalSpreadsheets");
+                isPackListLoaded = false;
+                return LoadPacksList();
             }
 
             strReader = new StringReader(fileText);

@@ -27,6 +27,10 @@ public class JobsShopTests : JobTest
 	{
 		StartServer(ServerState());
 		Visited();
+		// Updated sheets in the data folder but no Packs.txt: the bundled packs are read.
+		foreach (string sheet in new[] { "Localisations_EN", "MyStory_EN", "AvatarItems", "InventoryItems", "Errands", "Settings" })
+			File.Copy(Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Resources"), sheet + ".txt", SearchOption.AllDirectories)[0], Path.Combine(PlayerDir, sheet + ".txt"));
+		SetPrefs("UseLocalSpreadsheets", 1);
 		string[] shows = Shows(PlayFrom("Room_Dorm", "wait 1", "tap btnShop", "tap rBtnStylePacks", "wait 1", "show",
 			"tap btnPack02", "tap btnBuyDorm", "wait 1", "show",
 			"tap btnShop", "tap rBtnStylePacks", "wait 1", "tap btnPack02", "show", "tap btnBuyAvatar", "wait 4", "show"));
