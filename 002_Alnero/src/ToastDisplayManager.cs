@@ -107,6 +107,7 @@ public class ToastDisplayManager : MonoBehaviour
                         }
                     case eToastAction.OPEN_DIARY:
                     case eToastAction.GO_TO_LOCATION:
+                    default:
                         {
                             m_ToastText.maxWidth = 280;
                             m_btnGo.SetActive(true);
