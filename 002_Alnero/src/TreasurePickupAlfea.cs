@@ -30,6 +30,7 @@ public class TreasurePickupAlfea : MonoBehaviour
             {
                 Utils.DebugLog("Treasure collected");
                 PlayerManager.IsTreasureCollected = true;
+                enabled = false;
 
                 // DESTROY
                 Object.Destroy(parentContainer.gameObject);

@@ -27,6 +27,7 @@ public class TreasurePickupRoom : MonoBehaviour
                     Fader.FadeOut(); 
                 }
 				RoomEditor.instance.OnTreasureCollectedEvent();
+                enabled = false;
 
                 // DESTROY
                 Object.Destroy(transform.parent.gameObject);
