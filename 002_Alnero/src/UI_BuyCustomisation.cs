@@ -157,6 +157,11 @@ public class UI_BuyCustomisation : MonoBehaviour
 				else
 				{
 					SetButtonsDisabled(false);
+					if (baseItem.LevelRequired > PlayerManager.FairyLevel)
+					{
+						m_btnBuy.isEnabled = false;
+						m_btnTry.isEnabled = false;
+					}
 				}
 			}
 		}
