@@ -299,6 +299,7 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 			{
 				m_reward1.SetUpForReward(UI_QuestEntry.RewardType.None, 0);
 				rewardsAvailable++;
+				currentReward = m_reward2;
 			}
 			
 			currentReward.SetUpForReward(UI_QuestEntry.RewardType.Premium, baseSkill.PremiumReward);
@@ -327,8 +328,8 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 	
 	/// <summary>
 	/// Same layout as the skill version, but with up to two items and two skills. In the two- and
-	/// three-requirement layouts only index 0 of each is shown in the outer slots. Index 1 only
-	/// ever appears in the middle slot.
+	/// three-requirement layouts the outer slots show index 0 of each where present. The first slot
+	/// falls back to index 1 when no skill is at index 0.
 	/// </summary>
 	private void SetUpDataForItem( CraftTemplate baseSkill)
 	{
@@ -338,8 +339,8 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 		if (baseSkill.ItemRequired[0] != null) numberRequired++;
 		if (baseSkill.ItemRequired[1] != null) numberRequired++;
 		// The layout is chosen from the count alone, not from which requirements exist. For
-		// example, two items and no skill gives a count of 2, which calls getTemplate on
-		// SkillRequired[0] even though it is negative.
+		// example, two items and no skill gives a count of 2, the same as one item and one
+		// skill.
 		if (baseSkill.SkillRequired[0] >= 0) numberRequired++;
 		if (baseSkill.SkillRequired[1] >= 0) numberRequired++;
 		
@@ -381,7 +382,16 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 			newPos.x = -ShorterRequirementX;
 			m_requirement1.transform.localPosition = newPos;
 			
-			m_requirement1.SetUpForRequirements(string.Empty, eErrandGoalCategory.SKILL_LEVEL, SkillTemplateManager.getTemplate(baseSkill.SkillRequired[0]).Name, baseSkill.SkillLevel[0], -1);
+			if (baseSkill.SkillRequired[0] >= 0)
+			{
+				m_requirement1.SetUpForRequirements(string.Empty, eErrandGoalCategory.SKILL_LEVEL, SkillTemplateManager.getTemplate(baseSkill.SkillRequired[0]).Name, baseSkill.SkillLevel[0], -1);
+			}else if (baseSkill.SkillRequired[1] >= 0)
+			{
+				m_requirement1.SetUpForRequirements(string.Empty, eErrandGoalCategory.SKILL_LEVEL, SkillTemplateManager.getTemplate(baseSkill.SkillRequired[1]).Name, baseSkill.SkillLevel[1], -1);
+			}else
+			{
+				m_requirement1.SetUpForRequirements(string.Empty, eErrandGoalCategory.INVENTORY_ITEM, baseSkill.ItemRequired[1].Name, baseSkill.NumberRequired[1], -1);
+			}
 			
 			m_requirement2.SetUpForRequirements(string.Empty, eErrandGoalCategory.NULL, string.Empty, -1, -1);
 			
@@ -398,7 +408,13 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 			newPos.x = -NormalRequirementX;
 			m_requirement1.transform.localPosition = newPos;
 			
-			m_requirement1.SetUpForRequirements(string.Empty, eErrandGoalCategory.SKILL_LEVEL, SkillTemplateManager.getTemplate(baseSkill.SkillRequired[0]).Name, baseSkill.SkillLevel[0], -1);
+			if (baseSkill.SkillRequired[0] >= 0)
+			{
+				m_requirement1.SetUpForRequirements(string.Empty, eErrandGoalCategory.SKILL_LEVEL, SkillTemplateManager.getTemplate(baseSkill.SkillRequired[0]).Name, baseSkill.SkillLevel[0], -1);
+			}else
+			{
+				m_requirement1.SetUpForRequirements(string.Empty, eErrandGoalCategory.INVENTORY_ITEM, baseSkill.ItemRequired[1].Name, baseSkill.NumberRequired[1], -1);
+			}
 			
 			if (baseSkill.SkillRequired[1] >= 0)
 			{
@@ -460,6 +476,7 @@ public partial class UI_CraftInfoPanel : MonoBehaviour, IMenuTabPage
 			{
 				m_reward1.SetUpForReward(UI_QuestEntry.RewardType.None, 0);
 				rewardsAvailable++;
+				currentReward = m_reward2;
 			}
 			
 			currentReward.SetUpForReward(UI_QuestEntry.RewardType.Premium, baseSkill.PremiumReward);
