@@ -532,7 +532,8 @@ public class UI_CraftingList : MonoBehaviour, IHudManagedPanel, IMenuTabPage
             }
             // The HUD is told before the popup is destroyed, so it does not keep a reference to a
             // dead panel.
-            m_hudRoot.PanelClosed(m_buyPopup);
+            if (m_hudRoot != null)
+                m_hudRoot.PanelClosed(m_buyPopup);
             m_buyPopup.Destroy();
             m_buyPopup = null;
         }
@@ -542,7 +543,8 @@ public class UI_CraftingList : MonoBehaviour, IHudManagedPanel, IMenuTabPage
     {
         if (m_buyPopup != null)
         {
-            m_hudRoot.PanelClosed(m_buyPopup);
+            if (m_hudRoot != null)
+                m_hudRoot.PanelClosed(m_buyPopup);
             m_buyPopup.Destroy();
             m_buyPopup = null;
         }
@@ -573,7 +575,8 @@ public class UI_CraftingList : MonoBehaviour, IHudManagedPanel, IMenuTabPage
             m_infoPanel.SetOpenState(UI_Menu.MenuState.Closed);
             SetOpenState(UI_Menu.MenuState.Closed);
 
-            m_hudRoot.OpenPanel(m_buyPopup);
+            if (m_hudRoot != null)
+                m_hudRoot.OpenPanel(m_buyPopup);
         }
         
         List<String> m_currentlyCraftingTasks = TaskManager.GetTaskIdsByLocation(m_location);
