@@ -112,6 +112,10 @@ public class UI_CreateMail : MonoBehaviour, IMenuTabPage {
 	
 	public void sendMessage()
 	{
+        if (isMessagingBlocked)
+        {
+            return;
+        }
         if (ServerManager.instance != null)
 		{
             isMessagingBlocked = true;

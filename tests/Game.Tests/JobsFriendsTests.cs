@@ -171,6 +171,18 @@ public class JobsFriendsTests : JobTest
 		Assert.Contains("Message{1,3,MSG_FRIEND_04}", msgs);
 	}
 
+	// Two taps on send before the answer: one message reaches Bob, the page goes back once.
+	[Fact]
+	public void AMessageTappedTwiceIsSentOnce()
+	{
+		JsonElement ann = Ann(), bob = Player("Bob");
+		Link(ann, bob);
+		string log = PlayFrom("Room_Dorm", "wait 2", "tap btnSocial", "wait 1", "tap btnViewProfile#2", "wait 1", "tap btnMessageFriend", "wait 1",
+			"tap btnMilly", "tap icon_3", "tap msg_4", "tap btnSendMessage", "tap btnSendMessage", "wait 1");
+		Assert.Single(Regex.Matches(log, "OnSendMessageSuccessEvent: 4"));
+		Assert.Single(Regex.Matches(OnServer(bob).GetProperty("Messages").ToString(), "MSG_FRIEND_04"));
+	}
+
 	// Bob's like, message and friend notice come with the room's first poll: after the errand
 	// toasts, the like's toast with 5 hearts and 10 experience, the notice's toast, the message
 	// counted as mail; the message and notice are kept.
