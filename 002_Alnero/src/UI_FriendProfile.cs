@@ -222,9 +222,12 @@ public class UI_FriendProfile : MonoBehaviour, IMenuTabPage {
 
 		gameObject.transform.parent.gameObject.GetComponent<UI_Friends>().FP_BackPressed();
 
-		// Unlike the success path, this reloads the list through PopupMyClub and does not check
-		// that instance for null.
-		PopupMyClub.instance.OnShowFriendsListPanel();	
+		// Unlike the success path, this reloads the list through PopupMyClub when that instance
+		// exists.
+		if(PopupMyClub.instance != null)
+		{
+			PopupMyClub.instance.OnShowFriendsListPanel();	
+		}
 	}
 
 	public UI_Menu.MenuState CurrentOpenState { get { return m_currentOpenState; } }

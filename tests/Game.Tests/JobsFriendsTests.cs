@@ -102,6 +102,18 @@ public class JobsFriendsTests : JobTest
 		Assert.Equal(0, OnServer(ann).GetProperty("Links").GetArrayLength());
 	}
 
+	// Without a connection the NGUI profile's remove fails back to the list, the club never opened.
+	[Fact]
+	public void AFailedRemovalGoesBackToTheFriendsList()
+	{
+		JsonElement ann = Ann();
+		Link(ann, Player("Bob"));
+		string log = PlayFrom("Room_Dorm", "wait 2", "tap btnSocial", "wait 1", "tap btnViewProfile#2", "wait 1", "net off", "tap btnRemoveFriend", "wait 1", "show");
+		Assert.DoesNotContain("Exception", log);
+		Assert.Contains("lblTitle: \"Bob\"", log.Split("scene: ")[1]);
+		Assert.Equal(1, OnServer(ann).GetProperty("Links").GetArrayLength());
+	}
+
 	// Bob plays first (his room sends his badge and dorm; his look is stored too); Ann, after tapping
 	// Bloom's profile, sees his profile with his boutique and dorm shares, visits his dorm as he left
 	// it (his look isn't fetched), and Bloom's from there.
