@@ -34,9 +34,13 @@ public class UI_MenuQuests : MonoBehaviour, IMenuTabPage {
     {
         List<ErrandData> errandList = ErrandManager.GetCurrentErrandDataList();
 
-        // With no errands the existing entries are left as they are rather than cleared, and the
-        // scroll view is not reset.
+        // With no errands the existing entries are destroyed and the scroll view is reset.
         if (errandList.Count == 0) {
+            for (int i = 0; i < m_questEntryList.Count; ++i) {
+                m_questEntryList[i].Destroy();
+            }
+            m_questEntryList.Clear();
+            m_scrollQuestView.ResetPosition();
             return;
         }
 

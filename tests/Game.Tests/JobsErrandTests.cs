@@ -110,6 +110,17 @@ public class JobsErrandTests : JobTest
 		Assert.DoesNotContain("Exception", log);
 	}
 
+	// The last current errand collected in the menu: its entry leaves the quests page.
+	[Fact]
+	public void TheLastErrandCollectedLeavesTheQuestsPage()
+	{
+		Save(1, "\"inv\":[{\"id\":101,\"no\":2}],", "", "3:2," + Done);
+		string log = PlayFrom("MainMenu", "wait 1", "tap btnMenu", "wait 1", "show", "tap btnQuestAction", "wait 1", "tap btnCollect", "wait 2", "tap btnMenu", "wait 1", "show");
+		string[] shows = log.Split("scene: ");
+		Assert.Contains("m_lblTitle: \"Moonpetals for Flora\"", shows[1]);
+		Assert.DoesNotContain("Moonpetals for Flora", shows[2]);
+	}
+
 	// Completing a narrative errand, in the menu and in the diary, stores the errands on the server
 	// (that one completed) under the name the game downloads them by.
 	[Fact]
