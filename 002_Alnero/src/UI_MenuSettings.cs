@@ -195,13 +195,23 @@ public class UI_MenuSettings : MonoBehaviour, IMenuTabPage {
 
     void OnEnable()
     {
-        // Subscribed only while enabled; a reply arriving while the page is disabled leaves
-        // submittedCode set and blocks further submissions.
+        // Subscribed while enabled, and kept through a disable while a redemption is in flight so
+        // its reply still clears submittedCode.
+        ServerManager.RedeemCouponSuccessEvent -= OnRedeemCouponSuccessEvent;
+        ServerManager.RedeemCouponFailEvent -= OnRedeemCouponFailEvent;
         ServerManager.RedeemCouponSuccessEvent += OnRedeemCouponSuccessEvent;
         ServerManager.RedeemCouponFailEvent += OnRedeemCouponFailEvent;
     }
 
     void OnDisable()
+    {
+        if (string.IsNullOrEmpty(submittedCode)) {
+            ServerManager.RedeemCouponSuccessEvent -= OnRedeemCouponSuccessEvent;
+            ServerManager.RedeemCouponFailEvent -= OnRedeemCouponFailEvent;
+        }
+    }
+
+    void OnDestroy()
     {
         ServerManager.RedeemCouponSuccessEvent -= OnRedeemCouponSuccessEvent;
         ServerManager.RedeemCouponFailEvent -= OnRedeemCouponFailEvent;
@@ -261,6 +271,10 @@ public class UI_MenuSettings : MonoBehaviour, IMenuTabPage {
 
     void OnRedeemCouponFailEvent()
     {
+        // Only the answer to this page's own request, as for success.
+        if (string.IsNullOrEmpty(submittedCode)) {
+            return;
+        }
         // Clearing lets the player submit again after a failure; the code is not recorded as used.
         submittedCode = string.Empty;
         Utils.showMessage(GameObject.Find("UI Root"), string.Empty, TextManager.GetText("POPUP_COUPON_ERROR"));

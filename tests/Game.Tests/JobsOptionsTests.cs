@@ -129,6 +129,22 @@ public class JobsOptionsTests : JobTest
 		Assert.Contains("\"CouponCodesUsed\":[\"s\",\"GEMS10\"]", Prefs());
 	}
 
+	// A code sent from the settings page just before the shop closes the menu is still paid and
+	// recorded; the closed page then leaves the old options' refusal to them.
+	[Fact]
+	public void CouponAnsweredAfterTheMenuClosedIsPaid()
+	{
+		Server(false);
+		Fairy(true);
+		string[] shows = Shows(PlayFrom("MainMenu", "wait 1", "tap btnMenu", "wait 1", "tap tabMap", "wait 1", "tap btnSettings", "wait 1",
+			"type tiCode gems10", "tap btnSubmitCode", "tap btnSapphires", "wait 2", "show", "tap btnOk", "wait 1",
+			"tap btnOptions", "tap btnCouponCodes", "type txtfieldEnterCode nope", "tap btnSubmitCoupon", "wait 1", "show"));
+		Assert.Contains("m_lblSapphires: \"10\"", shows[1]);
+		Assert.Contains("\"CouponCodesUsed\":[\"s\",\"GEMS10\"]", Prefs());
+		Assert.Contains("pageCouponCodes/txtErrorMsg: \"That code is not valid.\"", shows[2]);
+		Assert.DoesNotContain("pfbPopupMessage(Clone)/lblText: \"That code is not valid.\"", shows[2]);
+	}
+
 	// The old options' coupon page (the HUD's settings page left open): hearts for a code, once; a
 	// code the server has seen this player use (on another device) is refused by it.
 	[Fact]
