@@ -200,14 +200,16 @@ public class UI_Notifications : MonoBehaviour {
     public void CloseCurrentNotification()
     {
         // Set just under the limit so the usual close path runs next frame; if the timer is
-        // already past the limit this reopens the close, and the toast stays until the tween ends.
-        m_ToastTimer = NotificationOpenDuration - 0.1f;
+        // already past the limit the close is under way and nothing changes.
+        if (m_ToastTimer <= NotificationOpenDuration) {
+            m_ToastTimer = NotificationOpenDuration - 0.1f;
+        }
     }
 
     public void CurrentNotificationAction()
     {
         // Only the first press navigates; later presses until the next toast do nothing.
-        if (!m_bToastPressed) {
+        if (!m_bToastPressed && m_ToastTimer <= NotificationOpenDuration) {
             m_ToastTimer = NotificationOpenDuration - 0.1f;
             m_bToastPressed = true;
             ToastManager.GoToActiveToastLocation();

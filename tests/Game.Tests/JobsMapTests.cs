@@ -57,6 +57,18 @@ public class JobsMapTests : JobTest
 		Assert.StartsWith("Room_Greenhouse", shows[3]);
 	}
 
+	// The errand's banner closed twice, the second time while it slides out: the item's banner
+	// still comes next.
+	[Fact]
+	public void AToastClosedWhileSlidingOutLeavesTheNextOne()
+	{
+		Fairy(0, "taskmanager16", "{\"tmd\":{\"tId\":1},\"til\":[{\"tid\":\"1\",\"ty\":0,\"iid\":\"Herb01\",\"ts\":1,\"loc\":3,\"st\":0}]}",
+			"errandmanager16", ErrandsDone("1"));
+		string[] shows = PlayFrom("MainMenu", "wait 5", "show", "tap btnCloseNotification", "wait 0.5", "tap btnCloseNotification", "wait 6", "show").Split("scene: ");
+		Assert.Contains("lblInfo: \"New errand: A Bed of Your Own\"", shows[1]);
+		Assert.Contains("lblInfo: \"Moonpetal is ready in the Greenhouse!\"", shows[2]);
+	}
+
 	// The room-info button opens the Alfea intro (movement tips, then menu tips) and the boutique's.
 	[Fact]
 	public void RoomInfoOpensTheAlfeaAndBoutiqueIntros()
