@@ -138,8 +138,9 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		var isLoggedIn = TwitterCombo.isLoggedIn();
 		if( !isLoggedIn )
 		{
-			// isWaitingForTwitterLogin is never set here, so other buttons stay usable while this
-			// dialog is open; the login events still clear themselves on either outcome.
+			// isWaitingForTwitterLogin blocks the other buttons while this dialog is open; the
+			// login events clear themselves on either outcome.
+			isWaitingForTwitterLogin = true;
 			TwitterCombo.showLoginDialog();
 			loadingIcon.SetActive(true);
 			TwitterManager.loginSucceededEvent += OnTwitterLoginSucceeded;
@@ -307,6 +308,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		TwitterManager.loginSucceededEvent -= OnTwitterLoginSucceeded;
 		TwitterManager.loginFailedEvent -= OnTwitterLoginFailed;
 		
+		isWaitingForTwitterLogin = false;
 		ShareWithTwitter();
 		
 		isWaitingForSendMsgResult = true;
