@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Step 12, the boutique (scene AvatarCreator): the NGUI panels (pnlAppearance, pnlClothes) and
+// The boutique (scene AvatarCreator): the NGUI panels (pnlAppearance, pnlClothes) and
 // the old GUI's sliding panel (SlidingMenu) with its buy popup, as a player uses them.
 public class JobsBoutiqueTests : JobTest
 {

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The dorm room editor's jobs (issue 14) through the start, in Room_Dorm (the rules they rest on are
+// The dorm room editor's jobs through the start, in Room_Dorm (the rules they rest on are
 // in LevelLayoutTests).
 public class JobsDormTests : JobTest
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The errand jobs (issue 16) in both menus, the NGUI one (menu, quests page) and the old GUI's
+// The errand jobs in both menus, the NGUI one (menu, quests page) and the old GUI's
 // diary in the castle, and the rooms' cutscenes; each from a save the test prepares.
 public class JobsErrandTests : JobTest
 {

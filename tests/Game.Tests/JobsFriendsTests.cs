@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Step 19, friends, mail and likes (issue 20): the NGUI social panel and the old GUI's club, with
+// Friends, mail and likes: the NGUI social panel and the old GUI's club, with
 // two players on the server stand-in, the second (and third) registered by the test's own calls.
 public class JobsFriendsTests : JobTest
 {
@@ -29,7 +29,7 @@ public class JobsFriendsTests : JobTest
 
 	void Link(JsonElement me, JsonElement friend) { Post("link" + Auth(me), "{\"uid\":\"" + Id(friend) + "\"}"); }
 
-	// The start's save of this player: a level 2 fairy past the intro (issue 12's save), signed in.
+	// The start's save of this player: a level 2 fairy past the intro (JobTest.Level2), signed in.
 	void Fairy(JsonElement p, string nik, int house = 2, string more = "")
 	{
 		SignIn(p, nik);

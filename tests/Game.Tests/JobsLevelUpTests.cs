@@ -1,6 +1,6 @@
 using Xunit;
 
-// Level up, treasure and ceremony replays (issue 17), each from a save the test prepares: Ann of
+// Level up, treasure and ceremony replays, each from a save the test prepares: Ann of
 // the Light house past the intro, 50 sapphires and 100 hearts, at the level and XP given, with
 // the "pd" members given (a leading comma each).
 public class JobsLevelUpTests : JobTest

@@ -1,10 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-// The castle map and moving-around jobs (issue 12), through the start as a person runs them.
+// The castle map and moving-around jobs, through the start as a person runs them.
 public class JobsMapTests : JobTest
 {
-	const int Greenhouse = 1 << 3;
+	const int Greenhouse = 1 << (int)eAlfeaLocation.GREENHOUSE;
 
 	// A level 2 fairy past the intro who has seen every place but the locked ones; then any other prefs.
 	void Fairy(int locked, params object[] more)

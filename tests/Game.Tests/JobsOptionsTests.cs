@@ -2,7 +2,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// Step 21: the options in both UIs (sound and music, popup speed and place, the credits, beta crew
+// The options in both UIs (sound and music, popup speed and place, the credits, beta crew
 // and news pages, privacy and version), coupons through the server, the ManualTests harness and
 // the debug entries a player can reach on this (Android) host.
 public class JobsOptionsTests : JobTest

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Step 18, the shop (in Room_Dorm): currency packs in the HUD's shop and the old GUI's shop popup,
+// The shop (in Room_Dorm): currency packs in the HUD's shop and the old GUI's shop popup,
 // style packs from the server's list, video ads, the server's special offer and upgrade prompt,
 // the more-games and social links.
 public class JobsShopTests : JobTest

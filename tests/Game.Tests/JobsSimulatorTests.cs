@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Social sharing and the simulator mini-game (issue 21) through the start: Ann, a fairy of house 3
+// Social sharing and the simulator mini-game through the start: Ann, a fairy of house 3
 // (index 1) at the level given, with the hearts given, who has been in her dorm and seen its wings.
 public class JobsSimulatorTests : JobTest
 {

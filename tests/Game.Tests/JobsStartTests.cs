@@ -4,7 +4,7 @@ using System.IO.Compression;
 using System.Text.Json;
 using Xunit;
 
-// The start-up and sign-up jobs (issue 11), through the start as a person runs them.
+// The start-up and sign-up jobs, through the start as a person runs them.
 public class JobsStartTests : JobTest
 {
 	// Splash and letter skipped with taps, then the castle intro up to the registration page.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text.Json;
 using Xunit;
 
-// The story, diary, bag and profile jobs (issue 18) in the castle, through the NGUI menu and the
+// The story, diary, bag and profile jobs in the castle, through the NGUI menu and the
 // old GUI's diary and club, from a save the test prepares.
 public class JobsStoryTests : JobTest
 {

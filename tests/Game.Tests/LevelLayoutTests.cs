@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Step 8: LevelManager's layout load and save and its grid rules, the paths over the grid, and the
+// LevelManager's layout load and save and its grid rules, the paths over the grid, and the
 // room view of playarea.
 public class LevelLayoutTests : GameTest
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Step 5: the settings, text, profanity and item managers that read their data.
+// The settings, text, profanity and item managers that read their data.
 public class SettingsAndTextTests : GameTest
 {
 	[Fact]
