@@ -108,7 +108,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		{
 			// Login success is not taken from an event; Update polls the session while this flag
 			// is set and then shares.
-			isWaitingForFacebookLogin = true; //(NEW)[232]
+			isWaitingForFacebookLogin = true;
 		
 			// then login with the desired read permissions
 			string[] readPermissions = new string[] { "email" };
@@ -153,7 +153,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 			isWaitingForSendMsgResult = true;
 			// If no request result event arrives, Update clears the busy flag after 15 seconds so
 			// the buttons work again; the loading icon stays as it is.
-			timerSendMsg = 15f; // timeout after 15secs //[230]
+			timerSendMsg = 15f; // timeout after 15secs
 			loadingIcon.SetActive(true);
 		}
 	}
@@ -185,7 +185,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// Check if WaitingForFacebookLogin and we now have a facebook session //(NEW)[232]
+		// Check if WaitingForFacebookLogin and we now have a facebook session
 		if( isWaitingForFacebookLogin && FacebookCombo.isSessionValid() )
 		{
 			// Removed here because this success path never goes through
@@ -197,7 +197,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 			ShareWithFacebook();
 		}
 		//------------------------------------------------------------------------
-		// Timeout waiting for Profile Picture Share Result //[230]
+		// Timeout waiting for Profile Picture Share Result
 		//------------------------------------------------------------------------
 		if (timerSendMsg > 0f)
 		{
@@ -224,7 +224,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		
 		GoogleAnalytics.LogEvent("Social", "Facebook", string.Empty, 0);
 
-		string descriptionText = TextManager.GetText("POPUP_SUBMIT_SCORE_MSG"); //[230]
+		string descriptionText = TextManager.GetText("POPUP_SUBMIT_SCORE_MSG");
 		// The text from POPUP_SUBMIT_SCORE_MSG is expected to hold "(SCORE)" and "(RANK)" markers;
 		// if one is missing, Replace leaves the text unchanged.
 		descriptionText = descriptionText.Replace("(SCORE)",m_currentScore.ToString());
@@ -266,7 +266,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		// Copy the Twitter avatar resource file to local path (and must be PNG extension)
 		string twitterAvatarResPath = CopyResourcesFileToLocal("Twitter/Textures/AvatarRaw", "twitterAvatar.png");
 		
-		string descriptionText = TextManager.GetText("POPUP_SUBMIT_SCORE_MSG"); //[230]
+		string descriptionText = TextManager.GetText("POPUP_SUBMIT_SCORE_MSG");
 		descriptionText = descriptionText.Replace("(SCORE)",m_currentScore.ToString());
 		if(PlayerManager.FairyLevel < 19)
 		{
@@ -294,7 +294,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		loadingIcon.SetActive(false);
 		
 		isWaitingForFacebookLogin = false;
-		OpenErrorPopup(TextManager.GetText("POPUP_SOCIAL_FB_FAIL")); //[228]
+		OpenErrorPopup(TextManager.GetText("POPUP_SOCIAL_FB_FAIL"));
 		
 		Utils.DebugLog("OnFacebookLoginFailedEvent: "+error.message);
 	}
@@ -312,7 +312,7 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		ShareWithTwitter();
 		
 		isWaitingForSendMsgResult = true;
-		timerSendMsg = 15f; // timeout after 15secs //[230]
+		timerSendMsg = 15f; // timeout after 15secs
 		loadingIcon.SetActive(true);
 		
 		Utils.DebugLog("OnTwitterLoginSucceeded: "+msg);
@@ -336,10 +336,10 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		FacebookManager.dialogFailedEvent -= OnDialogFailedEvent;
 		
 		isWaitingForSendMsgResult = false;
-		timerSendMsg = 0f; // [230]
+		timerSendMsg = 0f;
 		loadingIcon.SetActive(false);
 		
-		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_SUCCESS")); //[228]
+		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_SUCCESS"));
 		
 		Utils.DebugLog("OnDialogCompletedWithUrlEvent - ");
 		
@@ -359,10 +359,10 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		FacebookManager.dialogFailedEvent -= OnDialogFailedEvent;
 		
 		isWaitingForSendMsgResult = false;
-		timerSendMsg = 0f; // [230]
+		timerSendMsg = 0f;
 		loadingIcon.SetActive(false);
 		
-		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_FAIL")); //[228]
+		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_FAIL"));
 		
 		Utils.DebugLog("OnDialogFailedEvent: "+error.message);
 
@@ -374,10 +374,10 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		TwitterManager.requestDidFailEvent -= OnTwitterRequestDidFailEvent;
 		
 		isWaitingForSendMsgResult = false;
-		timerSendMsg = 0f; // [230]
+		timerSendMsg = 0f;
 		loadingIcon.SetActive(false);
 		
-		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_SUCCESS")); //[228]
+		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_SUCCESS"));
 		
 		eMessageType type = eMessageType.TWITTERPOST_SIM_SCORE;
 		PlayerManager.AddPlayerMessage("00000000","Null",type,-1,-1,"TWITTERSUCCESS_MESSAGE_NEWLOOK",true);
@@ -393,10 +393,10 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		TwitterManager.requestDidFailEvent -= OnTwitterRequestDidFailEvent;
 		
 		isWaitingForSendMsgResult = false;
-		timerSendMsg = 0f; // [230]
+		timerSendMsg = 0f;
 		loadingIcon.SetActive(false);
 		
-		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_FAIL")); //[228]
+		OpenErrorPopup(TextManager.GetText("POPUP_SUMBIT_SCORE_FAIL"));
 		
 		Utils.DebugLog("OnTwitterRequestDidFailEvent: "+error);
 	}
@@ -434,7 +434,6 @@ public class UI_SimulatorHighScore : MonoBehaviour
 		return localPath;
 	}
 	
-	//[228]
 	private void OpenErrorPopup(string errorText)
 	{
 		Utils.showMessage(gameObject, string.Empty, errorText);
