@@ -29,8 +29,8 @@ public class PlayerManager
 	private static int currencyPremium = 0;
 	private static bool isInitialised = false;
 	
-	private static List<bool> locationsUnlocked = new List<bool>(17);
-	private static List<bool> locationsVisited = new List<bool>(17);
+	private static List<bool> locationsUnlocked = new List<bool>((int)eAlfeaLocation.NUM_LOCATIONS);
+	private static List<bool> locationsVisited = new List<bool>((int)eAlfeaLocation.NUM_LOCATIONS);
 	private static List<bool> clothingCategoriesChanged = new List<bool>(16);
 	private static int numClothesChanged = 0;
 	
@@ -501,7 +501,7 @@ public class PlayerManager
 			
 			string maxFairyLevels = SettingsManager.GetSettingsItem("VERSION_MAX_FAIRYLEVELS");
 			// This default of 14 is used when no version entry matches the current version.
-			calculatedMaxFairyLevel = (int)15 - 1;
+			calculatedMaxFairyLevel = 15 - 1;
 			isMaxFairyLevelValid = true;
 			if(!string.IsNullOrEmpty(maxFairyLevels))
 			{
@@ -748,7 +748,7 @@ public class PlayerManager
 		if (locationsVisited.Count == 0)
 		{
 			isDataDirty = true;
-			for (int i = 0; i < 17; i++)
+			for (int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 			{
 				locationsVisited.Add(false);
 			}
@@ -781,7 +781,7 @@ public class PlayerManager
 		}
 		
 		// Indices at or beyond 17 report not visited rather than reading past the list.
-		if ((int)location < 17)
+		if ((int)location < (int)eAlfeaLocation.NUM_LOCATIONS)
 		{
 			return locationsVisited[(int)location];
 		}
@@ -1101,7 +1101,7 @@ public class PlayerManager
 		
 		for( int i = 0; i < placedDormItemList.Count; i++ )
 		{
-			PlacedDormItemData tempItem = placedDormItemList[i] as PlacedDormItemData;
+			PlacedDormItemData tempItem = placedDormItemList[i];
 			if( itemName == tempItem.Template.Name )
 			{
 				placedDormItem = tempItem;
@@ -1136,7 +1136,7 @@ public class PlayerManager
 		// one of each stays in the room.
 		for( int i = 0; i < placedDormItemList.Count; i++ )
 		{
-			PlacedDormItemData tempItem = placedDormItemList[i] as PlacedDormItemData;
+			PlacedDormItemData tempItem = placedDormItemList[i];
 			if( itemName == tempItem.Template.Name )
 			{
 				tempItem.QuantityPlaced++;
@@ -1567,8 +1567,8 @@ public class PlayerManager
 		isBloomsRoomLiked = true;
 		
 		// This evaluates to 1 for both counters.
-		numFriendsAddedToFriendList = (int)15 - 14;
-		numMessagesSent = (int)15 - 14;
+		numFriendsAddedToFriendList = 15 - 14;
+		numMessagesSent = 15 - 14;
 		
 		isDataDirty = true;
 		
@@ -1580,7 +1580,7 @@ public class PlayerManager
 		List<SkillTemplate> skillTemplates = SkillTemplateManager.GetTemplatesByCategory(Category.NA);
 		for( int i = 0; i < skillTemplates.Count; i++ ) 
 		{
-			SkillTemplate tempTemplate = skillTemplates[i] as SkillTemplate;
+			SkillTemplate tempTemplate = skillTemplates[i];
 			// Every skill is set straight to the target level, then clamped to each template's
 			// MaxLevel by AddSkillLevel.
 			PlayerManager.AddSkillLevel( tempTemplate, targetLevel, false );
@@ -1606,7 +1606,7 @@ public class PlayerManager
 	private static void UnlockAllLocations()
 	{
 		locationsUnlocked.Clear();
-		for (int i = 0; i < 17; i++)
+		for (int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 		{
 			locationsUnlocked.Add(true);
 		}
@@ -1615,15 +1615,15 @@ public class PlayerManager
 	private static void ResetLocationsUnlocked()
 	{
 		locationsUnlocked.Clear();
-		for (int i = 0; i < 17; i++)
+		for (int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 		{
 			locationsUnlocked.Add(false);
 		}
 		// These four locations start unlocked for a new profile.
-		locationsUnlocked[0] = true;
-		locationsUnlocked[1] = true;
-		locationsUnlocked[2] = true;
-		locationsUnlocked[5] = true;
+		locationsUnlocked[(int)eAlfeaLocation.WELCOME] = true;
+		locationsUnlocked[(int)eAlfeaLocation.FARAGONDAS_OFFICE] = true;
+		locationsUnlocked[(int)eAlfeaLocation.DORMITORY] = true;
+		locationsUnlocked[(int)eAlfeaLocation.BOUTIQUE] = true;
 	}
 	
 	private static void ResetClothingCategoriesChanged()
@@ -1744,7 +1744,7 @@ public class PlayerManager
 		List<SkillTemplate> skillTemplates = SkillTemplateManager.GetTemplatesByCategory(category);
 		float bonus = 0.0f;
 		for( int i = 0; i < skillTemplates.Count; i++ ) {
-			SkillTemplate tempTemplate = skillTemplates[i] as SkillTemplate;
+			SkillTemplate tempTemplate = skillTemplates[i];
 			int skillLevel = GetSkillLevel(tempTemplate);
 			// The bonus is the sum of level times the template's per-level upgrade over the
 			// category's skills. For example, two skills at levels 3 and 2 with an upgrade of 0.05
@@ -2014,7 +2014,7 @@ public class PlayerManager
 
 				int _packedLocationVisited = dataJSON.ToInt("plv");
 				locationsVisited.Clear();
-				for(int i = 0; i < (int)17; i++)
+				for(int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 				{
 					// Bit i of the packed int records whether location i was visited. For example,
 					// 0b101 means locations 0 and 2 were visited. Exactly 17 entries are rebuilt
@@ -2025,14 +2025,14 @@ public class PlayerManager
 				
 				int unlockedLocations = dataJSON.ToInt( "lu" );
 				locationsUnlocked.Clear();
-				for( int i = 0; i < (int)17; i++ )
+				for( int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++ )
 				{
 					locationsUnlocked.Add( ( ( unlockedLocations & ( 1 << ( i & 31 ) ) ) != 0 ) );
 				}
 
 				int clothingCatsChanged = dataJSON.ToInt("ccc");
 				clothingCategoriesChanged.Clear();
-				for(int i = 0; i < (int)13; i++)
+				for(int i = 0; i < 13; i++)
 				{
 					bool changed = ((clothingCatsChanged & (1 << (i & 31))) != 0);
 					clothingCategoriesChanged.Add(changed);
@@ -2366,7 +2366,7 @@ public class PlayerManager
 				// therefore cope with fewer entries.
 				if(_locationsVisitedArray.Length == 0)
 				{
-					for (int i = 0; i < (int)17; i++)
+					for (int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 					{
 						locationsVisited.Add(false);
 					}
@@ -2374,9 +2374,9 @@ public class PlayerManager
 				else
 				{
 					int length = _locationsVisitedArray.Length;
-					if (length > (int)17)
+					if (length > (int)eAlfeaLocation.NUM_LOCATIONS)
 					{
-						length = (int)17;
+						length = (int)eAlfeaLocation.NUM_LOCATIONS;
 					}
 					for(int i = 0; i < length; i++)
 					{
@@ -2389,7 +2389,7 @@ public class PlayerManager
 				if (_locationsUnlocked.Length == 0)
 				{
 					// Add a flase for each location to the list 
-					for (int i = 0; i < (int)17; i++) 
+					for (int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++) 
 					{
 						locationsUnlocked.Add(false);
 					}
@@ -2399,9 +2399,9 @@ public class PlayerManager
 					// Check the amount of locations in our game, if we have more than the saved data
 					// Add the old data and then fill in the blanks
 					int length = _locationsUnlocked.Length;
-					if (length > (int)17)
+					if (length > (int)eAlfeaLocation.NUM_LOCATIONS)
 					{
-						length = (int)17;
+						length = (int)eAlfeaLocation.NUM_LOCATIONS;
 					}
 					for (int i = 0; i < length; i++)
 					{
@@ -2409,7 +2409,7 @@ public class PlayerManager
 					}
 					// If the game has more location than the saved data we need to 
 					// add the missing data
-					for(int i = locationsUnlocked.Count; i < (int)17; i++)
+					for(int i = locationsUnlocked.Count; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 					{
 						locationsUnlocked.Add(false);
 					}
@@ -2420,7 +2420,7 @@ public class PlayerManager
 				
 				if(_clothingChanged.Length == 0)
 				{
-					for (int i = 0; i < (int)13; i++)
+					for (int i = 0; i < 13; i++)
 					{
 						clothingCategoriesChanged.Add(false);
 					}
@@ -2430,9 +2430,9 @@ public class PlayerManager
 					// Clothing flags from the old file are cut at 17 entries, while the compact
 					// format and the reset both use 13.
 					int length = _clothingChanged.Length;
-					if (length > (int)17)
+					if (length > 17)
 					{
-						length = (int)17;
+						length = 17;
 					}
 					for(int i = 0; i < length; i++)
 					{
@@ -2511,7 +2511,7 @@ public class PlayerManager
 		// reloads to the same 17-entry list. Note that this pads the live list, not a copy.
 		if(PlayerManager.locationsVisited.Count == 0)
 		{
-			for (int i = 0; i < (int)17; i++)
+			for (int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 			{
 				PlayerManager.locationsVisited.Add(false);
 			}
@@ -2524,8 +2524,7 @@ public class PlayerManager
 		{
 			if(PlayerManager.locationsVisited[i])
 			{
-				int num = i;
-				_packedLocationVisited |= (1 << (num & 31));
+				_packedLocationVisited |= (1 << (i & 31));
 			}
 		}
 
@@ -2533,7 +2532,7 @@ public class PlayerManager
 		
 		if (PlayerManager.locationsUnlocked.Count == 0)
 		{
-			for (int i = 0; i < 17; i++)
+			for (int i = 0; i < (int)eAlfeaLocation.NUM_LOCATIONS; i++)
 			{
 				PlayerManager.locationsUnlocked.Add(false);
 			}
@@ -2552,7 +2551,7 @@ public class PlayerManager
 		
 		if(PlayerManager.clothingCategoriesChanged.Count == 0)
 		{
-			for (int i = 0; i < (int)13; i++)
+			for (int i = 0; i < 13; i++)
 			{
 				PlayerManager.clothingCategoriesChanged.Add(false);
 			}
@@ -2563,8 +2562,7 @@ public class PlayerManager
 		{
 			if(PlayerManager.clothingCategoriesChanged[i])
 			{
-				int num = i;
-				_packedClothingArray |= (1 << (num & 31));
+				_packedClothingArray |= (1 << (i & 31));
 			}
 		}
 		dataJSON["ccc"] = _packedClothingArray;
@@ -2770,7 +2768,7 @@ public class PlayerManager
 		{
 				JSON j = new JSON();
 				j["id"] = m_template.ItemID;
-				j["no"] = (int)quantityPlaced;
+				j["no"] = quantityPlaced;
 				return j;
 		}
 
