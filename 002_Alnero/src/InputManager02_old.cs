@@ -43,10 +43,10 @@ public class InputManager02_old : MonoBehaviour
 		isPinchZoomOn = false;
 		// Thresholds scale with screen width so gestures feel alike on any resolution; at 1024 px
 		// wide a drag must pass about 10 px, and a pinch is clamped to 51 to 512 px.
-		MIN_DRAG_DELTA = (float)Screen.width * 0.01f;
-		MAX_DRAG_DELTA = (float)Screen.width * 0.15f;
-		MIN_PINCH_DELTA = (float)Screen.width * 0.05f;
-		MAX_PINCH_DELTA = (float)Screen.width * 0.5f;
+		MIN_DRAG_DELTA = Screen.width * 0.01f;
+		MAX_DRAG_DELTA = Screen.width * 0.15f;
+		MIN_PINCH_DELTA = Screen.width * 0.05f;
+		MAX_PINCH_DELTA = Screen.width * 0.5f;
 	}
 
 	private void Update()
@@ -88,26 +88,26 @@ public class InputManager02_old : MonoBehaviour
 					}
 					if (isPinchZoomOn)
 					{
-						Vector3 vector = Input.mousePosition - pinchStartedAt;
-						float magnitude = vector.magnitude;
+						Vector3 deltaPos = Input.mousePosition - pinchStartedAt;
+						float length = deltaPos.magnitude;
 						// Mouse movement below MIN_PINCH_DELTA is ignored, but lastPinchLength is
 						// still updated, so the first move past the threshold always zooms out.
-						if (magnitude > MIN_PINCH_DELTA)
+						if (length > MIN_PINCH_DELTA)
 						{
-							if (magnitude > MAX_PINCH_DELTA)
+							if (length > MAX_PINCH_DELTA)
 							{
-								magnitude = MAX_PINCH_DELTA;
+								length = MAX_PINCH_DELTA;
 							}
-							if (magnitude < lastPinchLength)
+							if (length < lastPinchLength)
 							{
 								CameraMainMenu.instance.PinchZoom(1);
 							}
-							else if (magnitude > lastPinchLength)
+							else if (length > lastPinchLength)
 							{
 								CameraMainMenu.instance.PinchZoom(-1);
 							}
 						}
-						lastPinchLength = magnitude;
+						lastPinchLength = length;
 					}
 					// While the pinch simulation is armed, drag and tap handling are skipped for
 					// this frame.
@@ -121,18 +121,18 @@ public class InputManager02_old : MonoBehaviour
 				}
 				if (isDragAvailable)
 				{
-					Vector3 vector2 = Input.mousePosition - dragStartedAt;
-					float magnitude2 = vector2.magnitude;
-					if (magnitude2 > MIN_DRAG_DELTA)
+					Vector3 delta = Input.mousePosition - dragStartedAt;
+					float deltaLength = delta.magnitude;
+					if (deltaLength > MIN_DRAG_DELTA)
 					{
 						isDragOn = true;
-						if (magnitude2 > MAX_DRAG_DELTA)
+						if (deltaLength > MAX_DRAG_DELTA)
 						{
 							// Large drags are capped to MAX_DRAG_DELTA while keeping their
 							// direction, so one frame never turns the camera too far.
-							vector2 = vector2.normalized * MAX_DRAG_DELTA;
+							delta = delta.normalized * MAX_DRAG_DELTA;
 						}
-						CameraMainMenu.instance.RotatePitch(vector2.x, vector2.y);
+						CameraMainMenu.instance.RotatePitch(delta.x, delta.y);
 					}
 				}
 			}
@@ -144,7 +144,7 @@ public class InputManager02_old : MonoBehaviour
 				if (!isDragOn)
 				{
 					isDoubleTapStarted = true;
-					doubleTapTimer = 0.3f;
+					doubleTapTimer = MAX_D_TAP_TIME;
 				}
 				isDragOn = false;
 			}
@@ -170,16 +170,16 @@ public class InputManager02_old : MonoBehaviour
 			}
 			else if (touch.phase == TouchPhase.Moved && CameraMainMenu.instance.IsInNormalView())
 			{
-				Vector3 vector3 = Input.mousePosition - dragStartedAt;
-				float magnitude3 = vector3.magnitude;
-				if (magnitude3 > MIN_DRAG_DELTA)
+				Vector3 delta = Input.mousePosition - dragStartedAt;
+				float deltaLength = delta.magnitude;
+				if (deltaLength > MIN_DRAG_DELTA)
 				{
 					isDragOn = true;
-					if (magnitude3 > MAX_DRAG_DELTA)
+					if (deltaLength > MAX_DRAG_DELTA)
 					{
-						vector3 = vector3.normalized * MAX_DRAG_DELTA;
+						delta = delta.normalized * MAX_DRAG_DELTA;
 					}
-					CameraMainMenu.instance.RotatePitch(vector3.x, vector3.y);
+					CameraMainMenu.instance.RotatePitch(delta.x, delta.y);
 				}
 			}
 			else if (touch.phase == TouchPhase.Ended && !isDoubleTapStarted)
@@ -188,7 +188,7 @@ public class InputManager02_old : MonoBehaviour
 				if (!isDragOn)
 				{
 					isDoubleTapStarted = true;
-					doubleTapTimer = 0.3f;
+					doubleTapTimer = MAX_D_TAP_TIME;
 				}
 				isDragOn = false;
 			}
@@ -203,9 +203,9 @@ public class InputManager02_old : MonoBehaviour
 		}
 		else if (Input.touchCount == 2 && CameraMainMenu.instance.IsInNormalView())
 		{
-			Touch touch2 = Input.GetTouch(0);
-			Touch touch3 = Input.GetTouch(1);
-			if (touch2.phase == TouchPhase.Began || touch3.phase == TouchPhase.Began)
+			Touch touch1 = Input.GetTouch(0);
+			Touch touch2 = Input.GetTouch(1);
+			if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
 			{
 				// A second finger cancels any drag or pending tap so a pinch never ends up firing
 				// a select.
@@ -213,30 +213,30 @@ public class InputManager02_old : MonoBehaviour
 				isDragOn = false;
 				isDoubleTapStarted = false;
 				doubleTapTimer = 0f;
-				lastPinchLength = (touch2.position - touch3.position).magnitude;
+				lastPinchLength = (touch1.position - touch2.position).magnitude;
 				// Clamping both lengths means finger spreads outside the range produce no zoom
 				// step.
 				lastPinchLength = Mathf.Clamp(lastPinchLength, MIN_PINCH_DELTA, MAX_PINCH_DELTA);
 				isPinchZoomOn = true;
 			}
-			else if (touch2.phase == TouchPhase.Moved || touch3.phase == TouchPhase.Moved)
+			else if (touch1.phase == TouchPhase.Moved || touch2.phase == TouchPhase.Moved)
 			{
 				if (isPinchZoomOn)
 				{
-					float num = (touch2.position - touch3.position).magnitude;
-					num = Mathf.Clamp(num, MIN_PINCH_DELTA, MAX_PINCH_DELTA);
-					if (num < lastPinchLength)
+					float currentLength = (touch1.position - touch2.position).magnitude;
+					currentLength = Mathf.Clamp(currentLength, MIN_PINCH_DELTA, MAX_PINCH_DELTA);
+					if (currentLength < lastPinchLength)
 					{
 						CameraMainMenu.instance.PinchZoom(1);
 					}
-					else if (num > lastPinchLength)
+					else if (currentLength > lastPinchLength)
 					{
 						CameraMainMenu.instance.PinchZoom(-1);
 					}
-					lastPinchLength = num;
+					lastPinchLength = currentLength;
 				}
 			}
-			else if ((touch2.phase == TouchPhase.Ended || touch3.phase == TouchPhase.Ended) && isPinchZoomOn)
+			else if ((touch1.phase == TouchPhase.Ended || touch2.phase == TouchPhase.Ended) && isPinchZoomOn)
 			{
 				isPinchZoomOn = false;
 			}

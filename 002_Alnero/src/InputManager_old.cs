@@ -82,7 +82,7 @@ public class InputManager_old : MonoBehaviour
 			if (Input.GetMouseButtonUp(0) && !isDoubleTapStarted)
 			{
 				isDoubleTapStarted = true;
-				doubleTapTimer = 0.3f;
+				doubleTapTimer = MAX_D_TAP_TIME;
 			}
 			else if (Input.GetMouseButtonUp(0) && isDoubleTapStarted)
 			{
