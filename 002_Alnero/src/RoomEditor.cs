@@ -606,7 +606,7 @@ public class RoomEditor : MonoBehaviour
                 }
 
                 float SkillPerformanceModifier = Mathf.Clamp((100.0f - PlayerManager.GetSkillBonus(m_RoomInfo.m_InventoryItemType)) / 100.0f, 0,1);
-                float TaskDuration = (float)CurTemplate.Duration * SkillPerformanceModifier;
+                float TaskDuration = CurTemplate.Duration * SkillPerformanceModifier;
                 TaskDuration = Mathf.Floor(TaskDuration) + 0.9f;
           
                 if (!bUseStandardDuration)
@@ -640,7 +640,7 @@ public class RoomEditor : MonoBehaviour
 		        
                 string SkillTime = SettingsManager.GetSettingsItem("SKILL_COMPLETION_TIME", CurSkillLevel + 1);
                 int CurSkillDuration = int.Parse((SkillTime != string.Empty ? SkillTime : "10"));
-                float TaskDuration = (float)CurSkillDuration + 0.9f;
+                float TaskDuration = CurSkillDuration + 0.9f;
           
                 if (!bUseStandardDuration)
                 {
@@ -1419,13 +1419,13 @@ public class RoomEditor : MonoBehaviour
 		float CACHED_OFFSET = 0.2f;
 
 		float Streching	= fDeltaTime * DeltaMult / CACHED_OFFSET;
-		int thingtimessmedlia = (int)Streching;
-		Streching -= thingtimessmedlia;
+		int iLoop = (int)Streching;
+		Streching -= iLoop;
 		Streching  *= CACHED_OFFSET;
 
 		float CurDifMul;
 
-		for(int i = 0; i < thingtimessmedlia; i++ )
+		for(int i = 0; i < iLoop; i++ )
 		{
 			CurDifMul = Target - Current;
 
