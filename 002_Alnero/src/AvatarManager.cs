@@ -168,12 +168,12 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 		fairyContainer = GameObject.Find("Characters");
 		// The assistant whose head the chat bubbles come from.
 		stellaScript02 = GameObject.Find("Stella").GetComponent<NewCharacter>();
-		bool flag = false;
+		bool isFirstVisit = false;
 		// On the first visit the tutorial panel is shown and the state is left at its default
 		// instead of ENTERING_SCENE, so the fade-in completion won't move it to NORMAL.
 		if (!PlayerManager.IsLocationVisited(eAlfeaLocation.BOUTIQUE))
 		{
-			flag = true;
+			isFirstVisit = true;
 			PlayerManager.SetLocationVisited(eAlfeaLocation.BOUTIQUE, true);
 			PlayerManager.CurrentGameStage = eGameStageWelcome.VISITED_WARDROBE;
 		}
@@ -197,22 +197,22 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 			{
 				currentFairyAvatar.Init();
 			}
-			NewCharacter componentInChildren = currentFairyObj.GetComponentInChildren<NewCharacter>();
-			if (null != componentInChildren)
+			NewCharacter fairyCharacter = currentFairyObj.GetComponentInChildren<NewCharacter>();
+			if (null != fairyCharacter)
 			{
-				componentInChildren.AddAnimToIdle("TurnL");
-				componentInChildren.AddAnimToIdle("TurnR");
+				fairyCharacter.AddAnimToIdle("TurnL");
+				fairyCharacter.AddAnimToIdle("TurnR");
 			}
 		}
-		if (flag)
+		if (isFirstVisit)
 		{
-			GameObject original = (GameObject)Resources.Load("UI/Tutorial/pnlBoutiqueTutorial");
-			if (original != null)
+			GameObject tutorialPrefab = (GameObject)Resources.Load("UI/Tutorial/pnlBoutiqueTutorial");
+			if (tutorialPrefab != null)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
-				gameObject.transform.parent = UI_Hud.GetRoot().transform;
-				gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+				GameObject tutorialPanel = (GameObject)UnityEngine.Object.Instantiate(tutorialPrefab);
+				tutorialPanel.transform.parent = UI_Hud.GetRoot().transform;
+				tutorialPanel.transform.localPosition = new Vector3(0f, 0f, 0f);
+				tutorialPanel.transform.localScale = new Vector3(1f, 1f, 1f);
 			}
 		}
 		else
@@ -270,10 +270,10 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 		if (CameraAvatar.instance != null && CameraAvatar.instance.TargetAvatar == null && currentFairyObj != null)
 		{
 			Utils.DebugLog("trying to set CameraAvatar.instance.TargetAvatar");
-			GameObject gameObject = Utils.Find(currentFairyObj, "bn_head01");
-			if (gameObject != null)
+			GameObject headBone = Utils.Find(currentFairyObj, "bn_head01");
+			if (headBone != null)
 			{
-				CameraAvatar.instance.TargetAvatar = gameObject.transform;
+				CameraAvatar.instance.TargetAvatar = headBone.transform;
 			}
 		}
 	}
@@ -343,35 +343,35 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 		{
 			return;
 		}
-		string empty = string.Empty;
+		string response = string.Empty;
 		// Range over ints is exclusive at the top, so 0–99; 51 of 100 values go on, 0–24 giving
 		// the first line and 25–50 the second.
-		int num = UnityEngine.Random.Range(0, 100);
-		if (num >= 51)
+		int roll = UnityEngine.Random.Range(0, 100);
+		if (roll >= 51)
 		{
 			return;
 		}
 		switch (category)
 		{
 		case Category.Top:
-			empty = ((num < 25) ? TextManager.GetText("STELLA_CHAT_TOP_01") : TextManager.GetText("STELLA_CHAT_TOP_02"));
+			response = ((roll < 25) ? TextManager.GetText("STELLA_CHAT_TOP_01") : TextManager.GetText("STELLA_CHAT_TOP_02"));
 			break;
 		case Category.Trousers:
-			empty = ((num < 25) ? TextManager.GetText("STELLA_CHAT_LEGS_01") : TextManager.GetText("STELLA_CHAT_LEGS_02"));
+			response = ((roll < 25) ? TextManager.GetText("STELLA_CHAT_LEGS_01") : TextManager.GetText("STELLA_CHAT_LEGS_02"));
 			break;
 		case Category.Feet:
-			empty = ((num < 25) ? TextManager.GetText("STELLA_CHAT_FEET_01") : TextManager.GetText("STELLA_CHAT_FEET_02"));
+			response = ((roll < 25) ? TextManager.GetText("STELLA_CHAT_FEET_01") : TextManager.GetText("STELLA_CHAT_FEET_02"));
 			break;
 		case Category.Hair:
-			empty = ((num < 25) ? TextManager.GetText("STELLA_CHAT_HAIR_01") : TextManager.GetText("STELLA_CHAT_HAIR_02"));
+			response = ((roll < 25) ? TextManager.GetText("STELLA_CHAT_HAIR_01") : TextManager.GetText("STELLA_CHAT_HAIR_02"));
 			break;
 		case Category.Accessory:
-			empty = ((num < 25) ? TextManager.GetText("STELLA_CHAT_BRACELET_01") : TextManager.GetText("STELLA_CHAT_BRACELET_02"));
+			response = ((roll < 25) ? TextManager.GetText("STELLA_CHAT_BRACELET_01") : TextManager.GetText("STELLA_CHAT_BRACELET_02"));
 			break;
 		}
-		if (!(string.Empty == empty))
+		if (!(string.Empty == response))
 		{
-			string[] text = new string[1] { empty };
+			string[] text = new string[1] { response };
 			if (stellaScript02 == null)
 			{
 				Utils.DebugLog("Stella's an airhead");
@@ -727,23 +727,23 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 	private static bool LoadJSON(string Filename, FairyAvatar destFairyAvatar, bool bIsLocalLevel)
 	{
 		string fileFolderPath = GetFileFolderPath(bIsLocalLevel);
-		string text = fileFolderPath + Filename;
+		string filePath = fileFolderPath + Filename;
 		if (bIsLocalLevel)
 		{
 			// The key carrying the "16" suffix takes priority over a plain text file; SaveJSON
 			// only ever writes that key.
 			if (EncryptedPlayerPrefs.HasKey(Filename + "16"))
 			{
-				string string2 = EncryptedPlayerPrefs.GetString(Filename + "16");
-				ParseJSON16(string2, destFairyAvatar);
+				string savedJson = EncryptedPlayerPrefs.GetString(Filename + "16");
+				ParseJSON16(savedJson, destFairyAvatar);
 			}
 			else
 			{
-				if (!File.Exists(text + ".txt"))
+				if (!File.Exists(filePath + ".txt"))
 				{
 					return false;
 				}
-				StreamReader streamReader = new StreamReader(text + ".txt");
+				StreamReader streamReader = new StreamReader(filePath + ".txt");
 				string inputText = streamReader.ReadToEnd();
 				ParseJSON(inputText, destFairyAvatar);
 				streamReader.Close();
@@ -753,19 +753,19 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 		{
 			// Resources.Load wants a path without an extension, so ".txt" is only added on the
 			// file branch.
-			TextAsset textAsset = (TextAsset)Resources.Load(text, typeof(TextAsset));
+			TextAsset textAsset = (TextAsset)Resources.Load(filePath, typeof(TextAsset));
 			if (textAsset != null)
 			{
 				Stream stream = new MemoryStream(textAsset.bytes);
-				StreamReader streamReader2 = new StreamReader(stream);
-				string inputText2 = streamReader2.ReadToEnd();
-				ParseJSON(inputText2, destFairyAvatar);
-				streamReader2.Close();
+				StreamReader streamReader = new StreamReader(stream);
+				string inputText = streamReader.ReadToEnd();
+				ParseJSON(inputText, destFairyAvatar);
+				streamReader.Close();
 				stream.Close();
 			}
 			else
 			{
-				Utils.DebugLog("Failed to open text asset JSON for reading avatar (" + text + ")");
+				Utils.DebugLog("Failed to open text asset JSON for reading avatar (" + filePath + ")");
 				return false;
 			}
 		}
@@ -792,24 +792,24 @@ internal class AvatarManager : MonoBehaviour, IPopupPanel
 	{
 		if (bIsLocalAvatar)
 		{
-			string text = string.Empty;
+			string folderPath = string.Empty;
 			// Editor, Windows and Android use the persistent data folder; other platforms use the
 			// user's Documents folder, appending "Documents" when the personal path doesn't
 			// already end with it.
 			if (Application.isEditor || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.Android)
 			{
-				text = Application.persistentDataPath + "/";
+				folderPath = Application.persistentDataPath + "/";
 			}
 			else
 			{
-				string text2 = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-				if (!text2.EndsWith("Documents"))
+				string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+				if (!documentsPath.EndsWith("Documents"))
 				{
-					text2 = Path.Combine(text2, "Documents");
+					documentsPath = Path.Combine(documentsPath, "Documents");
 				}
-				text = text2 + "/";
+				folderPath = documentsPath + "/";
 			}
-			return text;
+			return folderPath;
 		}
 		// Relative to a Resources folder, used for bundled templates.
 		string result = "Avatars/Templates/";

@@ -97,11 +97,11 @@ public class BoutiqueTutorialManager : MonoBehaviour
 			if (AvatarManager.instance != null && AvatarManager.instance.m_outfitsPanel != null)
 			{
 				GameObject outObject = null;
-				GameObject outObject2 = Utils.Find(AvatarManager.instance.m_outfitsPanel.gameObject, "btnOpenCustomisation", true);
+				GameObject customisationButton = Utils.Find(AvatarManager.instance.m_outfitsPanel.gameObject, "btnOpenCustomisation", true);
 				// Both markers are parented to the customisation button; they stay until
 				// OutfitStorePanel1 destroys them by these names.
-				ActionCreateObject("btnHighlightOutfits1", 0f, 0f, -0.5f, 255f, pfbButtonHighlight, true, outObject2, string.Empty, false, ref outObject);
-				ActionCreateObject("btnHighlightOutfits2", 0f, 0f, -0.5f, 0f, pfbTutorialRotate, true, outObject2, string.Empty, false, ref outObject);
+				ActionCreateObject("btnHighlightOutfits1", 0f, 0f, -0.5f, 255f, pfbButtonHighlight, true, customisationButton, string.Empty, false, ref outObject);
+				ActionCreateObject("btnHighlightOutfits2", 0f, 0f, -0.5f, 0f, pfbTutorialRotate, true, customisationButton, string.Empty, false, ref outObject);
 			}
 			ShowLargePopup(eAlfeaCharacter.STELLA, "BOUTIQUE_INTRO_2");
 			break;
@@ -279,30 +279,29 @@ public class BoutiqueTutorialManager : MonoBehaviour
 		if (pfbObject != null)
 		{
 			Quaternion rotation = Quaternion.Euler(new Vector3(0f, Rot, 0f));
-			GameObject gameObject = Object.Instantiate(pfbObject, new Vector3(PosX, PosY, PosZ), rotation) as GameObject;
-			gameObject.name = ID;
-			GameObject gameObject2 = AttachToObject;
-			if (gameObject2 != null)
+			GameObject newObject = Object.Instantiate(pfbObject, new Vector3(PosX, PosY, PosZ), rotation) as GameObject;
+			newObject.name = ID;
+			if (AttachToObject != null)
 			{
 				if (!UseParentTransformOnly)
 				{
-					gameObject.transform.parent = gameObject2.transform;
-					gameObject.transform.localPosition = new Vector3(PosX, PosY, PosZ);
-					gameObject.transform.eulerAngles = new Vector3(0f, 0f, Rot);
+					newObject.transform.parent = AttachToObject.transform;
+					newObject.transform.localPosition = new Vector3(PosX, PosY, PosZ);
+					newObject.transform.eulerAngles = new Vector3(0f, 0f, Rot);
 					if (bGUI)
 					{
-						gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+						newObject.transform.localScale = new Vector3(1f, 1f, 1f);
 					}
 				}
 				else
 				{
-					Vector3 position = gameObject2.transform.position;
+					Vector3 position = AttachToObject.transform.position;
 					position += new Vector3(PosX, PosY, PosZ);
-					gameObject.transform.position = position;
-					gameObject.transform.eulerAngles = new Vector3(0f, 0f, Rot);
+					newObject.transform.position = position;
+					newObject.transform.eulerAngles = new Vector3(0f, 0f, Rot);
 					if (bGUI)
 					{
-						gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+						newObject.transform.localScale = new Vector3(1f, 1f, 1f);
 					}
 				}
 				// An empty layer name keeps the prefab's layers. Only direct children are moved to
@@ -310,8 +309,8 @@ public class BoutiqueTutorialManager : MonoBehaviour
 				if (Layer.Length > 0)
 				{
 					int layer = LayerMask.NameToLayer(Layer);
-					gameObject.layer = layer;
-					foreach (Transform child in gameObject.transform)
+					newObject.layer = layer;
+					foreach (Transform child in newObject.transform)
 					{
 						if (child)
 						{
@@ -320,7 +319,7 @@ public class BoutiqueTutorialManager : MonoBehaviour
 					}
 				}
 			}
-			m_createdObjects.Add(gameObject);
+			m_createdObjects.Add(newObject);
 		}
 		return true;
 	}

@@ -36,20 +36,20 @@ using UnityEngine;
                 system.renderer.material.SetColor("_TintColor", new Color(this.m_StartColors[index].r, this.m_StartColors[index].g, this.m_StartColors[index].b, 0f));
                 index++;
             }
-            foreach (GameObject obj2 in this.m_ObjMaterials)
+            foreach (GameObject obj in this.m_ObjMaterials)
             {
                 // material.color reads _Color, so materials without that property are skipped.
-                if (obj2.renderer.material.HasProperty("_Color"))
+                if (obj.renderer.material.HasProperty("_Color"))
                 {
-                    Color color = obj2.renderer.material.color;
-                    obj2.renderer.material.color = new Color(color.r, color.g, color.b, 0f);
+                    Color color = obj.renderer.material.color;
+                    obj.renderer.material.color = new Color(color.r, color.g, color.b, 0f);
                 }
             }
         }
 
         private void Update()
         {
-            float num;
+            float alpha;
             int index;
             switch (this.m_State)
             {
@@ -63,22 +63,22 @@ using UnityEngine;
                         this.m_Timer = this.m_Duration;
                     }
                     // Linear ramp: duration 0.3 and timer 0.15 give alpha 0.5.
-                    num = this.m_Timer / this.m_Duration;
+                    alpha = this.m_Timer / this.m_Duration;
                     index = 0;
                     foreach (ParticleSystem system in this.m_ParticleSystems)
                     {
                         // The current tint is re-read every frame, so only alpha changes and other
                         // RGB edits survive.
                         this.m_StartColors[index] = system.renderer.material.GetColor("_TintColor");
-                        system.renderer.material.SetColor("_TintColor", new Color(this.m_StartColors[index].r, this.m_StartColors[index].g, this.m_StartColors[index].b, num));
+                        system.renderer.material.SetColor("_TintColor", new Color(this.m_StartColors[index].r, this.m_StartColors[index].g, this.m_StartColors[index].b, alpha));
                         index++;
                     }
-                    foreach (GameObject obj2 in this.m_ObjMaterials)
+                    foreach (GameObject obj in this.m_ObjMaterials)
                     {
-                        if (obj2.renderer.material.HasProperty("_Color"))
+                        if (obj.renderer.material.HasProperty("_Color"))
                         {
-                            Color color2 = obj2.renderer.material.color;
-                            obj2.renderer.material.color = new Color(color2.r, color2.g, color2.b, num);
+                            Color color = obj.renderer.material.color;
+                            obj.renderer.material.color = new Color(color.r, color.g, color.b, alpha);
                         }
                     }
                     break;
@@ -97,20 +97,20 @@ using UnityEngine;
                         UnityEngine.Object.Destroy(base.gameObject);
                     }
                     // Ramps alpha from 1 down to 0.
-                    num = 1f - (this.m_Timer / this.m_Duration);
+                    alpha = 1f - (this.m_Timer / this.m_Duration);
                     index = 0;
-                    foreach (ParticleSystem system2 in this.m_ParticleSystems)
+                    foreach (ParticleSystem system in this.m_ParticleSystems)
                     {
-                        this.m_StartColors[index] = system2.renderer.material.GetColor("_TintColor");
-                        system2.renderer.material.SetColor("_TintColor", new Color(this.m_StartColors[index].r, this.m_StartColors[index].g, this.m_StartColors[index].b, num));
+                        this.m_StartColors[index] = system.renderer.material.GetColor("_TintColor");
+                        system.renderer.material.SetColor("_TintColor", new Color(this.m_StartColors[index].r, this.m_StartColors[index].g, this.m_StartColors[index].b, alpha));
                         index++;
                     }
-                    foreach (GameObject obj3 in this.m_ObjMaterials)
+                    foreach (GameObject obj in this.m_ObjMaterials)
                     {
-                        if (obj3.renderer.material.HasProperty("_Color"))
+                        if (obj.renderer.material.HasProperty("_Color"))
                         {
-                            Color color3 = obj3.renderer.material.color;
-                            obj3.renderer.material.color = new Color(color3.r, color3.g, color3.b, num);
+                            Color color = obj.renderer.material.color;
+                            obj.renderer.material.color = new Color(color.r, color.g, color.b, alpha);
                         }
                     }
                     break;

@@ -466,8 +466,8 @@ public class PopupSocialSharing : MonoBehaviour
 				System.IO.Stream iStream = new System.IO.MemoryStream(asset.bytes);
 				System.IO.BinaryReader iReader = new System.IO.BinaryReader(iStream);
 				
-				byte[] array = iReader.ReadBytes((int)iStream.Length);
-				System.IO.File.WriteAllBytes(OutputPath, array);
+				byte[] bytes = iReader.ReadBytes((int)iStream.Length);
+				System.IO.File.WriteAllBytes(OutputPath, bytes);
 				
 				iReader.Close();
 				iStream.Close();

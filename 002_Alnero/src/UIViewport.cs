@@ -15,22 +15,22 @@ public class UIViewport : MonoBehaviour
     {
         if ((this.topLeft != null) && (this.bottomRight != null))
         {
-            Vector3 vector = this.sourceCamera.WorldToScreenPoint(this.topLeft.position);
-            Vector3 vector2 = this.sourceCamera.WorldToScreenPoint(this.bottomRight.position);
+            Vector3 topLeftScreen = this.sourceCamera.WorldToScreenPoint(this.topLeft.position);
+            Vector3 bottomRightScreen = this.sourceCamera.WorldToScreenPoint(this.bottomRight.position);
             // Viewport rect in normalized screen units; y and height come from bottomRight because
             // screen y grows upward. Example: on a 1000x500 screen, corners at (100,400) and
             // (300,100) give rect (0.1, 0.2, 0.2, 0.6).
-            Rect rect = new Rect(vector.x / ((float) Screen.width), vector2.y / ((float) Screen.height), (vector2.x - vector.x) / ((float) Screen.width), (vector.y - vector2.y) / ((float) Screen.height));
+            Rect rect = new Rect(topLeftScreen.x / Screen.width, bottomRightScreen.y / Screen.height, (bottomRightScreen.x - topLeftScreen.x) / Screen.width, (topLeftScreen.y - bottomRightScreen.y) / Screen.height);
             // Scales orthographic size with the viewport height, so fullSize 1 and height 0.6 give
             // 0.6.
-            float num = this.fullSize * rect.height;
+            float size = this.fullSize * rect.height;
             if (rect != this.mCam.rect)
             {
                 this.mCam.rect = rect;
             }
-            if (this.mCam.orthographicSize != num)
+            if (this.mCam.orthographicSize != size)
             {
-                this.mCam.orthographicSize = num;
+                this.mCam.orthographicSize = size;
             }
         }
     }

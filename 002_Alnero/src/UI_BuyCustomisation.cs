@@ -82,17 +82,17 @@ public class UI_BuyCustomisation : MonoBehaviour
 			m_lblCost.text = baseItem.Cost.ToString();
 		}
 		Item item = PlayerManager.PlayerInventory.findItemByTemplate(m_baseItem);
-		int num = 0;
+		int availableCount = 0;
 		PlayerManager.PlacedDormItemData placedDormItemData = null;
 		if (item != null)
 		{
 			placedDormItemData = PlayerManager.GetPlacedInfoForTemplate(item.Template);
-			num = item.Quantity;
+			availableCount = item.Quantity;
 		}
 		if (m_imgCurrencyType != null)
 		{
 			// Any copy owned, even when all are placed, changes the currency icon to buy again.
-			if (num > 0)
+			if (availableCount > 0)
 			{
 				m_imgCurrencyType.spriteName = "dec_buyAgain";
 			}
@@ -105,11 +105,11 @@ public class UI_BuyCustomisation : MonoBehaviour
 		{
 			// Items placed in the dorm are left out of the count; for example, 3 owned with 2
 			// placed shows 1.
-			num = item.Quantity - placedDormItemData.QuantityPlaced;
+			availableCount = item.Quantity - placedDormItemData.QuantityPlaced;
 		}
-		if (item != null && num > 0)
+		if (item != null && availableCount > 0)
 		{
-			m_lblItemCount.text = num.ToString();
+			m_lblItemCount.text = availableCount.ToString();
 			m_objItemCount.gameObject.SetActive(true);
 		}
 		else
@@ -193,14 +193,14 @@ public class UI_BuyCustomisation : MonoBehaviour
 		{
 			m_baseWidget = gameObject.GetComponent<UIWidget>();
 		}
-		float num = spacerVal;
+		float spacing = spacerVal;
 		if (reversed)
 		{
-			num = 0f - num;
+			spacing = 0f - spacing;
 		}
 		// Tiles form a single row 180 apart at y = -220; reversed lays them out leftwards, so
 		// index 2 is at x = -360.
-		gameObject.transform.localPosition = new Vector3((float)listIndex * num, -220f, 0f);
+		gameObject.transform.localPosition = new Vector3(listIndex * spacing, -220f, 0f);
 	}
 
 	public void WearItem()

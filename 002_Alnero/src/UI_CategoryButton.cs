@@ -52,12 +52,12 @@ public class UI_CategoryButton : MonoBehaviour
 	{
 		// The offset of half the sprite width makes startxpos the tab's edge rather than its
 		// centre; with negative spacing the row and offset both run leftwards.
-		float num = m_toggleElement.activeSprite.width / 2;
+		float halfWidth = m_toggleElement.activeSprite.width / 2;
 		if (xspacing < 0f)
 		{
-			num = 0f - num;
+			halfWidth = 0f - halfWidth;
 		}
-		gameObject.transform.localPosition = new Vector3(startxpos + num + (float)categoryPosition * xspacing, ypos, 0f);
+		gameObject.transform.localPosition = new Vector3(startxpos + halfWidth + categoryPosition * xspacing, ypos, 0f);
 		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 	}
 

@@ -47,17 +47,17 @@ public class UI_CustomisationItem : MonoBehaviour
 		IconTemplate.IconTextureType typeForCategory = IconTemplate.GetTypeForCategory(m_baseItem.Template.ItemCategory);
 		m_iconTexture.mainTexture = baseItem.Template.IconTemplate.GetTexture(typeForCategory, m_baseItem.Template.ItemCategory);
 		m_iconTexture.MarkAsChanged();
-		int num = baseItem.Quantity;
+		int availableCount = baseItem.Quantity;
 		PlayerManager.PlacedDormItemData placedInfoForTemplate = PlayerManager.GetPlacedInfoForTemplate(baseItem.Template);
 		if (placedInfoForTemplate != null)
 		{
 			// Copies placed in the dorm are not counted as available to wear.
-			num = baseItem.Quantity - placedInfoForTemplate.QuantityPlaced;
+			availableCount = baseItem.Quantity - placedInfoForTemplate.QuantityPlaced;
 		}
 		// The count only shows above 1; a single available copy shows no number.
-		if (num > 1)
+		if (availableCount > 1)
 		{
-			m_lblItemCount.text = num.ToString();
+			m_lblItemCount.text = availableCount.ToString();
 			m_objItemCount.gameObject.SetActive(true);
 		}
 		else
@@ -98,15 +98,15 @@ public class UI_CustomisationItem : MonoBehaviour
 		{
 			m_baseWidget = gameObject.GetComponent<UIWidget>();
 		}
-		UIButton component = gameObject.GetComponent<UIButton>();
+		UIButton button = gameObject.GetComponent<UIButton>();
 		if (isDisabled)
 		{
-			component.isEnabled = false;
+			button.isEnabled = false;
 			m_baseWidget.alpha = 0.7f;
 		}
 		else
 		{
-			component.isEnabled = true;
+			button.isEnabled = true;
 			m_baseWidget.alpha = 1f;
 		}
 	}
@@ -115,18 +115,18 @@ public class UI_CustomisationItem : MonoBehaviour
 	{
 		// Tiles fill two rows column by column, 150 apart: index 5 goes to column 2, row 1, at
 		// (300, -330), with x negated when reversed.
-		int num = listIndex % 2;
-		int num2 = Mathf.FloorToInt((float)listIndex / 2f);
+		int row = listIndex % 2;
+		int column = Mathf.FloorToInt(listIndex / 2f);
 		if (m_baseWidget == null)
 		{
 			m_baseWidget = gameObject.GetComponent<UIWidget>();
 		}
-		float num3 = spacerVal;
+		float spacing = spacerVal;
 		if (reversed)
 		{
-			num3 = 0f - num3;
+			spacing = 0f - spacing;
 		}
-		gameObject.transform.localPosition = new Vector3((float)num2 * num3, -180f - (float)num * spacerVal, 0f);
+		gameObject.transform.localPosition = new Vector3(column * spacing, -180f - row * spacerVal, 0f);
 	}
 
 	public void WearItem()

@@ -43,7 +43,7 @@ public class UI_Registration : MonoBehaviour
                 GameObject newItem = (GameObject) UnityEngine.Object.Instantiate(this.m_SelectFairyPrefab);
                 newItem.transform.parent = this.m_PlayerListPanel.transform;
                 newItem.transform.localScale = Vector3.one;
-                newItem.transform.localPosition = (Vector3) (Vector3.up * nextDisplacement);
+                newItem.transform.localPosition = (Vector3.up * nextDisplacement);
                 string playerName = prev_players[i];
                 newItem.transform.FindChild("Label").gameObject.GetComponent<UILabel>().text = playerName;
                 // playerName is declared inside the loop, so each button's closure keeps its own
@@ -56,7 +56,7 @@ public class UI_Registration : MonoBehaviour
                     separator.transform.localScale = Vector3.one;
                     // heightOfItems / 2 is integer division, so an odd height places the separator
                     // half a unit off centre.
-                    separator.transform.localPosition = (Vector3) (Vector3.up * (nextDisplacement + (heightOfItems / 2)));
+                    separator.transform.localPosition = (Vector3.up * (nextDisplacement + (heightOfItems / 2)));
                 }
                 nextDisplacement -= heightOfItems;
             }
@@ -64,16 +64,16 @@ public class UI_Registration : MonoBehaviour
         }
         for (int j = 0; j < num_new_players; j++)
         {
-            GameObject obj3 = (GameObject) UnityEngine.Object.Instantiate(this.m_NewFairyPrefab);
-            obj3.transform.parent = this.m_PlayerListPanel.transform;
-            obj3.transform.localScale = Vector3.one;
-            obj3.transform.localPosition = (Vector3) (Vector3.up * nextDisplacement);
+            GameObject newItem = (GameObject) UnityEngine.Object.Instantiate(this.m_NewFairyPrefab);
+            newItem.transform.parent = this.m_PlayerListPanel.transform;
+            newItem.transform.localScale = Vector3.one;
+            newItem.transform.localPosition = (Vector3.up * nextDisplacement);
             if (j > 0)
             {
-                GameObject obj4 = (GameObject) UnityEngine.Object.Instantiate(this.m_Separator);
-                obj4.transform.parent = this.m_PlayerListPanel.transform;
-                obj4.transform.localScale = Vector3.one;
-                obj4.transform.localPosition = (Vector3) (Vector3.up * (nextDisplacement + (heightOfItems / 2)));
+                GameObject separator = (GameObject) UnityEngine.Object.Instantiate(this.m_Separator);
+                separator.transform.parent = this.m_PlayerListPanel.transform;
+                separator.transform.localScale = Vector3.one;
+                separator.transform.localPosition = (Vector3.up * (nextDisplacement + (heightOfItems / 2)));
             }
             nextDisplacement -= heightOfItems;
         }
