@@ -80,8 +80,8 @@ public class AvatarIconCreator : MonoBehaviour {
 			for(int hx=0; hx<(IconTexWidth/2); ++hx)
 			{
 				// Compute sampling position
-				float LerpX = (float)hx * 1.0f/(float)PixelWidthIterationClamp;
-				float LerpY = (float)hy * 1.0f/(float)PixelHeightIterationClamp;
+				float LerpX = hx * 1.0f/PixelWidthIterationClamp;
+				float LerpY = hy * 1.0f/PixelHeightIterationClamp;
 
 				// Add a half pixel of texcoord offset to snap half-texel to full-texel
 				LerpX += (1.0f/IconTexWidth)/2.0f;

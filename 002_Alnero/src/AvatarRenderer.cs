@@ -69,7 +69,7 @@ public class AvatarRenderer : MonoBehaviour
 		FairyAvatar fairyAvatar = m_Avatar.GetComponentInChildren<FairyAvatar>();
 		// House is shifted down by two to index the prefab and outfit names; for example a house
 		// value of 3 gives wings "pfbWingsBelievix1" and top "FemaleTop601Style01".
-		int house = (int)PlayerManager.House - 2;
+		int house = PlayerManager.House - 2;
 
 		Vector3 wingsPos;
 		if ( isBelievix )
@@ -208,7 +208,7 @@ public class AvatarRenderer : MonoBehaviour
 
 	private void PlayAnim( GameObject Obj, string AnimName )
 	{
-		Animator CharAnimator = Obj.GetComponentInChildren<Animator>( ) as Animator;
+		Animator CharAnimator = Obj.GetComponentInChildren<Animator>( );
 
 		if ( CharAnimator != null )
 		{

@@ -402,11 +402,11 @@ public class CharacterModel : MonoBehaviour
                 Material[] usedMaterials = new Material [materials.Count];
                 for (int j = 0; j < materials.Count; j++)
                 {
-                    ModelComponentMaterialTemplate mat = (ModelComponentMaterialTemplate)materials[j];
-                    Shader shader = ResourceManager.Instance.GetShaderForID((int)mat.ShaderID);
+                    ModelComponentMaterialTemplate mat = materials[j];
+                    Shader shader = ResourceManager.Instance.GetShaderForID(mat.ShaderID);
                     Material newMat = new Material(shader);
                     usedMaterials[j] = newMat;
-                    LoadedAsset asset = ResourceManager.Instance.AddReference(ResourceManager.AssetTypes.Texture, (int)mat.Texture1);
+                    LoadedAsset asset = ResourceManager.Instance.AddReference(ResourceManager.AssetTypes.Texture, mat.Texture1);
                     if (loadedAssets != null)
                     {
                         loadedAssets.Add(asset);
@@ -494,10 +494,10 @@ public class CharacterModel : MonoBehaviour
             List<Transform> bonesToUse = new List<Transform>(this.bones);
             Transform[] newBones = new Transform[renderer.bones.Length];
             // Bones are matched by name only; an unknown name leaves a null bone.
-            Transform rootBone = this.GetBoneForName(((Transform)renderer.rootBone).gameObject.name, bonesToUse);
+            Transform rootBone = this.GetBoneForName(renderer.rootBone.gameObject.name, bonesToUse);
             for (int j = 0; j < renderBones.Length; j++)
             {
-                newBones[j] = this.GetBoneForName(((Transform)renderBones[j]).gameObject.name, bonesToUse);
+                newBones[j] = this.GetBoneForName(renderBones[j].gameObject.name, bonesToUse);
                 // A matched bone is removed from the search list, so two bones with the same name
                 // map to different rig bones in order.
                 bonesToUse.Remove(newBones[j]);
@@ -578,10 +578,10 @@ public class CharacterModel : MonoBehaviour
                 Transform[] renderBones = sktest.bones;
                 List<Transform> bonesToUse = new List<Transform>(this.bones);
                 Transform[] newBones = new Transform[sktest.bones.Length];
-                Transform rootBone = this.GetBoneForName(((Transform)sktest.rootBone).gameObject.name, bonesToUse);
+                Transform rootBone = this.GetBoneForName(sktest.rootBone.gameObject.name, bonesToUse);
                 for (int j = 0; j < renderBones.Length; j++)
                 {
-                    newBones[j] = this.GetBoneForName(((Transform)renderBones[j]).gameObject.name, bonesToUse);
+                    newBones[j] = this.GetBoneForName(renderBones[j].gameObject.name, bonesToUse);
                     bonesToUse.Remove(newBones[j]);
                 }
                 sktest.rootBone = rootBone;
@@ -607,7 +607,7 @@ public class CharacterModel : MonoBehaviour
     {
         for (int i = 0; i < oldbones.Count; i++)
         {
-            if (oldbones[i] != null && (((Transform)oldbones[i]).gameObject).name == name)
+            if (oldbones[i] != null && oldbones[i].gameObject.name == name)
             {
                 Transform returnBone = oldbones[i];
                 return returnBone;

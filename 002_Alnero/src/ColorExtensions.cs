@@ -11,10 +11,10 @@ public static class ColorExtensions
 	    float red,blue,green;
 	    float alpha = 0;
 	
-	    red =  (float)r/255f;
-	    green =  (float)g/255f;
-	    blue =  (float)b/255f;
-	    alpha =  (float)a/255f;
+	    red =  r/255f;
+	    green =  g/255f;
+	    blue =  b/255f;
+	    alpha =  a/255f;
 	
 	    Color localColor = new Color(red,green,blue,alpha);
 	    
@@ -42,10 +42,10 @@ public static class ColorExtensions
 
         // h should be non-negative because % keeps the sign. Example: h=90 gives 1.5, so sector 1
         // with f=0.5.
-        float scaledHue = (float)(h % 360) / 60.0f; // hue is in range 0 to 6
+        float scaledHue = (h % 360) / 60.0f; // hue is in range 0 to 6
 
         int si = (int)scaledHue; // integer part of scaledHue
-        float f = scaledHue - (int)si; // fractional part of scaledHue
+        float f = scaledHue - si; // fractional part of scaledHue
         // t1 is the minimum channel; t2 falls and t3 rises across the sector.
         float t1 = newLightness * (1 - newSaturation);
         float t2 = newLightness * (1 - newSaturation * f);

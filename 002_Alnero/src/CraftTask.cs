@@ -10,7 +10,7 @@ public class CraftTask {
 		m_template = template;
 		// Duration scaled by the bonus factor and truncated, e.g. 100 × 0.75 = 75 and 100 × 0.333
 		// = 33.
-		m_timeRemaining = (int)((float)template.Duration * performanceBonus);
+		m_timeRemaining = (int)(template.Duration * performanceBonus);
 	}
 	
 	public CraftTemplate Template {

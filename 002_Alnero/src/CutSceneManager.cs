@@ -111,7 +111,7 @@ public class CutSceneManager : MonoBehaviour
 				{
 					return;
 				}
-				CutSceneAction pAction = (CutSceneAction)m_CutScene.m_Actions[m_CurThread.m_CurActionIndex];
+				CutSceneAction pAction = m_CutScene.m_Actions[m_CurThread.m_CurActionIndex];
 				switch(pAction.m_Action)
 				{					
 					// An unknown command leaves bAdvance false, so the thread stalls on that line
@@ -386,7 +386,7 @@ public class CutSceneManager : MonoBehaviour
 							string entryPointLabel = pAction.GetStringParam("EntryPoint");
 							for(int actionIndex = 0 ; actionIndex < actionCount;actionIndex++)
 							{
-								CutSceneAction pLocalAction = (CutSceneAction)m_CutScene.m_Actions[actionIndex];
+								CutSceneAction pLocalAction = m_CutScene.m_Actions[actionIndex];
 								if(pLocalAction.m_Action == "Label" && pLocalAction.GetStringParam("ID") == entryPointLabel)
 								{
 									pNewThread.m_CurActionIndex = actionIndex;
@@ -436,7 +436,7 @@ public class CutSceneManager : MonoBehaviour
 								int numActions = m_CutScene.m_Actions.Count;
 								for(int actionIndex = 0 ; actionIndex < numActions;actionIndex++)
 								{
-									CutSceneAction pLocalAction = (CutSceneAction)m_CutScene.m_Actions[actionIndex];
+									CutSceneAction pLocalAction = m_CutScene.m_Actions[actionIndex];
 									if(pLocalAction.m_Action == "Label" && pLocalAction.GetStringParam("ID") == destLabel)
 									{
 										m_CurThread.m_CurActionIndex = actionIndex;
@@ -472,7 +472,7 @@ public class CutSceneManager : MonoBehaviour
 			{
 				for(int threadIndex = 0 ; threadIndex < m_Threads.Count ; threadIndex++)
 				{
-					if(((CutSceneThread)m_Threads[threadIndex]).m_ID == destThreadID)
+					if(m_Threads[threadIndex].m_ID == destThreadID)
 					{
 						m_Threads.RemoveAt(threadIndex);
 						break;

@@ -153,7 +153,7 @@ public class ErrandDataManager
 				// we found our errand
 				string PATH_FOLDER_TEXTURES = "Errands/Textures";
 				string texturePath = PATH_FOLDER_TEXTURES + "/" + errand.texBackground;
-				Texture2D texture = (Texture2D)Resources.Load(texturePath, typeof(Texture2D)) as Texture2D;
+				Texture2D texture = (Texture2D)Resources.Load(texturePath, typeof(Texture2D));
 				if(texture == null)
 					Debug.LogError("Failed to load texture: " + texturePath);
 				return texture;

@@ -1392,7 +1392,7 @@ public class ErrandManager
 				// The reader is only closed after a successful parse, so an exception in ParseJSON
 				// leaves the file open.
 				StreamReader file = new StreamReader(fullFilePath);
-				string fileContents = (string)file.ReadToEnd();
+				string fileContents = file.ReadToEnd();
 				
 				ParseJSON(fileContents);
 				file.Close();

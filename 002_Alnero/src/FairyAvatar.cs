@@ -212,7 +212,7 @@ public class FairyAvatar : MonoBehaviour
 		
 		// Picking the same template again in an accessory slot leaves it removed, so it works as a
 		// toggle; other slots always re-equip.
-		if (currentItem== null || (object)currentItem.Template != (object)newItem.Template || !slotControls )
+		if (currentItem== null || currentItem.Template != newItem.Template || !slotControls )
 		{
 			data.EquipmentItems.Add(newItem);
 			AppearanceTemplate aTemp = null;

@@ -722,8 +722,8 @@ public class LevelObject
 	private void UpdateRenderOffset()
 	{
 		float TileSize = LevelManager.m_GridTileSize;
-		float RenderX = (float)m_Length * TileSize;
-		float RenderY = (float)m_Depth * TileSize;
+		float RenderX = m_Length * TileSize;
+		float RenderY = m_Depth * TileSize;
 
 		//RenderOffset should be the exact offset from grid position to visual center in world units
 		switch(m_Rotation)

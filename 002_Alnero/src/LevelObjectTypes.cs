@@ -41,7 +41,7 @@ public class LevelObjectTypes : MonoBehaviour
 		// list count, and then for each list a point count followed by that many x,y float pairs.
 		// If the data is shorter than the counts claim, BinaryReader throws partway through the
 		// loop.
-		int size = (int)reader.ReadInt32();
+		int size = reader.ReadInt32();
 		
 		List<ItemTemplate> OutlinedObjects = ItemTemplateManager.getOutlinedObjects();
 		
@@ -51,19 +51,19 @@ public class LevelObjectTypes : MonoBehaviour
 			LevelObjectOutline outline = new LevelObjectOutline();
 			OutlineEdgeList edgelist;
 			
-			outline.m_ItemID = (int)reader.ReadInt32();
+			outline.m_ItemID = reader.ReadInt32();
 
-			outline.m_EdgeCounts[0] = (int)reader.ReadInt32();
-			outline.m_EdgeCounts[1] = (int)reader.ReadInt32();
-			outline.m_EdgeCounts[2] = (int)reader.ReadInt32();
-			outline.m_EdgeCounts[3] = (int)reader.ReadInt32();
+			outline.m_EdgeCounts[0] = reader.ReadInt32();
+			outline.m_EdgeCounts[1] = reader.ReadInt32();
+			outline.m_EdgeCounts[2] = reader.ReadInt32();
+			outline.m_EdgeCounts[3] = reader.ReadInt32();
 			
-			int listsize = (int)reader.ReadInt32();
+			int listsize = reader.ReadInt32();
 			
 			for (int j = 0; j < listsize; j++)
 			{
 				edgelist   = new OutlineEdgeList();
-				int size2  = (int)reader.ReadInt32();
+				int size2  = reader.ReadInt32();
 				
 				for (int b = 0; b < size2; b++)
 				{

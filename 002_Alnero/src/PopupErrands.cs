@@ -168,8 +168,8 @@ public class PopupErrands : MonoBehaviour
 		{
 			// Children are looked up by name. If a child is renamed or missing in the hierarchy, a
 			// NullReferenceException is thrown here during Awake.
-			errandBtnGo = guiElements.transform.FindChild("btnGo").gameObject as GameObject;
-			errandBtnPlayVideo = guiElements.transform.FindChild("btnPlayVideo").gameObject as GameObject;
+			errandBtnGo = guiElements.transform.FindChild("btnGo").gameObject;
+			errandBtnPlayVideo = guiElements.transform.FindChild("btnPlayVideo").gameObject;
 			goBtnOpenPos = errandBtnGo.transform.position;
 			// The closed positions sit 700 units below the open ones, which slides the buttons off
 			// screen.
@@ -177,13 +177,13 @@ public class PopupErrands : MonoBehaviour
 			videoBtnOpenPos = errandBtnPlayVideo.transform.position;
 			videoBtnClosedPos = videoBtnOpenPos - new Vector3(0, 700, 0);
 			
-			errandStoryElements = guiElements.transform.FindChild("ErrandStory").gameObject as GameObject;
+			errandStoryElements = guiElements.transform.FindChild("ErrandStory").gameObject;
 			if(null != errandStoryElements)
 			{			
 				txtDescription = errandStoryElements.transform.FindChild("txtDescription").GetComponent<SpriteText>();
 			}
 			
-			errandElements = guiElements.transform.FindChild("ErrandElements").gameObject as GameObject;
+			errandElements = guiElements.transform.FindChild("ErrandElements").gameObject;
 			if(null != errandElements)
 			{
 				scrollListDescription = errandElements.transform.FindChild("scrollListDescription").GetComponent<EMS_UIScrollList>();
@@ -195,7 +195,7 @@ public class PopupErrands : MonoBehaviour
 				txtRewardPremium = errandElements.transform.FindChild("txtRewardPremium").GetComponent<SpriteText>();
 				txtRewardExperience = errandElements.transform.FindChild("txtRewardExperience").GetComponent<SpriteText>();
 				
-				conditionsElements = errandElements.transform.FindChild("ConditionsElements").gameObject as GameObject;
+				conditionsElements = errandElements.transform.FindChild("ConditionsElements").gameObject;
 				if(null != conditionsElements)
 				{
 					btnCondition01Target = conditionsElements.transform.FindChild("btnCondition01Target").GetComponent<UIEZButton>();
@@ -222,7 +222,7 @@ public class PopupErrands : MonoBehaviour
 					txtCondition03Qty = conditionsElements.transform.FindChild("txtCondition03Quantity").GetComponent<SpriteText>();
 				}
 				
-				completedElements = errandElements.transform.FindChild("CompletedElements").gameObject as GameObject;
+				completedElements = errandElements.transform.FindChild("CompletedElements").gameObject;
 				if(null != completedElements)
 				{
 				}

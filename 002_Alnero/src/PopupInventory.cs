@@ -102,7 +102,7 @@ public class PopupInventory : MonoBehaviour
 			if (item.Quantity > 0)
 			{
 				newItem = (UIListItemContainer)scrollList.CreateItem( pfbInventoryItem );
-				ScrollListInventoryItem itemScript = ((Transform)newItem.transform.FindChild("Manager")).GetComponent<ScrollListInventoryItem>(); 
+				ScrollListInventoryItem itemScript = newItem.transform.FindChild("Manager").GetComponent<ScrollListInventoryItem>(); 
 				
 				Texture2D icon = item.Template.IconTemplate.GetTexture(IconTemplate.IconTextureType.CRAFTING_INVENTORY_POPUP, Category.NA);
 				

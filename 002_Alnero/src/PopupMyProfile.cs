@@ -86,7 +86,7 @@ public class PopupMyProfile : MonoBehaviour
 			SetBarScale(skillsPercentBar, false, skills);
 			
 			// GAME
-			game = Mathf.RoundToInt((float)game / (2f * 100f) * 100f);
+			game = Mathf.RoundToInt(game / (2f * 100f) * 100f);
 			txtGamePercent.Text = game + "%";
 			SetBarScale(gamePercentBar, true, game);
 			
@@ -140,7 +140,7 @@ public class PopupMyProfile : MonoBehaviour
 				game += skills;
 				SetBarScale(skillsPercentBar, false, skills);
 				// GAME
-				game = Mathf.RoundToInt((float)game / (4f * 100f) * 100f);
+				game = Mathf.RoundToInt(game / (4f * 100f) * 100f);
 				txtGamePercent.Text = game + "%";
 				SetBarScale(gamePercentBar, true, game); 
 			}

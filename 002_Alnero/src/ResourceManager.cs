@@ -93,8 +93,8 @@ class ResourceManager
                 string[] str = temp.Split(','); // split the data into id and strings
                 if(str.Length>1)
                 {
-                    string idString = (string)str[0];
-                    string fileString = (string)str[1];
+                    string idString = str[0];
+                    string fileString = str[1];
 
                     // Duplicate ids are kept, but the lookups return only the first match.
                     StringForID stringObject = new StringForID(Int32.Parse( idString ), fileString);
@@ -140,7 +140,7 @@ class ResourceManager
         // component has the id.
         for(int i=0; i< m_components.Count && componentFound==null; i++)
         {
-            ModelComponentTemplate componentInLoop = (ModelComponentTemplate)m_components[i];
+            ModelComponentTemplate componentInLoop = m_components[i];
 
             if(componentInLoop.ModelComponentID == componentID)
              { componentFound = componentInLoop; }
@@ -159,7 +159,7 @@ class ResourceManager
 
         for(int i=0; i< m_appearances.Count && appearance==null; i++)
         {
-           AppearanceTemplate appearanceInLoop = (AppearanceTemplate)m_appearances[i];
+           AppearanceTemplate appearanceInLoop = m_appearances[i];
 
            if(appearanceInLoop.AppearanceTemplateID == componentID)
              { appearance = appearanceInLoop; }
@@ -417,7 +417,7 @@ class ResourceManager
         LoadedAsset assetFound = null;
         for (int i = 0; i < loadedList.Count && assetFound == null; i++)
         {
-            LoadedAsset assetInLoop = (LoadedAsset)loadedList[i];
+            LoadedAsset assetInLoop = loadedList[i];
 
             if (assetInLoop.ObjectID == objectID) { assetFound = assetInLoop; }
         }
@@ -429,7 +429,7 @@ class ResourceManager
         StringForID assetFound = null;
         for (int i = 0; i < loadedList.Count && assetFound == null; i++)
         {
-            StringForID assetInLoop = (StringForID)loadedList[i];
+            StringForID assetInLoop = loadedList[i];
 
             if (assetInLoop.StringID == objectID) { assetFound = assetInLoop; }
         }
@@ -444,7 +444,7 @@ class ResourceManager
         StringForID assetFound = null;
         for (int i = 0; i < loadedList.Count && assetFound == null; i++)
         {
-            StringForID assetInLoop = (StringForID)loadedList[i];
+            StringForID assetInLoop = loadedList[i];
 
             if (assetInLoop.StoredString == objectString) { assetFound = assetInLoop; }
         }

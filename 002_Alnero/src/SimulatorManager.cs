@@ -502,7 +502,7 @@ public class SimulatorManager : MonoBehaviour
         float fDeltaMult = fDeltaTime * DeltaMult / fDeltaPower;
 		
 		int iLoop = (int) fDeltaMult;
-		fDeltaMult -= (float) iLoop;
+		fDeltaMult -= iLoop;
 		fDeltaMult *= fDeltaPower;
 		for (int i = 0; i < iLoop; i++)
 		{

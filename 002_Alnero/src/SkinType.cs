@@ -18,9 +18,9 @@ class SkinType
         string[] str = lineString.Split(','); // split the data into id and strings
         if(str.Length > 2)
         {
-            string skinIDString = (string)str[0];
-            string textureIDString = (string)str[1];
-            string skinNameString = (string)str[2];
+            string skinIDString = str[0];
+            string textureIDString = str[1];
+            string skinNameString = str[2];
 			m_skinID = int.Parse(skinIDString);
 			m_textureID = int.Parse(textureIDString);
 			m_skinName = skinNameString;
@@ -58,7 +58,7 @@ class SkinType
 	{
 		for (int i=0; i< refList.Count; i++)
 		{
-			SkinType skinInLoop = (SkinType)refList[i];
+			SkinType skinInLoop = refList[i];
 			if (skinInLoop.SkinID == skinID)
 			{
 				return skinInLoop;
@@ -75,7 +75,7 @@ class SkinType
 	{
 		for (int i=0; i< refList.Count; i++)
 		{
-			SkinType skinInLoop = (SkinType)refList[i];
+			SkinType skinInLoop = refList[i];
 			if (skinInLoop.SkinName == skinName)
 			{
 				return skinInLoop;

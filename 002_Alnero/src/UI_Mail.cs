@@ -110,7 +110,7 @@ public class UI_Mail : MonoBehaviour, IMenuTabPage
                 spacerGO = (GameObject) UnityEngine.Object.Instantiate(this.m_mailItemSpacer);
                 spacerGO.transform.parent = this.m_MailItemsPanel.transform;
                 spacerGO.transform.localScale = Vector3.one;
-                spacerGO.transform.localPosition = new Vector3(0f, -messageHeight * (((float) i) - 0.5f), 0f);
+                spacerGO.transform.localPosition = new Vector3(0f, -messageHeight * (i - 0.5f), 0f);
             }
             MessageContainer container = new MessageContainer(this, messageGO, spacerGO, playerMessages[i], isFriend);
             this.m_playerMessages.Add(container);

@@ -64,7 +64,7 @@ public class UI_Profile : MonoBehaviour, IMenuTabPage
         UnityEngine.Debug.Log("on disable");
         if (this.avatarRenderer != null)
         {
-            UnityEngine.Object.Destroy((UnityEngine.Object) this.avatarRenderer);
+            UnityEngine.Object.Destroy(this.avatarRenderer);
             this.avatarRenderer = null;
         }
     }

@@ -221,7 +221,7 @@ public class UI_RequirementDisplay : MonoBehaviour {
                 ItemTemplate iT = ItemTemplateManager.getTemplateFromName(m_goalId);
                 // Goals without an item template keep the previous icon.
                 if (iT != null)
-                    m_iconTex.mainTexture = (Texture)iT.IconTemplate.GetTexture(IconTemplate.IconTextureType.CRAFTING_ITEM_LIST, Category.NA);
+                    m_iconTex.mainTexture = iT.IconTemplate.GetTexture(IconTemplate.IconTextureType.CRAFTING_ITEM_LIST, Category.NA);
 
                 // Set action target data  
                 switch (m_goalCategory)
@@ -280,7 +280,7 @@ public class UI_RequirementDisplay : MonoBehaviour {
                     break;
 
                 // Set up the icon
-                m_iconTex.mainTexture = (Texture)skillTemplate.Icon.GetTexture(IconTemplate.IconTextureType.LEARNING_ITEM_LIST, Category.NA);
+                m_iconTex.mainTexture = skillTemplate.Icon.GetTexture(IconTemplate.IconTextureType.LEARNING_ITEM_LIST, Category.NA);
 
                 // Set goal destination
                 switch (skillTemplate.SkillCategory)

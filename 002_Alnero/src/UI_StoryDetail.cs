@@ -61,7 +61,7 @@ public class UI_StoryDetail : MonoBehaviour, IMenuTabPage  {
     void SetUpGameObjects()
     {
         // Get the big narrative texture for this event
-        m_narrativeImage.mainTexture = (Texture2D)StoryManager.GetStoryTexture(m_storyEntry.StoryLookupKey);
+        m_narrativeImage.mainTexture = StoryManager.GetStoryTexture(m_storyEntry.StoryLookupKey);
 
         string text_title = m_storyEntry.Title;
         // "#" marks in titles flag video entries and are never shown.

@@ -1142,7 +1142,7 @@ public class gizmomoverotate : gizmoinstance
 		{
 			m_LastKnownGoodPositionValid = true;
 			CurObject.GetGridPosition(ref m_LastKnownGoodPositionX, ref m_LastKnownGoodPositionY);
-			m_LastKnownGoodRotation = (int)CurObject.GetRotation();
+			m_LastKnownGoodRotation = CurObject.GetRotation();
 		}
 	}
 	
