@@ -15,9 +15,8 @@ public static class Prefabs
 		Action<string, Func<GameObject>> set = (path, build) => Host.Prefabs[path] = build;
 
 		// Characters of the castle, and the fairy body every avatar is made on.
-		foreach (string c in new string[] { "pfbGriselda", "pfbFaragonda", "pfbPalladium", "pfbWizGig" })
+		foreach (string name in new string[] { "pfbGriselda", "pfbFaragonda", "pfbPalladium", "pfbWizGig" })
 		{
-			string name = c;
 			set("Prefabs/" + name, () => Character(name).gameObject);
 		}
 		set("Prefabs/pfbIntroRabbits", () => Figure("pfbIntroRabbits"));
@@ -218,9 +217,8 @@ public static class Prefabs
 		set("Scenes/pfbAICharacter", () => Mesh("AICharacter").AddComponent<PathFollowingObject>().gameObject);
 		// The dorm's furniture, a mesh in the item's own material, and the room's shell, whose wall and
 		// floor materials (found by these names) take the wallpaper and the flooring.
-		foreach (string item in new string[] { "Bed01", "Chair01", "Desk01", "Wardrobe01", "Rug01", "Rug02", "Shelf01", "Stereo01", "Lamp01" })
+		foreach (string name in new string[] { "Bed01", "Chair01", "Desk01", "Wardrobe01", "Rug01", "Rug02", "Shelf01", "Stereo01", "Lamp01" })
 		{
-			string name = item;
 			set("Dorm/DynamicItems/" + name, () => Mesh(name, name));
 		}
 		set("Dorm/DynamicItems/DormRoom", () => Mesh("DormRoom", "DormWall", "PlayersDormFloor"));
@@ -271,9 +269,8 @@ public static class Prefabs
 		set("Scenes/pfbToolTip", () => Add<ToolTip>("pfbToolTip", null).gameObject);
 		set("Scenes/pfbRisingAwardFX", () => Add<RisingAwardFX>("pfbRisingAwardFX", null).gameObject);
 		// The burst a liked room or a found treasure gives, with its rising text; it fades away when done.
-		foreach (string fx in new string[] { "pfbSpellStartFX", "pfbGameTreasurePickkUpFX" })
+		foreach (string name in new string[] { "pfbSpellStartFX", "pfbGameTreasurePickkUpFX" })
 		{
-			string name = fx;
 			set("Scenes/" + name, () =>
 			{
 				ParticleFader f = Add<ParticleFader>(name, null);

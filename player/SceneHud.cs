@@ -171,12 +171,11 @@ public static partial class Scenes
 		create.m_Receiver = Label(create.m_pnlReceiver, "lblReceiver");
 		// Pet, icon and message are picked beside the send panel, which shows once all three are.
 		create.m_pnlSendMessage = Go("pnlSendMessage", c, false);
-		GameObject send = c;
 		foreach (string pet in new string[] { "Kiko", "Milly", "Coco" })
 		{
 			GameObject petBtn = null;
-			petBtn = Btn(send, "btn" + pet, () => create.selectPet(petBtn)).gameObject;
-			GameObject icons = Go("pnl" + pet + "Icons", send, false);
+			petBtn = Btn(c, "btn" + pet, () => create.selectPet(petBtn)).gameObject;
+			GameObject icons = Go("pnl" + pet + "Icons", c, false);
 			typeof(UI_CreateMail).GetField("m_" + pet + "IconsPanel").SetValue(create, icons);
 			for (int i = 0; i < 6; i++)
 			{
@@ -184,7 +183,7 @@ public static partial class Scenes
 				icon = Btn(icons, "icon_" + i, () => create.selectIcon(icon)).gameObject;
 			}
 		}
-		create.m_MessageTypesPanel = Go("pnlMessageTypes", send, false);
+		create.m_MessageTypesPanel = Go("pnlMessageTypes", c, false);
 		for (int i = 1; i <= 6; i++)
 		{
 			GameObject msg = null;

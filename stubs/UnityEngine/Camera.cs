@@ -104,7 +104,7 @@ namespace UnityEngine
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			return Cast(new Ray(origin, direction), distance, layerMask, out RaycastHit hit);
+			return Cast(new Ray(origin, direction), distance, layerMask, out _);
 		}
 		// The nearest enabled collider of an active object in the layer mask that the ray meets within the distance.
 		static bool Cast(Ray ray, float distance, int layerMask, out RaycastHit hit)
