@@ -34,16 +34,6 @@ public class UI_MenuQuests : MonoBehaviour, IMenuTabPage {
     {
         List<ErrandData> errandList = ErrandManager.GetCurrentErrandDataList();
 
-        // With no errands the existing entries are destroyed and the scroll view is reset.
-        if (errandList.Count == 0) {
-            for (int i = 0; i < m_questEntryList.Count; ++i) {
-                m_questEntryList[i].Destroy();
-            }
-            m_questEntryList.Clear();
-            m_scrollQuestView.ResetPosition();
-            return;
-        }
-
         bool hasExtraErrand = false;
         // Every old entry starts out marked for removal; GetEntryForStringID takes reused ones out
         // of this list, so whatever remains afterwards is destroyed.
