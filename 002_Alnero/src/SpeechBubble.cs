@@ -101,7 +101,6 @@ public class SpeechBubble : MonoBehaviour
                 m_TimeRemaining = 2.0f;
         }
 
-		m_TimeRemaining = 15.0f;	// default to 15 seconds
 		// Keeps the full length so Update can tell how far into the fade-in the bubble is.
 		m_TimeDuration = m_TimeRemaining;
 

@@ -188,9 +188,11 @@ public class JobsErrandCutsceneTests : GameTest
 		Host.Run(3f);
 		Transform bloom = GameObject.Find("Bloom").transform;
 		Assert.True(Vector3.Distance(bloom.position, new Vector3(1f, 0.25f, -1f)) < 0.1f);
+		Assert.Equal("Welcome to my room, Ann! Tap the heart if you like it.", GameObject.Find("Talk/lblBubble").GetComponent<UILabel>().text);
 		Host.Run(6f);
 		Assert.True(Vector3.Distance(bloom.position, new Vector3(3f, 0.25f, -3f)) < 0.1f);
-		Assert.Equal("Welcome to my room, Ann! Tap the heart if you like it.", GameObject.Find("Talk/lblBubble").GetComponent<UILabel>().text);
+		// The welcome's 6 seconds are over.
+		Assert.Null(GameObject.Find("Talk"));
 	}
 
 	// The rules under the jobs: a ready errand falls back when its goal is lost; a completed one

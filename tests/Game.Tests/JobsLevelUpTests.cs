@@ -74,7 +74,7 @@ public class JobsLevelUpTests : JobTest
 		Assert.Contains("m_lblLvlText: \"20\"", shows[1]);
 		Assert.DoesNotContain("btnLevelUp", shows[1]);
 		Save(14, 1000, "", "CurrentVersion", 1.3f);
-		shows = Shows(Play("wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 9", "show"));
+		shows = Shows(Play("wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 5", "show"));
 		Assert.StartsWith("Room_Faragonda", shows[1]);
 		Assert.Contains("earn 1000 more experience", shows[1]);
 	}
