@@ -165,6 +165,7 @@ public class PopupMyMessages : MonoBehaviour
 		ServerManager.DownloadFriendDataSuccessEvent -= OnDownloadFriendDataSuccessEvent;
 		ServerManager.DownloadFriendDataFailEvent -= OnDownloadFriendDataFailEvent;
 		Utils.DebugLog("OnDownloadFriendDataFailEvent");
+		scrollList.controlIsEnabled = true;
 		txtInstructions.SetColor(Color.red);
 		txtInstructions.Text = TextManager.GetText("POPUP_CANT_FIND_DORM_01") + " " + lastFriendSelected + "'s " + TextManager.GetText("POPUP_CANT_FIND_DORM_02");
 	}

@@ -220,7 +220,7 @@ public class JobsFriendsTests : JobTest
 	}
 
 	// Bob's kept message and friend notice, in the NGUI mail (reply offered: he is a friend) and
-	// the club's messages.
+	// the club's messages, from which a visit to his dorm that failed offline is tried again.
 	[Fact]
 	public void TheMailIsReadInEitherUi()
 	{
@@ -228,11 +228,14 @@ public class JobsFriendsTests : JobTest
 		Link(ann, bob);
 		string from = "{\"uid\":\"" + Id(bob) + "\",\"na\":\"Bob\",";
 		Fairy(ann, "Ann", 2, ",\"ml\":[" + from + "\"SC\":1,\"ST\":4,\"msg\":\"MSG_FRIEND_03\",\"ty\":3,\"iti\":true}," + from + "\"msg\":\"POPUP_ADDEDFRIEND_MESSAGE\",\"ty\":5,\"iti\":true}]");
-		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnSocial", "tap tabMail", "wait 1", "show", "tap imgMenuUnderlay", "tap btnMyClub", "wait 1", "tap rBtnMessages", "wait 1", "show").Split("scene: ");
+		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnSocial", "tap tabMail", "wait 1", "show", "tap imgMenuUnderlay", "tap btnMyClub", "wait 1", "tap rBtnMessages", "wait 1", "show",
+			"net off", "tap btnViewMyFriend#1", "wait 1", "show", "net on", "tap btnViewMyFriend#1", "wait 4", "show").Split("scene: ");
 		Assert.Matches("MailItem\\(Clone\\)/lblTitle: \"Bob\"\\s.*lblMessage: \"Thanks for being my friend!\"", shows[1]);
 		Assert.Contains("MailItem(Clone)/btnReply: button enabled", shows[1]);
 		Assert.Matches("sprIconPet01: anim 4[\\s\\S]*txtMessage: \"Thanks for being my friend!\"\\s.*txtSender: \"From: Bob\"", shows[2]);
 		Assert.Contains("guiMyMessages/txtNumMessages: \"Messages: 2 / 20\"", shows[2]);
+		Assert.Contains("We could not find Bob's dorm.", shows[3]);
+		Assert.StartsWith("Room_FriendsDorm", shows[4]);
 	}
 
 	// The theme poll asks, the stand-in refuses: no theme is set.
