@@ -75,10 +75,12 @@ public class PopupMyFriendsList : MonoBehaviour
     
     /// <summary>
     /// Removes every server handler this object may have added, so callbacks that arrive after the
-    /// panel closes do not reach an inactive UI.
+    /// panel closes do not reach an inactive UI, and drops the block that they would have cleared.
     /// </summary>
     private void OnDisable()
     {
+        isFriendSelectBlocked = false;
+        
         ServerManager.DownloadFriendListSuccessEvent -= OnDownloadFriendListSuccessEvent;
         ServerManager.DownloadFriendListFailEvent -= OnDownloadFriendListFailEvent;
         
@@ -263,7 +265,7 @@ public class PopupMyFriendsList : MonoBehaviour
     }
     
     /// <summary>
-    /// The block flag is not cleared on success, because the panel is closed for the dorm visit.
+    /// The block flag is not cleared here; closing the panel for the dorm visit clears it (OnDisable).
     /// </summary>
     void OnDownloadFriendDataSuccessEvent()
     {

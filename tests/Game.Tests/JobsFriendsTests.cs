@@ -116,7 +116,8 @@ public class JobsFriendsTests : JobTest
 
 	// Bob plays first (his room sends his badge and dorm; his look is stored too); Ann, after tapping
 	// Bloom's profile, sees his profile with his boutique and dorm shares, visits his dorm as he left
-	// it (his look isn't fetched), and Bloom's from there.
+	// it (his look isn't fetched; his profile, left for another tab before it came, is asked for
+	// again), and Bloom's from there.
 	[Fact]
 	public void AFriendsProfileAndDormAndBloomsDormAreVisited()
 	{
@@ -128,7 +129,7 @@ public class JobsFriendsTests : JobTest
 		Post("data/fairyAvatar16" + Auth(bob), "{}");
 		Link(Ann(), bob);
 		string[] shows = PlayFrom("Room_Dorm", "wait 2", "tap btnMyClub", "wait 1", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#1", "wait 1", "tap btnViewFriendsProfile#2", "wait 1", "show",
-			"tap rBtnMe", "wait 1", "show", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "wait 1",
+			"tap rBtnMe", "wait 1", "show", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "tap rBtnMe", "tap rBtnFriends", "wait 1", "tap btnViewFriendsProfile#2", "wait 1",
 			"tap guiMyProfile/btnVisitFriend", "wait 4", "show", "tap btnSocial", "wait 1", "tap btnViewProfile#1", "wait 1", "tap btnVisitDorm", "wait 4", "show").Split("scene: ");
 		Assert.Contains("guiMyProfile/txtPlayerName: \"Bob\"", shows[1]);
 		Assert.Contains("guiMyProfile/txtFairyLevel: \"Level 2 fairy\"", shows[1]);
