@@ -493,7 +493,7 @@ public class PlayerManager
 			string gameVersion = SettingsManager.GetSettingsItem("CURRENT_VERSION");
 			float currentVersion = (float)1.3;
 			if (!string.IsNullOrEmpty(gameVersion))
-				currentVersion = float.Parse(gameVersion);
+				currentVersion = float.Parse(gameVersion, System.Globalization.CultureInfo.InvariantCulture);
 			else
 				Debug.LogError("No CURRENT_VERSION found in settings!");
 			
@@ -514,7 +514,7 @@ public class PlayerManager
 					string[] versionPair = statement.Split(new char[1] {'='});
 					if (versionPair.Length == 2)
 					{
-						float version = float.Parse(versionPair[0]);
+						float version = float.Parse(versionPair[0], System.Globalization.CultureInfo.InvariantCulture);
 						int fairyLevel = int.Parse(versionPair[1]);
 						if (version == currentVersion)
 						{

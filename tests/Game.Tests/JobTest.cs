@@ -82,8 +82,11 @@ public abstract class JobTest : IDisposable
 	// The same from the scene named (a test's own save in PlayerDir can put the player there).
 	protected string PlayFrom(string scene, params string[] commands)
 	{
-		return PlayerRun.Run(PlayerDir, server == null ? null : ServerUrl, scene, commands);
+		return PlayerRun.Run(PlayerDir, server == null ? null : ServerUrl, scene, Culture, commands);
 	}
+
+	// The start's locale (LC_ALL) where a test sets one.
+	protected string Culture;
 
 	protected string PlayerDir { get { return Path.Combine(DataDir, "player"); } }
 

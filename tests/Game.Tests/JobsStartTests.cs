@@ -11,7 +11,7 @@ public class JobsStartTests : JobTest
 	static readonly string[] ToNameEntry = { "wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 46" };
 
 	// The start job: the splash and the letter, watched, then LoadingScreen, then the castle; two
-	// taps skip them (as the other tests do).
+	// taps skip them (as the other tests do), under a comma-decimal locale too.
 	[Fact]
 	public void WatchedSplashAndLetterLeadThroughTheLoadingScreenToTheCastle()
 	{
@@ -21,6 +21,8 @@ public class JobsStartTests : JobTest
 		Assert.Contains("IntroLetter: texture", shows[2]);
 		Assert.StartsWith("LoadingScreen", shows[3]);
 		Assert.StartsWith("MainMenu", shows[4]);
+		Assert.Contains("scene: MainMenu", Play("wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 1", "show"));
+		Culture = "fr_FR.UTF-8";
 		Assert.Contains("scene: MainMenu", Play("wait 1", "touch 500 300", "wait 1", "touch 500 300", "wait 1", "show"));
 	}
 

@@ -6,7 +6,7 @@ using System.IO;
 // line on standard input; gives what it printed.
 public static class PlayerRun
 {
-	public static string Run(string dataDir, string server, string scene, params string[] commands)
+	public static string Run(string dataDir, string server, string scene, string culture, params string[] commands)
 	{
 		string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --data \"" + dataDir + "\"";
 		if (server != null)
@@ -20,6 +20,8 @@ public static class PlayerRun
 			RedirectStandardError = true,
 			UseShellExecute = false,
 		};
+		if (culture != null)
+			psi.Environment["LC_ALL"] = culture;
 		using (Process p = Process.Start(psi))
 		{
 			foreach (string c in commands)
